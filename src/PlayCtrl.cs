@@ -1,0 +1,77 @@
+using UnityEngine;
+
+/// <summary>
+/// Spawns and clones copies that inherit Ctrl, and hides its own mesh while Ctrl is inactive.
+/// </summary>
+public class PlayCtrl : MonoBehaviour {
+
+	public GameObject parent;
+	public GameObject prefab;
+	public GameObject nextObj;
+	public GameObject Ctrl;
+
+	public void CC(){
+		if (nextObj!=null){
+			// nextObj must carry PlayCtrl when Ctrl is set, otherwise GetComponent returns null
+			// and the assignment throws.
+			GameObject temp =Instantiate (nextObj,nextObj.transform.position,Quaternion.identity) as GameObject;
+			if (Ctrl !=null){
+				temp.GetComponent<PlayCtrl>().Ctrl = this.Ctrl;	
+			}
+		}
+	}
+
+	public void StopAnim() {
+		// Rewinds the default clip to time 0 at speed 0 before stopping. Speed is then reset to 1
+		// so the next play runs normally.
+		if (this.GetComponent<Animation> ().isPlaying) {
+			this.GetComponent<Animation> () [this.GetComponent<Animation> ().clip.name].speed = 0;
+			this.GetComponent<Animation> () [this.GetComponent<Animation> ().clip.name].enabled = true;
+			this.GetComponent<Animation> () [this.GetComponent<Animation> ().clip.name].time = 0;
+			this.GetComponent<Animation> ().Stop ();
+			this.GetComponent<Animation> () [this.GetComponent<Animation> ().clip.name].speed = 1;
+		}
+	}
+
+	public void CloneSelf() {
+		if (prefab != null) {
+			GameObject temp =Instantiate (prefab,prefab.transform.position,Quaternion.identity) as GameObject;
+			// parent must be set whenever prefab is set.
+			temp.transform.parent = parent.transform;
+			
+			if (Ctrl !=null){
+				PlayCtrl temp2 = null;
+				if ((temp2 = temp.GetComponent<PlayCtrl>())!=null){
+					temp2.Ctrl = this.Ctrl;	
+				}
+				
+			}
+		}
+	}
+
+	public void DestroySelf() {
+		// Destory this.
+		GameObject.Destroy (this.gameObject);
+	}
+
+	// Use this for initialization
+	void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// The renderer follows Ctrl's own active flag, not whether it is active in the hierarchy.
+		if (Ctrl != null) {
+			MeshRenderer temp = null;
+			if ((temp = this.gameObject.GetComponent<MeshRenderer>())!=null){
+				if (!Ctrl.activeSelf){
+					temp.enabled = false;
+				}
+				else {
+					temp.enabled = true;
+				}
+			}
+		}
+	}
+}
