@@ -18,6 +18,12 @@ namespace SLua {
 		}
 	}
 
+	[AttributeUsage(AttributeTargets.Field|AttributeTargets.Property|AttributeTargets.Method)]
+	public class DoToLuaAttribute : System.Attribute {
+		public DoToLuaAttribute() {
+		}
+	}
+
 	public class LuaBinderAttribute: System.Attribute {
 		public int order;
 		public LuaBinderAttribute(int order) {

@@ -1,0 +1,109 @@
+// Stand-in for UnityEngine.Application and UnityEngine.Screen, with the RuntimePlatform,
+// NetworkReachability and SystemLanguage enums. The settings are plain statics that the example and
+// the tests set: platform (default Android, as the app's users run it), dataPath / persistentDataPath
+// (default under the working folder), internetReachability, systemLanguage (default from the current
+// culture). Quit sets QuitRequested; OpenURL records and prints the address.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static string dataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "Data").Replace('\\', '/');
+        public static string persistentDataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "PersistentData").Replace('\\', '/');
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static SystemLanguage systemLanguage { get; set; } = LanguageOf(CultureInfo.CurrentCulture);
+
+        public static string version { get; set; } = "1.0";
+        public static string identifier { get; set; } = "com.example.tarotar";
+
+        [Obsolete("use Application.identifier")]
+        public static string bundleIdentifier { get { return identifier; } }
+
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+
+        public static bool isPlaying { get { return true; } }
+
+        public static bool isEditor
+        {
+            get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; }
+        }
+
+        public static bool isMobilePlatform
+        {
+            get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
+        }
+
+        /// <summary>Stand-in only: set by Quit.</summary>
+        public static bool QuitRequested { get; set; }
+
+        /// <summary>Stand-in only: every address given to OpenURL.</summary>
+        public static readonly List<string> OpenedURLs = new List<string>();
+
+        public static void Quit()
+        {
+            QuitRequested = true;
+            Console.Out.WriteLine("Application.Quit");
+        }
+
+        public static void OpenURL(string url)
+        {
+            OpenedURLs.Add(url);
+            Console.Out.WriteLine("Application.OpenURL " + url);
+        }
+
+        static SystemLanguage LanguageOf(CultureInfo culture)
+        {
+            string n = culture.Name;
+            if (culture.TwoLetterISOLanguageName == "zh")
+                return n.Contains("Hant") || n.EndsWith("TW") || n.EndsWith("HK") || n.EndsWith("MO")
+                    ? SystemLanguage.ChineseTraditional : SystemLanguage.ChineseSimplified;
+            string english = culture.IsNeutralCulture || culture.Parent == null ? culture.EnglishName : culture.Parent.EnglishName;
+            SystemLanguage lang;
+            return Enum.TryParse(english.Split(' ')[0], out lang) ? lang : SystemLanguage.Unknown;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1080;
+        public static int height { get; set; } = 1920;
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16,
+        WebGLPlayer = 17,
+        // The legacy name of the macOS player, used by old scripts.
+        [Obsolete("use OSXPlayer")]
+        MacOSXPlayer = 1
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable = 0,
+        ReachableViaCarrierDataNetwork = 1,
+        ReachableViaLocalAreaNetwork = 2
+    }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English,
+        Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian,
+        Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian,
+        SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese,
+        ChineseSimplified, ChineseTraditional, Unknown
+    }
+}

@@ -1,0 +1,139 @@
+// Stand-in for UnityEngine.Input: the mouse (position, buttons 0-2) and one touch, as the example and
+// the tests feed them (stand-in only: SetMousePosition, SetMouseButton, SetTouch, ReleaseTouch; UIPointer
+// uses them too). What is fed takes effect at the start of the next frame, so GetMouseButtonDown/Up
+// are true in the one frame in which the button changed, and a touch is Began in its first frame,
+// Moved or Stationary while it stays, and Ended in the frame after its release.
+using System;
+
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began = 0,
+        Moved = 1,
+        Stationary = 2,
+        Ended = 3,
+        Canceled = 4
+    }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+    }
+
+    public static class Input
+    {
+        // What the feeders set.
+        static Vector3 s_MousePosition;
+        static readonly bool[] s_Held = new bool[3];
+        static bool s_TouchHeld;
+        static Vector2 s_TouchPosition;
+
+        // What this frame sees.
+        static readonly bool[] s_FrameHeld = new bool[3];
+        static readonly bool[] s_Down = new bool[3];
+        static readonly bool[] s_Up = new bool[3];
+        static bool s_FrameTouch;
+        static int s_TouchCount;
+        static Touch s_Touch;
+
+        static bool s_Hooked;
+
+        public static Vector3 mousePosition { get { return s_MousePosition; } }
+
+        public static bool GetMouseButton(int button) { return Button(button, s_FrameHeld); }
+        public static bool GetMouseButtonDown(int button) { return Button(button, s_Down); }
+        public static bool GetMouseButtonUp(int button) { return Button(button, s_Up); }
+
+        static bool Button(int button, bool[] state)
+        {
+            if (button < 0 || button > 2) throw new ArgumentException("Invalid mouse button index.");
+            return state[button];
+        }
+
+        public static int touchCount { get { return s_TouchCount; } }
+
+        public static Touch GetTouch(int index)
+        {
+            if (index < 0 || index >= s_TouchCount) throw new ArgumentException("Index out of bounds.");
+            return s_Touch;
+        }
+
+        /// <summary>Stand-in only: the mouse pointer's screen position (pixels, origin bottom-left).</summary>
+        public static void SetMousePosition(Vector2 screenPosition)
+        {
+            Hook();
+            s_MousePosition = new Vector3(screenPosition.x, screenPosition.y, 0f);
+        }
+
+        /// <summary>Stand-in only: holds (true) or releases (false) a mouse button from the next frame on.</summary>
+        public static void SetMouseButton(int button, bool held)
+        {
+            Hook();
+            Button(button, s_Held);
+            s_Held[button] = held;
+        }
+
+        /// <summary>Stand-in only: one finger on the screen at this point from the next frame on.</summary>
+        public static void SetTouch(Vector2 screenPosition)
+        {
+            Hook();
+            s_TouchHeld = true;
+            s_TouchPosition = screenPosition;
+        }
+
+        /// <summary>Stand-in only: lifts the finger (the next frame sees it Ended).</summary>
+        public static void ReleaseTouch()
+        {
+            Hook();
+            s_TouchHeld = false;
+        }
+
+        static void Hook()
+        {
+            if (s_Hooked) return;
+            s_Hooked = true;
+            PlayerLoop.BeforeFrame += Latch;
+        }
+
+        // Start of a frame: what was fed becomes what the frame sees.
+        static void Latch()
+        {
+            for (int b = 0; b < 3; b++)
+            {
+                s_Down[b] = s_Held[b] && !s_FrameHeld[b];
+                s_Up[b] = !s_Held[b] && s_FrameHeld[b];
+                s_FrameHeld[b] = s_Held[b];
+            }
+            if (s_TouchHeld)
+            {
+                Vector2 last = s_Touch.position;
+                s_Touch = new Touch
+                {
+                    fingerId = 0,
+                    position = s_TouchPosition,
+                    deltaPosition = s_FrameTouch ? s_TouchPosition - last : Vector2.zero,
+                    phase = !s_FrameTouch ? TouchPhase.Began : s_TouchPosition != last ? TouchPhase.Moved : TouchPhase.Stationary,
+                    tapCount = 1
+                };
+                s_FrameTouch = true;
+                s_TouchCount = 1;
+            }
+            else if (s_FrameTouch)
+            {
+                s_Touch.phase = TouchPhase.Ended;
+                s_Touch.deltaPosition = Vector2.zero;
+                s_FrameTouch = false;
+                s_TouchCount = 1;
+            }
+            else
+            {
+                s_TouchCount = 0;
+            }
+        }
+    }
+}

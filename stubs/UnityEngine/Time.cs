@@ -1,0 +1,49 @@
+// Stand-in for UnityEngine.Time: the player loop advances it once a frame (PlayerLoop.Step); inside
+// FixedUpdate, deltaTime is fixedDeltaTime as in Unity. realtimeSinceStartup is real (wall-clock) time.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        static float s_DeltaTime;
+        static bool s_InFixedStep;
+
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float fixedTime { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float timeScale { get; set; } = 1f;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float maximumDeltaTime { get; set; } = 1f / 3f;
+
+        public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
+
+        public static float realtimeSinceStartup { get { return PlayerLoop.RealTime; } }
+
+        internal static void BeginFrame(float unscaledDelta)
+        {
+            frameCount++;
+            unscaledDeltaTime = unscaledDelta;
+            unscaledTime += unscaledDelta;
+            s_DeltaTime = unscaledDelta * timeScale;
+            time += s_DeltaTime;
+        }
+
+        internal static void BeginFixedStep()
+        {
+            s_InFixedStep = true;
+            fixedTime += fixedDeltaTime;
+        }
+
+        internal static void EndFixedStep() { s_InFixedStep = false; }
+
+        internal static void ResetState()
+        {
+            time = unscaledTime = unscaledDeltaTime = fixedTime = s_DeltaTime = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+            fixedDeltaTime = 0.02f;
+            s_InFixedStep = false;
+        }
+    }
+}
