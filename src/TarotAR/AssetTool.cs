@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using BelteMex;
 using Vuforia;
-using BelteMex.IMP;
 using BelteMex.Network;
 using BelteMex.Extension;
 using BelteMex.Tween;

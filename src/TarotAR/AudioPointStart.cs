@@ -4,7 +4,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using BelteMex.Tween;
-using BelteMex.IMP;
 using BelteMex.Extension;
 
 namespace TarotAR

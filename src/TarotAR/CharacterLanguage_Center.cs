@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using BelteMex.Network;
 using BelteMex.Extension;
-using BelteMex.IMP;
 
 namespace TarotAR
 {

@@ -451,7 +451,7 @@ namespace TarotAR
 
 
 			CheckerWifi.NetworkChecker();
-			if(CheckerWifi.NetStatus == CheckWifi.NetworkStatus.NotReachable)
+			if(CheckerWifi.NetStatus == CheckWifi.NetworkStatus.InternetError)
 			{
 				Retry = true;
 				ErrorMessage (VerificationLost);
@@ -581,6 +581,7 @@ namespace TarotAR
 							}
 
 							Debug.Log(tempPath + "\n" + localPath);
+							if(File.Exists(tempPath))
 							File.Copy(tempPath,localPath,true);
 						}
 					}
@@ -706,7 +707,7 @@ namespace TarotAR
 		public void ShowPrgress(float Prgress)
 		{
 			float progess =  ( Prgress + nowIndex ) /DownloadFileList.Count;
-			string Hint =  "Download File (" + (nowIndex + 1) + "/" + DownloadFileList.Count + ") " + progess * 100 + " %";
+			Hint =  "Download File (" + (nowIndex + 1) + "/" + DownloadFileList.Count + ") " + progess * 100 + " %";
 			DataPrgress = progess;
 		}
 

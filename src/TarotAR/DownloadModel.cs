@@ -476,7 +476,7 @@ namespace TarotAR
                 Debug.Log("fileData.WWW : " + fileData.WWW.url);
                 Debug.Log(url);
 
-                if (fileData.WWW.isDone)
+                if (fileData.Result == WWWDownload.DownloadResult.Success)
                 {
                     var bundleRes = fileData.WWW.assetBundle;
                     loadedBundleRes = bundleRes;

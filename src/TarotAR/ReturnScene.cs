@@ -1,4 +1,3 @@
-using KFrame;
 using BelteMex.Tween;
 using System.Collections;
 using System.Collections.Generic;

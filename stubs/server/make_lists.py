@@ -4,20 +4,23 @@
 Run it after changing a served file: python3 stubs/server/make_lists.py [server folder, default: this one].
 Layout (URLs under http://127.0.0.1:8431/download/):
   Tarot_AR/          DownloadCenter (check file CheckFile.json; Model, Audio, Language lists) and JsonDownload
-                     (Audio/AudioList.json reads "AudioName", DownloadCenter reads "Name"; both share the model list)
+                     (Audio/AudioList.json reads "AudioName", DownloadCenter reads "Name"; both share the model list;
+                     AssetBunldes/Windows_* is the same for JsonDownload run as the Windows editor, the one platform
+                     where it reads its cache through file:// URLs)
   Tarot_AR_test/     DownloadAudio (Audio/MusicList.json) and DownloadModel (AssetBunldes/Android_ModelList.json)
 """
 import base64, hashlib, json, sys
 from pathlib import Path
 
-def bundle(folder, entry):
-    return folder / entry["Name"] / (entry["Name"] + "_Android") / entry["Name"].lower()
+def bundle(os):
+    return lambda folder, entry: folder / entry["Name"] / (entry["Name"] + "_" + os) / entry["Name"].lower()
 
 LISTS = {  # list -> the file that one of its entries names
-    "Tarot_AR/AssetBunldes/Android_ModelList.json": bundle,
+    "Tarot_AR/AssetBunldes/Android_ModelList.json": bundle("Android"),
+    "Tarot_AR/AssetBunldes/Windows_ModelList.json": bundle("Windows"),
     "Tarot_AR/Audio/AudioList.json": lambda folder, entry: folder / (entry["Name"] + ".mp3"),
     "Tarot_AR/Language/LanguageList.json": lambda folder, entry: folder / (entry["Name"] + ".json"),
-    "Tarot_AR_test/AssetBunldes/Android_ModelList.json": bundle,
+    "Tarot_AR_test/AssetBunldes/Android_ModelList.json": bundle("Android"),
     "Tarot_AR_test/Audio/MusicList.json": lambda folder, entry: folder / entry["Name"],
 }
 

@@ -209,7 +209,8 @@ namespace UnityEngine.EventSystems
 
         static bool Contains(RectTransform rt, Vector2 point)
         {
-            if (rt == null) return false;
+            // A rect scaled to nothing (a closed dialog) covers no point.
+            if (rt == null || rt.lossyScale.x == 0f || rt.lossyScale.y == 0f) return false;
             Vector3 local = rt.InverseTransformPoint(new Vector3(point.x, point.y, 0f));
             return rt.rect.Contains(new Vector2(local.x, local.y));
         }

@@ -1,0 +1,294 @@
+// Issue 4: scene 1 (the AR scene) as the example builds it: cards shown to and hidden from the camera,
+// the card's model, texts and narration, the paged card guide, the ten-stars panel, the AR camera.
+// The downloaded cache is filled by copying the served files into DownloadCenter's layout.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using MELNOTIX;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Vuforia;
+using Xunit;
+
+namespace TarotAR.Tests
+{
+    public class Issue4ARSceneTests : IDisposable
+    {
+        readonly string root = Path.Combine(Path.GetTempPath(), "tarot-ar-" + Guid.NewGuid().ToString("N"));
+        readonly List<string> logs = new List<string>();
+
+        public Issue4ARSceneTests()
+        {
+            PlayerLoop.Reset();
+            PlayerLoop.FixedDeltaTime = 1 / 60f;
+            PlayerLoop.RealTimePacing = false;
+            Application.platform = RuntimePlatform.Android;
+            Application.dataPath = Path.Combine(root, "Data");
+            Application.persistentDataPath = Path.Combine(root, "PersistentData");
+            Debug.OnLog += logs.Add;
+        }
+
+        public void Dispose()
+        {
+            Debug.OnLog -= logs.Add;
+            PlayerLoop.Reset();
+            Vuforia.CameraDevice.Instance.Stop();
+            if (Directory.Exists(root)) Directory.Delete(root, true);
+        }
+
+        /// <summary>The served files where DownloadCenter puts them: Model/N/N_Android/n, Audio/*.mp3, Language/*.json
+        /// under the cache folder of the platform (Android: persistentDataPath/Download).</summary>
+        static void FillCache()
+        {
+            string served = ServedFolder();
+            string cache = Path.Combine(Application.persistentDataPath, "Download");
+            foreach (string card in ARScene.Cards)
+                Copy(Path.Combine(served, "AssetBunldes", card, card + "_Android", card.ToLower()), Path.Combine(cache, "Model", card, card + "_Android"));
+            foreach (string file in Directory.GetFiles(Path.Combine(served, "Audio"), "*.mp3"))
+                Copy(file, Path.Combine(cache, "Audio"));
+            foreach (string file in Directory.GetFiles(Path.Combine(served, "Language"), "*.json"))
+                Copy(file, Path.Combine(cache, "Language"));
+        }
+
+        static void Copy(string file, string folder)
+        {
+            Directory.CreateDirectory(folder);
+            File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+        }
+
+        static string ServedFolder([CallerFilePath] string source = "")
+        {
+            foreach (string start in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(source) })
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    string path = Path.Combine(dir.FullName, "stubs", "server", "download", "Tarot_AR");
+                    if (Directory.Exists(path)) return path;
+                }
+            throw new DirectoryNotFoundException("stubs/server/download/Tarot_AR");
+        }
+
+        /// <summary>Loads scene 1 as the example registers it, in the given language, with a filled cache.</summary>
+        static ServerTool_v2 StartScene(int language = 0)
+        {
+            FillCache();
+            GlobalSetting.LanguageID = language;
+            Program.RegisterScenes("http://127.0.0.1:1/download/Tarot_AR");
+            SceneManager.LoadScene(1);
+            PlayerLoop.RunFor(1.5f); // the scene's cover fades out
+            return UnityEngine.Object.FindObjectOfType<ServerTool_v2>();
+        }
+
+        static void Card(string card, bool shown)
+        {
+            UnityEngine.Object.FindObjectsOfType<TrackableBehaviour>().Single(t => t.TrackableName == card)
+                .SetStatus(shown ? TrackableBehaviour.Status.TRACKED : TrackableBehaviour.Status.NOT_FOUND);
+        }
+
+        static AssetTool Loader(string card) => GameObject.Find("ImageTarget_" + card + "/Loader_" + card).GetComponent<AssetTool>();
+        static T Ui<T>(string path) where T : Component => GameObject.Find("ARCanvas/" + path).GetComponent<T>();
+        static void Tap(string path) => UIPointer.Tap(GameObject.Find("ARCanvas/" + path));
+
+        static GameObject ShowAndLoad(string card)
+        {
+            Card(card, true);
+            Assert.True(PlayerLoop.RunUntil(() => Loader(card).SceneModel != null, 5f));
+            PlayerLoop.RunFor(0.6f);
+            return Loader(card).SceneModel;
+        }
+
+        [Fact]
+        public void TrackableHandlerSwitchesRenderersAndCollidersAndRaisesItsEvents()
+        {
+            StartScene();
+            GameObject model = ShowAndLoad("TP01");
+            Card("TP01", false);
+            Assert.False(model.GetComponent<MeshRenderer>().enabled);
+            Assert.False(model.GetComponent<BoxCollider>().enabled);
+            Assert.Equal(Vector3.zero, GameObject.Find("ImageTarget_TP01").transform.localScale);
+            Card("TP01", true);
+            Assert.True(model.GetComponent<MeshRenderer>().enabled && model.GetComponent<BoxCollider>().enabled);
+            Assert.Equal(Vector3.one, GameObject.Find("ImageTarget_TP01").transform.localScale);
+            Assert.Equal(new[] { "Trackable TP01 found", "Trackable TP01 lost", "Trackable TP01 found" }, logs.Where(l => l.StartsWith("Trackable")));
+        }
+
+        [Fact]
+        public void ShownCardLoadsPosesAndShowsItsModelReusesItAndEvictsTheOldest()
+        {
+            ServerTool_v2 tool = StartScene();
+            GameObject tp01 = ShowAndLoad("TP01");
+            Assert.Equal("TP01(Clone)", tp01.name);
+            Assert.Same(Loader("TP01").transform, tp01.transform.parent);
+            Assert.Equal((new Vector3(0f, 0.1f, 0f), 180f, new Vector3(0.3f, 0.3f, 0.3f)),
+                (tp01.transform.localPosition, tp01.transform.localEulerAngles.y, tp01.transform.localScale));
+            Assert.Equal("TP01_VoiceEN.mp3", Loader("TP01").VoiceAsset.name);
+            Assert.Equal(("TP", 1, "TP01"), (tool.nowTag, tool.nowID, tool.ModelName));
+            Assert.Equal(Vector3.one, Ui<RectTransform>("CardPanel/Info").localScale);
+            Assert.Equal("The Star Seeker follows a light only she can see.", Ui<Text>("CardPanel/Info/Content").text);
+            Assert.Equal("", Ui<Text>("CardPanel/Info/Represent").text);
+
+            Card("TP01", false);
+            PlayerLoop.RunFor(0.6f);
+            Assert.Equal(Vector3.zero, Ui<RectTransform>("CardPanel/Info").localScale);
+
+            ShowAndLoad("TP02");
+            Assert.Equal(Vector3.zero, tp01.transform.localScale);
+            Card("TP01", true);
+            PlayerLoop.Step();
+            Assert.Same(tp01, Loader("TP01").SceneModel);
+            Assert.Equal(new Vector3(0.3f, 0.3f, 0.3f), tp01.transform.localScale);
+            Assert.Equal(Vector3.zero, Loader("TP02").SceneModel.transform.localScale);
+
+            ShowAndLoad("TM01");
+            Assert.True(tp01 == null);
+            Assert.Null(Loader("TP01").SceneModel);
+            Assert.Equal(new[] { Loader("TP02"), Loader("TM01") }, tool.AssetList);
+        }
+
+        [Fact]
+        public void CardTextsComeFromCharacterLanguageInTheCurrentLanguage()
+        {
+            StartScene(language: 1);
+            ShowAndLoad("TM01");
+            Text[] slots = new[] { "LeftTitle", "RightTitle", "Represent", "GreatPerson", "Content" }.Select(n => Ui<Text>("CardPanel/Info/" + n)).ToArray();
+            Assert.Equal(new[] { "織月者", "The Moon Weaver", "象徵：夢想", "人物：說書人", "織月者把銀線織成夢。" }, slots.Select(t => t.text));
+            Assert.Equal(new[] { "Font_English", "Font_Tw_Zh", "Font_Tw_Zh", "Font_Tw_Zh", "Font_Tw_Zh" }, slots.Select(t => t.font.name));
+            Color aid2 = new Color(0.8f, 0.6f, 1f, 1f);
+            Assert.Equal(new[] { aid2, aid2, Color.white, aid2, Color.white }, slots.Select(t => t.color));
+            Assert.Equal(aid2, slots[0].GetComponent<Outline>().effectColor);
+            Assert.Equal(new Vector2(0, 330), slots[1].rectTransform.anchoredPosition);
+            Assert.Equal("Aid_TW_2", Ui<Image>("CardPanel/Info/Aid").sprite.name);
+        }
+
+        [Fact]
+        public void NarrationButtonPlaysAndStopsWithItsTweenAndNoticesTheEnd()
+        {
+            StartScene();
+            ShowAndLoad("TP01");
+            var button = Ui<Button>("CardPanel/Info/Narration");
+            var source = button.GetComponent<AudioSource>();
+            Tap("CardPanel/Info/Narration");
+            Assert.False(button.enabled);
+            PlayerLoop.RunFor(0.6f);
+            Assert.True(source.isPlaying);
+            Assert.Equal(("TP01_VoiceEN.mp3", "Icon_Speaker", true), (source.clip.name, Ui<Image>("CardPanel/Info/Narration/Icon").sprite.name, button.enabled));
+            PlayerLoop.RunFor(3.5f); // the 3 s clip ends, the button tweens back
+            Assert.False(source.isPlaying);
+            Assert.Equal("Icon_Play", Ui<Image>("CardPanel/Info/Narration/Icon").sprite.name);
+            Tap("CardPanel/Info/Narration");
+            PlayerLoop.RunFor(0.6f);
+            Assert.True(source.isPlaying);
+            Tap("CardPanel/Info/Narration");
+            PlayerLoop.RunFor(0.6f);
+            Assert.False(source.isPlaying);
+            Assert.Equal("Icon_Play", Ui<Image>("CardPanel/Info/Narration/Icon").sprite.name);
+        }
+
+        [Fact]
+        public void GuidePagesSnapOnDragAndButtonsAndAPageChangeStopsItsNarration()
+        {
+            StartScene();
+            Tap("GuideButton");
+            PlayerLoop.RunFor(0.6f);
+            var scroll = Ui<ScrollRect>("GuidePanel/Window/Scroll");
+            Func<string> dots = () => string.Concat(Enumerable.Range(0, 3).Select(i => Ui<Image>("GuidePanel/Window/Dots/Dot" + i).color.a == 1f ? "o" : "."));
+
+            UIPointer.Drag(GameObject.Find("ARCanvas/GuidePanel/Window/Scroll"), new Vector2(-200, 0), 5);
+            PlayerLoop.RunFor(3f);
+            Assert.Equal(0.5f, scroll.horizontalNormalizedPosition, 3);
+            Assert.Equal((".o.", true, true), (dots(), Ui<Button>("GuidePanel/Window/Back").interactable, Ui<Button>("GuidePanel/Window/Next").interactable));
+
+            Tap("GuidePanel/Window/Scroll/Pages/Page_TP02/Narration");
+            PlayerLoop.RunFor(0.6f);
+            var voice = Ui<AudioSource>("GuidePanel/Window/Scroll/Pages/Page_TP02/Narration");
+            Assert.Equal(("TP02_VoiceEN.mp3", true), (voice.clip.name, voice.isPlaying));
+
+            Tap("GuidePanel/Window/Next");
+            PlayerLoop.RunFor(3f);
+            Assert.Equal(1f, scroll.horizontalNormalizedPosition, 3);
+            Assert.Equal(("..o", false), (dots(), Ui<Button>("GuidePanel/Window/Next").interactable));
+            Assert.False(voice.isPlaying);
+            Assert.Equal("Icon_Play", Ui<Image>("GuidePanel/Window/Scroll/Pages/Page_TP02/Narration/Icon").sprite.name);
+
+            Tap("GuidePanel/Window/Dots/Dot0");
+            Assert.Equal((0f, "o..", false), (scroll.horizontalNormalizedPosition, dots(), Ui<Button>("GuidePanel/Window/Back").interactable));
+        }
+
+        [Fact]
+        public void TenStarsPanelAndSceneTextsTakeTheCurrentLanguage()
+        {
+            StartScene(language: 1);
+            Tap("TenStarsButton");
+            PlayerLoop.RunFor(0.6f);
+            Assert.Equal(Vector3.one, Ui<RectTransform>("TenStarsPanel/Window").localScale);
+            Assert.Equal(("天狼星", "Sirius", "它是夜空中最亮的星。", "Font_Tw_Zh", "StarAd_TW_2"),
+                (Ui<Text>("TenStarsPanel/Window/Star2/LeftTitle").text, Ui<Text>("TenStarsPanel/Window/Star2/RightTitle").text,
+                 Ui<Text>("TenStarsPanel/Window/Star2/Content").text, Ui<Text>("TenStarsPanel/Window/Star2/Content").font.name,
+                 Ui<Image>("TenStarsPanel/Window/Star2/Ad").sprite.name));
+            var title = Ui<Text>("TenStarsPanel/Window/Title");
+            Assert.Equal(("十顆星", "Font_Tw_Zh", 52), (title.text, title.font.name, title.fontSize));
+            Assert.Equal("將塔羅卡對準鏡頭", Ui<Text>("ScanHint").text);
+        }
+
+        [Fact]
+        public void ARCameraStopsWhileTheGuideIsOpenAndStartsAgain()
+        {
+            StartScene();
+            Vuforia.CameraDevice.Instance.Init(Vuforia.CameraDevice.CameraDirection.CAMERA_BACK);
+            Vuforia.CameraDevice.Instance.Start();
+            ShowAndLoad("TP01");
+            Tap("CardPanel/Info/Narration");
+            PlayerLoop.RunFor(0.6f);
+            Tap("GuideButton");
+            Assert.False(Vuforia.CameraDevice.Instance.IsActive());
+            Assert.False(Ui<AudioSource>("CardPanel/Info/Narration").isPlaying);
+            Assert.False(Ui<Button>("CardPanel/Info/Narration").enabled);
+            PlayerLoop.RunFor(0.6f);
+            Tap("GuideButton");
+            Assert.True(Vuforia.CameraDevice.Instance.IsActive());
+        }
+
+        [Fact]
+        public void PanelOpensAndClosesWithItsButtonBlockedDuringTheTween()
+        {
+            StartScene();
+            var window = Ui<RectTransform>("GuidePanel/Window");
+            var icon = Ui<Image>("GuideButton/Icon");
+            Assert.Equal(Vector3.zero, window.localScale);
+            Tap("GuideButton");
+            Assert.False(Ui<EventTrigger>("GuideButton").enabled);
+            Tap("GuideButton");
+            PlayerLoop.RunFor(0.6f);
+            Assert.Equal((Vector3.one, 0f, 1f), (window.localScale, icon.color.a, Ui<Image>("GuideButton/IconClose").color.a));
+            Assert.True(Ui<EventTrigger>("GuideButton").enabled);
+            Tap("GuideButton");
+            PlayerLoop.RunFor(0.6f);
+            Assert.Equal((Vector3.zero, 1f), (window.localScale, icon.color.a));
+
+            var info = Ui<RectTransform>("CardPanel/Info");
+            Tap("CardPanel/Tab");
+            PlayerLoop.RunFor(0.6f);
+            Assert.Equal((Vector3.zero, new Vector2(0, -1400)), (info.localScale, info.anchoredPosition));
+        }
+
+        [Fact]
+        public void LongTextIsBrokenIntoLinesOfItsWidth()
+        {
+            StartScene();
+            Assert.Equal("Ten stars watch over the cards; each\n one lends its light to a different \nstory.", Ui<Text>("TenStarsPanel/Window/Intro").text);
+        }
+
+        [Fact]
+        public void PercentSignShowsOnlyWhileItsFigureDoes()
+        {
+            StartScene();
+            Assert.Equal("", Ui<Text>("Percent/Sign").text);
+            Ui<Text>("Percent").text = "42";
+            PlayerLoop.Step();
+            Assert.Equal("%", Ui<Text>("Percent/Sign").text);
+        }
+    }
+}
