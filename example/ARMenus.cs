@@ -12,9 +12,11 @@ public static class ARMenus
 
     public static void Build(Transform canvas)
     {
-        if (System.Environment.GetEnvironmentVariable("NOMENUS") != null) return;
         fonts = new[] { new Font { name = "Font_English" }, new Font { name = "Font_Tw_Zh" } };
         var server = Object.FindObjectOfType<ServerTool_v2>();
+        // The scene's cover (ReturnScene raises it when leaving). Made before ReturnScene, whose Start then comes after the
+        // cover's and lets taps through while the cover fades out; drawn over everything.
+        var cover = Object.FindObjectOfType<CoverChange>() ?? Cover(canvas);
 
         var main = global::Build.Group("MainUI", canvas);
         var combinationView = global::Build.Group("CombinationView", canvas);
@@ -46,7 +48,7 @@ public static class ARMenus
         MenuButton("PhotoButton", bar, 150, photo.InvokPhoto);
         var back = global::Build.Add<TarotAR.ReturnScene>("ReturnScene");
         back.STv2 = server;
-        back.cover = Object.FindObjectOfType<CoverChange>() ?? Cover(canvas);
+        back.cover = cover;
         MenuButton("HomeButton", bar, 300, () => back.LoadGame(0));
         var website = MenuButton("WebsiteButton", bar, 450, null).gameObject.AddComponent<EnterURL>();
         website.URL = "https://www.example.com/tarot-ar";
@@ -61,15 +63,16 @@ public static class ARMenus
         };
 
         Language(languageTool, languageGroup, loadLanguage, privacyUI);
-        Combinations(canvas, main, combinationView, server);
+        Combinations(main, combinationView, server);
         Photo(photo, photoUI, main, server, new[] { guide, about, privacy });
+        cover.transform.SetAsLastSibling();
     }
 
     // The cover over the whole scene: it fades out as the scene starts and in again when ReturnScene leaves it.
     static CoverChange Cover(Transform canvas)
     {
         var image = global::Build.Image("Cover", canvas, 1080, 1920);
-        image.color = Color.black; image.raycastTarget = false;
+        image.color = Color.black;
         var cover = image.gameObject.AddComponent<CoverChange>();
         cover.CG = image.gameObject.AddComponent<CanvasGroup>();
         return cover;
@@ -219,7 +222,7 @@ public static class ARMenus
     }
 
     // The combination menu (a tab that slides out with the two modes) and the combination view that a mode fades in.
-    static void Combinations(Transform canvas, CanvasGroup main, CanvasGroup view, ServerTool_v2 server)
+    static void Combinations(CanvasGroup main, CanvasGroup view, ServerTool_v2 server)
     {
         var menu = global::Build.Rect("CombinationMenu", main.transform, 1080, 1920).gameObject;
         var more = menu.AddComponent<MoreScript>();

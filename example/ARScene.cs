@@ -5,6 +5,7 @@
 //   ARCanvas/GuideButton                        opens/closes the card guide (the AR camera stops while it is open)
 //   ARCanvas/GuidePanel/Window/Next, .../Back, .../Dots/Dot<i>   page the guide; .../Pages/Page_<card>/Narration plays a page
 //   ARCanvas/TenStarsButton                     opens/closes the ten-stars panel
+// A drag on ARCanvas/GuidePanel/Window/Scroll pages the guide too (UIPointer.Drag; the example has no drag line).
 // Cards held to the camera (`show <card>` / `hide <card>`): ImageTarget_<card>, TrackableName <card>.
 using System;
 using System.Reflection;
@@ -151,12 +152,6 @@ public static class ARScene
             UIText(guideTitle, "Card guide", 48, "卡牌導覽", 52),
             UIText(starsTitle, "The ten stars", 48, "十顆星", 52),
         };
-
-        // A progress figure with its "%" sign, shown only while the figure is.
-        var percent = B.Text("Percent", ui, "", 120, 60, 380, -880);
-        var sign = B.Text("Sign", percent.transform, "", 40, 60, 80, 0).gameObject.AddComponent<Percent_Hide>();
-        sign.TargetText = percent;
-        sign.MyText = sign.GetComponent<Text>();
 
         ARMenus.Build(canvas.transform);
     }

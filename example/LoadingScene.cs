@@ -20,6 +20,9 @@ public static class LoadingScene
         var testText = global::Build.Text("TestText", main.transform, "", 600, 60, 0, 850);
         var loadHint = global::Build.Text("LoadHint", main.transform, "", 900, 120, 0, -300);
         var percent = global::Build.Text("Percent", main.transform, "", 300, 100, 0, -420);
+        var sign = global::Build.Text("Sign", percent.transform, "", 60, 100, 180, 0).gameObject.AddComponent<Percent_Hide>();
+        sign.TargetText = percent;
+        sign.MyText = sign.GetComponent<Text>();
         var textLog = global::Build.Text("TextLog", main.transform, "", 900, 200, 0, -800);
 
         var coverImage = global::Build.Image("Cover", root, 1080, 1920);

@@ -2,7 +2,7 @@
 // lists and language files with: JSON.Parse builds a read-only node tree through System.Text.Json. Only what the
 // callers use: [string], [int], Value, AsInt, AsObject, AsArray, Children, Count, (string) conversion,
 // == / != against null or a string, and ToString giving the node's JSON text. A key that is not there gives a
-// node whose Value is "" and AsInt 0, whose AsObject / AsArray is null, and that equals null.
+// node whose Value is "" and AsInt 0, whose AsObject / AsArray is empty, and that equals null.
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text.Json;
@@ -72,8 +72,9 @@ namespace BelteMex.Network
             }
         }
 
-        public JSONClass AsObject { get { return this as JSONClass; } }
-        public JSONArray AsArray { get { return this as JSONArray; } }
+        // A missing key reads as an empty object or array, so that a caller counts no items in it.
+        public JSONClass AsObject { get { return this as JSONClass ?? (IsMissing ? new JSONClass("{}") : null); } }
+        public JSONArray AsArray { get { return this as JSONArray ?? (IsMissing ? new JSONArray("[]") : null); } }
 
         public static implicit operator string(JSONNode node)
         {

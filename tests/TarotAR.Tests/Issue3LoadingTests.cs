@@ -145,6 +145,7 @@ namespace TarotAR.Tests
             Assert.Contains(hints, h => h.StartsWith("Download File ("));
             Assert.Contains("Check File List...", hints);
             Assert.Equal("100", percent.text);
+            Assert.Equal("%", Find("Canvas/Main/Percent/Sign").GetComponent<Text>().text);
             Assert.Contains(percents, p => p != "" && p != "0" && p != "100");
             string served = Path.Combine(server.Folder, "download/Tarot_AR/");
             foreach (string file in new[] { "TP01/TP01_Android/tp01", "TM01/TM01_Android/tm01" })

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using MELNOTIX;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -279,16 +278,6 @@ namespace TarotAR.Tests
         {
             StartScene();
             Assert.Equal("Ten stars watch over the cards; each\n one lends its light to a different \nstory.", Ui<Text>("TenStarsPanel/Window/Intro").text);
-        }
-
-        [Fact]
-        public void PercentSignShowsOnlyWhileItsFigureDoes()
-        {
-            StartScene();
-            Assert.Equal("", Ui<Text>("Percent/Sign").text);
-            Ui<Text>("Percent").text = "42";
-            PlayerLoop.Step();
-            Assert.Equal("%", Ui<Text>("Percent/Sign").text);
         }
     }
 }

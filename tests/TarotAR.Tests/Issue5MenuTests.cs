@@ -75,7 +75,7 @@ namespace TarotAR.Tests
             GlobalSetting.LanguageID = language;
             Program.RegisterScenes("http://127.0.0.1:1/download/Tarot_AR");
             SceneManager.LoadScene(1);
-            PlayerLoop.RunFor(1.3f); // the cover fades out and stops blocking taps
+            PlayerLoop.RunFor(1.3f); // the cover has faded out
         }
 
         static GameObject Find(string path) => GameObject.Find("ARCanvas/" + path);
