@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -39,45 +38,10 @@ namespace TarotAR.Tests
             if (Directory.Exists(root)) Directory.Delete(root, true);
         }
 
-        /// <summary>The served files where DownloadCenter puts them: Model/N/N_Android/n, Audio/*.mp3, Language/*.json
-        /// under the cache folder of the platform (Android: persistentDataPath/Download).</summary>
-        static void FillCache()
-        {
-            string served = ServedFolder();
-            string cache = Path.Combine(Application.persistentDataPath, "Download");
-            foreach (string card in ARScene.Cards)
-                Copy(Path.Combine(served, "AssetBunldes", card, card + "_Android", card.ToLower()), Path.Combine(cache, "Model", card, card + "_Android"));
-            foreach (string file in Directory.GetFiles(Path.Combine(served, "Audio"), "*.mp3"))
-                Copy(file, Path.Combine(cache, "Audio"));
-            foreach (string file in Directory.GetFiles(Path.Combine(served, "Language"), "*.json"))
-                Copy(file, Path.Combine(cache, "Language"));
-        }
-
-        static void Copy(string file, string folder)
-        {
-            Directory.CreateDirectory(folder);
-            File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
-        }
-
-        static string ServedFolder([CallerFilePath] string source = "")
-        {
-            foreach (string start in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(source) })
-                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-                {
-                    string path = Path.Combine(dir.FullName, "stubs", "server", "download", "Tarot_AR");
-                    if (Directory.Exists(path)) return path;
-                }
-            throw new DirectoryNotFoundException("stubs/server/download/Tarot_AR");
-        }
-
         /// <summary>Loads scene 1 as the example registers it, in the given language, with a filled cache.</summary>
         static ServerTool_v2 StartScene(int language = 0)
         {
-            FillCache();
-            GlobalSetting.LanguageID = language;
-            Program.RegisterScenes("http://127.0.0.1:1/download/Tarot_AR");
-            SceneManager.LoadScene(1);
-            PlayerLoop.RunFor(1.5f); // the scene's cover fades out
+            SceneOne.Load(language);
             return UnityEngine.Object.FindObjectOfType<ServerTool_v2>();
         }
 

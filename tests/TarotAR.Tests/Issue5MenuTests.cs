@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -37,46 +36,9 @@ namespace TarotAR.Tests
             if (Directory.Exists(root)) Directory.Delete(root, true);
         }
 
-        static string Cache => Path.Combine(Application.persistentDataPath, "Download");
+        static string Cache => SceneOne.Cache;
 
-        static void FillCache()
-        {
-            string served = ServedFolder();
-            foreach (string card in ARScene.Cards)
-                Copy(Path.Combine(served, "AssetBunldes", card, card + "_Android", card.ToLower()), Path.Combine(Cache, "Model", card, card + "_Android"));
-            foreach (string file in Directory.GetFiles(Path.Combine(served, "Audio"), "*.mp3"))
-                Copy(file, Path.Combine(Cache, "Audio"));
-            foreach (string file in Directory.GetFiles(Path.Combine(served, "Language"), "*.json"))
-                Copy(file, Path.Combine(Cache, "Language"));
-        }
-
-        static void Copy(string file, string folder)
-        {
-            Directory.CreateDirectory(folder);
-            File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
-        }
-
-        static string ServedFolder([CallerFilePath] string source = "")
-        {
-            foreach (string start in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(source) })
-                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
-                {
-                    string path = Path.Combine(dir.FullName, "stubs", "server", "download", "Tarot_AR");
-                    if (Directory.Exists(path)) return path;
-                }
-            throw new DirectoryNotFoundException("stubs/server/download/Tarot_AR");
-        }
-
-        /// <summary>Loads scene 1 as the example registers it, in the given language, with a filled cache.</summary>
-        static void StartScene(int language = 0, Action beforeLoad = null)
-        {
-            FillCache();
-            beforeLoad?.Invoke();
-            GlobalSetting.LanguageID = language;
-            Program.RegisterScenes("http://127.0.0.1:1/download/Tarot_AR");
-            SceneManager.LoadScene(1);
-            PlayerLoop.RunFor(1.3f); // the cover has faded out
-        }
+        static void StartScene(int language = 0, Action beforeLoad = null) => SceneOne.Load(language, beforeLoad);
 
         static GameObject Find(string path) => GameObject.Find("ARCanvas/" + path);
         static T Ui<T>(string path) where T : Component => Find(path).GetComponent<T>();

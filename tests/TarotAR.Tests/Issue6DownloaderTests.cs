@@ -28,7 +28,7 @@ namespace TarotAR.Tests
             Directory.CreateDirectory(Application.dataPath);
             Debug.OnLog += logs.Add;
             // A fresh copy of the served content for each test (tests change or remove served files).
-            string source = Path.Combine(RepoRoot(), "stubs", "server", "download");
+            string source = Path.Combine(SceneOne.RepoRoot(), "stubs", "server", "download");
             foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
                 server.Put("download/" + Path.GetRelativePath(source, file).Replace('\\', '/'), File.ReadAllBytes(file));
         }
@@ -38,13 +38,6 @@ namespace TarotAR.Tests
             Debug.OnLog -= logs.Add;
             Application.platform = RuntimePlatform.Android;
             try { Directory.Delete(root, true); } catch (IOException) { }
-        }
-
-        static string RepoRoot()
-        {
-            string dir = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "stubs", "server"))) dir = Path.GetDirectoryName(dir);
-            return dir;
         }
 
         string Served(string path) => Path.Combine(server.Folder, "download", path);
@@ -159,7 +152,7 @@ namespace TarotAR.Tests
             Assert.True(File.Exists(Cache("Audio/TP01_VoiceTW.mp3")));
             Assert.False(File.Exists(Cache("Audio/TP02_VoiceEN.mp3")));
 
-            server.Put("download/Tarot_AR_test/Audio/TP02_VoiceEN.mp3", File.ReadAllBytes(Path.Combine(RepoRoot(), "stubs/server/download/Tarot_AR_test/Audio/TP02_VoiceEN.mp3")));
+            server.Put("download/Tarot_AR_test/Audio/TP02_VoiceEN.mp3", File.ReadAllBytes(Path.Combine(SceneOne.RepoRoot(), "stubs/server/download/Tarot_AR_test/Audio/TP02_VoiceEN.mp3")));
             audio = StartDownloadAudio(() => finals++);
             audio.waitDownload = true;
             Assert.True(PlayerLoop.RunUntil(() => finals == 1, 20f));
