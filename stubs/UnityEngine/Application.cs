@@ -18,26 +18,10 @@ namespace UnityEngine
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage systemLanguage { get; set; } = LanguageOf(CultureInfo.CurrentCulture);
 
-        public static string version { get; set; } = "1.0";
         public static string identifier { get; set; } = "com.example.tarotar";
 
         [Obsolete("use Application.identifier")]
         public static string bundleIdentifier { get { return identifier; } }
-
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-
-        public static bool isPlaying { get { return true; } }
-
-        public static bool isEditor
-        {
-            get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
-        }
 
         /// <summary>Stand-in only: set by Quit.</summary>
         public static bool QuitRequested { get; set; }

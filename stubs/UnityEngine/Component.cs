@@ -1,9 +1,7 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: the component's GameObject and
 // Transform, GetComponent forwarding, enabled with OnEnable/OnDisable, and MonoBehaviour's coroutines
-// (StartCoroutine runs to the first yield at once) and print.
-using System;
+// (StartCoroutine runs to the first yield at once).
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -21,34 +19,9 @@ namespace UnityEngine
             set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; }
         }
 
-        public string tag
-        {
-            get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
-
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
-        public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
 
         // Runs Awake (first time active in a scene), OnEnable / OnDisable as the state now asks
         // (not while a scene builder runs: SceneManager wakes the scene when it is built).
@@ -130,8 +103,6 @@ namespace UnityEngine
     {
         internal bool m_Started;
 
-        public static void print(object message) { Debug.Log(message); }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
@@ -144,23 +115,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            return Coroutine.Start(this, routine, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = PlayerLoop.FindMethod(GetType(), methodName, value);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            IEnumerator routine = (IEnumerator)PlayerLoop.Invoke(this, m, m.GetParameters().Length == 0 ? null : new[] { value });
-            Coroutine c = StartCoroutine(routine);
-            if (c != null) c.m_MethodName = methodName;
-            return c;
+            return Coroutine.Start(this, routine);
         }
 
         public void StopCoroutine(IEnumerator routine)
@@ -169,18 +124,5 @@ namespace UnityEngine
             foreach (Coroutine c in Coroutine.Of(this))
                 if (ReferenceEquals(c.m_Routine, routine)) Coroutine.Stop(c);
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.m_Owner == this) Coroutine.Stop(routine);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in Coroutine.Of(this))
-                if (c.m_MethodName == methodName) Coroutine.Stop(c);
-        }
-
-        public void StopAllCoroutines() { Coroutine.StopAll(this); }
     }
 }

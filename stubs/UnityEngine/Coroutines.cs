@@ -1,6 +1,6 @@
 // Stand-in for Unity's coroutines: Coroutine (and the runner the player loop drives), YieldInstruction,
-// CustomYieldInstruction, WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame,
-// WaitForFixedUpdate, WaitUntil, WaitWhile and AsyncOperation.
+// CustomYieldInstruction, WaitForSeconds, WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil and
+// AsyncOperation.
 // Yields: null / a number / a bool / anything unknown = one frame; WaitForSeconds = scaled game time;
 // WaitForEndOfFrame = the end of this frame; WaitForFixedUpdate = after the next fixed step; a
 // CustomYieldInstruction waits while keepWaiting, an AsyncOperation while !isDone; a nested IEnumerator
@@ -23,7 +23,6 @@ namespace UnityEngine
 
         internal MonoBehaviour m_Owner;
         internal IEnumerator m_Routine;
-        internal string m_MethodName;
         internal bool m_Done;
         Coroutine m_Child;
         readonly List<Coroutine> m_Waiters = new List<Coroutine>();
@@ -38,9 +37,9 @@ namespace UnityEngine
             m_Routine = routine;
         }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine c = new Coroutine(owner, routine) { m_MethodName = methodName };
+            Coroutine c = new Coroutine(owner, routine);
             s_Running.Add(c);
             Advance(c);
             return c;
@@ -207,37 +206,11 @@ namespace UnityEngine
         public virtual void Reset() { }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_WaitUntil = -1f;
-        public float waitTime { get; set; }
-
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntil < 0f) m_WaitUntil = Time.realtimeSinceStartup + waitTime;
-                bool wait = Time.realtimeSinceStartup < m_WaitUntil;
-                if (!wait) m_WaitUntil = -1f;
-                return wait;
-            }
-        }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         readonly Func<bool> m_Predicate;
         public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
         public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
     }
 
     // A background operation; the coroutine runner waits while !isDone. Scene loads drive it from
@@ -250,19 +223,6 @@ namespace UnityEngine
         public virtual bool isDone { get { return m_IsDone; } }
         public virtual float progress { get { return m_Progress; } }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone) value(this);
-                else m_Completed += value;
-            }
-            remove { m_Completed -= value; }
-        }
-
-        Action<AsyncOperation> m_Completed;
 
         internal void SetProgress(float progress) { m_Progress = progress; }
 
@@ -271,9 +231,6 @@ namespace UnityEngine
             if (m_IsDone) return;
             m_Progress = 1f;
             m_IsDone = true;
-            Action<AsyncOperation> done = m_Completed;
-            m_Completed = null;
-            if (done != null) done(this);
         }
     }
 }

@@ -1,8 +1,9 @@
-// Stand-in for UnityEngine.Events: UnityAction (0-4 arguments) and UnityEvent (0-4 arguments) with
-// runtime listeners (AddListener / RemoveListener / RemoveAllListeners) and persistent listeners, the
-// ones a scene sets in the inspector. Invoke calls the persistent listeners, then the runtime ones.
-// Stand-in only: AddPersistentListener adds an inspector-style listener (counted by
-// GetPersistentEventCount, kept by RemoveAllListeners, copied by Instantiate with its target remapped).
+// Stand-in for UnityEngine.Events: UnityAction (0-2 arguments) and UnityEvent (0-2 arguments; the
+// project calls none of the two-argument one's members) with runtime listeners (AddListener /
+// RemoveListener) and persistent listeners, the ones a scene sets in the inspector. Invoke calls the
+// persistent listeners, then the runtime ones.
+// Stand-in only: AddPersistentListener adds an inspector-style listener (copied by Instantiate with its
+// target remapped).
 using System;
 using System.Collections.Generic;
 
@@ -11,18 +12,12 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
     public abstract class UnityEventBase
     {
         [SerializeField] List<Delegate> m_PersistentCalls = new List<Delegate>();
         [NonSerialized] List<Delegate> m_Calls = new List<Delegate>();
-
-        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-
-        public void RemoveAllListeners() { m_Calls.Clear(); }
 
         protected void AddCall(Delegate call) { m_Calls.Add(call); }
         protected void RemoveCall(Delegate call) { m_Calls.Remove(call); }
@@ -40,7 +35,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void AddPersistentListener(UnityAction call) { AddPersistentCall(call); }
 
         public void Invoke()
@@ -65,39 +59,5 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-        public void AddPersistentListener(UnityAction<T0, T1> call) { AddPersistentCall(call); }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (Delegate d in Calls()) ((UnityAction<T0, T1>)d)(arg0, arg1);
-        }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
-        public void AddPersistentListener(UnityAction<T0, T1, T2> call) { AddPersistentCall(call); }
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            foreach (Delegate d in Calls()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2);
-        }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { RemoveCall(call); }
-        public void AddPersistentListener(UnityAction<T0, T1, T2, T3> call) { AddPersistentCall(call); }
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3)
-        {
-            foreach (Delegate d in Calls()) ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3);
-        }
     }
 }

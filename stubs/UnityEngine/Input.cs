@@ -1,8 +1,6 @@
-// Stand-in for UnityEngine.Input: the mouse (position, buttons 0-2) and one touch, as the example and
-// the tests feed them (stand-in only: SetMousePosition, SetMouseButton, SetTouch, ReleaseTouch; UIPointer
-// uses them too). What is fed takes effect at the start of the next frame, so GetMouseButtonDown/Up
-// are true in the one frame in which the button changed, and a touch is Began in its first frame,
-// Moved or Stationary while it stays, and Ended in the frame after its release.
+// Stand-in for UnityEngine.Input: one touch, as UIPointer feeds it (stand-in only: SetTouch,
+// ReleaseTouch). What is fed takes effect at the start of the next frame, so a touch is Began in its
+// first frame, Moved or Stationary while it stays, and Ended in the frame after its release.
 using System;
 
 namespace UnityEngine
@@ -12,8 +10,7 @@ namespace UnityEngine
         Began = 0,
         Moved = 1,
         Stationary = 2,
-        Ended = 3,
-        Canceled = 4
+        Ended = 3
     }
 
     public struct Touch
@@ -28,32 +25,15 @@ namespace UnityEngine
     public static class Input
     {
         // What the feeders set.
-        static Vector3 s_MousePosition;
-        static readonly bool[] s_Held = new bool[3];
         static bool s_TouchHeld;
         static Vector2 s_TouchPosition;
 
         // What this frame sees.
-        static readonly bool[] s_FrameHeld = new bool[3];
-        static readonly bool[] s_Down = new bool[3];
-        static readonly bool[] s_Up = new bool[3];
         static bool s_FrameTouch;
         static int s_TouchCount;
         static Touch s_Touch;
 
         static bool s_Hooked;
-
-        public static Vector3 mousePosition { get { return s_MousePosition; } }
-
-        public static bool GetMouseButton(int button) { return Button(button, s_FrameHeld); }
-        public static bool GetMouseButtonDown(int button) { return Button(button, s_Down); }
-        public static bool GetMouseButtonUp(int button) { return Button(button, s_Up); }
-
-        static bool Button(int button, bool[] state)
-        {
-            if (button < 0 || button > 2) throw new ArgumentException("Invalid mouse button index.");
-            return state[button];
-        }
 
         public static int touchCount { get { return s_TouchCount; } }
 
@@ -61,21 +41,6 @@ namespace UnityEngine
         {
             if (index < 0 || index >= s_TouchCount) throw new ArgumentException("Index out of bounds.");
             return s_Touch;
-        }
-
-        /// <summary>Stand-in only: the mouse pointer's screen position (pixels, origin bottom-left).</summary>
-        public static void SetMousePosition(Vector2 screenPosition)
-        {
-            Hook();
-            s_MousePosition = new Vector3(screenPosition.x, screenPosition.y, 0f);
-        }
-
-        /// <summary>Stand-in only: holds (true) or releases (false) a mouse button from the next frame on.</summary>
-        public static void SetMouseButton(int button, bool held)
-        {
-            Hook();
-            Button(button, s_Held);
-            s_Held[button] = held;
         }
 
         /// <summary>Stand-in only: one finger on the screen at this point from the next frame on.</summary>
@@ -103,12 +68,6 @@ namespace UnityEngine
         // Start of a frame: what was fed becomes what the frame sees.
         static void Latch()
         {
-            for (int b = 0; b < 3; b++)
-            {
-                s_Down[b] = s_Held[b] && !s_FrameHeld[b];
-                s_Up[b] = !s_Held[b] && s_FrameHeld[b];
-                s_FrameHeld[b] = s_Held[b];
-            }
             if (s_TouchHeld)
             {
                 Vector2 last = s_Touch.position;

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Object: name, instance id, the destroyed-object "fake null" (== null and
-// false as a bool once destroyed), Destroy at the end of the frame, DestroyImmediate, Instantiate
-// (copies the whole hierarchy through Serializer), DontDestroyOnLoad and FindObject(s)OfType.
+// false as a bool once destroyed), Destroy at the end of the frame, Instantiate (copies the whole
+// hierarchy through Serializer) and FindObject(s)OfType.
 using System;
 using System.Collections.Generic;
 
@@ -20,8 +20,6 @@ namespace UnityEngine
             get { return m_Name; }
             set { m_Name = value; }
         }
-
-        public int GetInstanceID() { return m_InstanceID; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
@@ -64,23 +62,7 @@ namespace UnityEngine
             PlayerLoop.QueueDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (IsNull(obj)) return;
-            if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
-                return;
-            }
-            obj.DestroyNow();
-        }
-
-        public static void DestroyObject(Object obj) { Destroy(obj); }
-        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-
-        // Does the actual destruction (end of frame, or DestroyImmediate).
+        // Does the actual destruction (end of frame, or a scene unload / reset).
         internal virtual void DestroyNow()
         {
             m_Destroyed = true;
@@ -93,49 +75,9 @@ namespace UnityEngine
             return Serializer.Instantiate(original, null, false, null, null);
         }
 
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Instantiate(original, parent, false);
-        }
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Serializer.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Serializer.Instantiate(original, null, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            return Serializer.Instantiate(original, parent, true, position, rotation);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent, worldPositionStays);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation, parent);
         }
 
         // A non-GameObject, non-component object (an asset) is copied field by field.
@@ -150,14 +92,6 @@ namespace UnityEngine
         }
 
         // ---- scene ----
-
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject;
-            if (go == null && target is Component) go = ((Component)target).gameObject;
-            if (go == null) return;
-            go.transform.root.gameObject.m_DontDestroyOnLoad = true;
-        }
 
         public static T FindObjectOfType<T>() where T : Object
         {

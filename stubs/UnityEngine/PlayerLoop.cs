@@ -36,8 +36,6 @@ namespace UnityEngine
 
         static readonly List<PendingDestroy> s_Destroys = new List<PendingDestroy>();
 
-        internal static float RealTime { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
-
         public static void Step()
         {
             double now = s_Clock.Elapsed.TotalSeconds;

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.SceneManagement: scenes are built in code. Stand-in-only helper
 // SceneManager.Register(buildIndex, name, build) records a builder; loading a scene (single mode)
-// destroys the objects of the loaded scenes (not DontDestroyOnLoad ones), makes the new scene active
+// destroys the objects of the loaded scenes, makes the new scene active
 // and runs its builder. While the builder runs, Awake/OnEnable wait, as in Unity, where a scene's
 // objects wake after the whole scene has loaded with its fields; they then run in hierarchy order.
 // LoadScene loads at the start of the next frame; LoadSceneAsync's progress rises over three frames
@@ -13,8 +13,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single = 0,
-        Additive = 1
+        Single = 0
     }
 
     public struct Scene
@@ -24,17 +23,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(int handle) { m_Handle = handle; }
 
         internal SceneManager.SceneData Data { get { return SceneManager.Find(m_Handle); } }
-
-        public int handle { get { return m_Handle; } }
         public int buildIndex { get { return Data != null ? Data.buildIndex : -1; } }
-        public string name { get { return Data != null ? Data.name : null; } }
-        public bool isLoaded { get { return Data != null && Data.loaded; } }
-        public bool IsValid() { return Data != null; }
-
-        public static bool operator ==(Scene lhs, Scene rhs) { return lhs.m_Handle == rhs.m_Handle; }
-        public static bool operator !=(Scene lhs, Scene rhs) { return lhs.m_Handle != rhs.m_Handle; }
-        public override bool Equals(object other) { return other is Scene s && s.m_Handle == m_Handle; }
-        public override int GetHashCode() { return m_Handle; }
     }
 
     public static class SceneManager
@@ -78,13 +67,10 @@ namespace UnityEngine.SceneManagement
         internal static SceneData Find(int handle) { return s_Scenes.Find(s => s.handle == handle); }
 
         public static int sceneCount { get { return s_Scenes.FindAll(s => s.loaded).Count; } }
-        public static int sceneCountInBuildSettings { get { return s_Builders.Count; } }
 
         public static Scene GetActiveScene() { return new Scene(s_Active.handle); }
 
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(IndexOf(sceneName), mode); }
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
         {
@@ -93,8 +79,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(IndexOf(sceneName), LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(IndexOf(sceneName), mode); }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
         {
@@ -106,32 +90,6 @@ namespace UnityEngine.SceneManagement
 
         [Obsolete("use UnloadSceneAsync")]
         public static bool UnloadScene(int sceneBuildIndex) { return Unload(s_Scenes.Find(s => s.loaded && s.buildIndex == sceneBuildIndex)); }
-
-        [Obsolete("use UnloadSceneAsync")]
-        public static bool UnloadScene(string sceneName) { return Unload(s_Scenes.Find(s => s.loaded && s.name == sceneName)); }
-
-        [Obsolete("use UnloadSceneAsync")]
-        public static bool UnloadScene(Scene scene) { return Unload(scene.Data); }
-
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) { return UnloadAsync(s_Scenes.Find(s => s.loaded && s.buildIndex == sceneBuildIndex)); }
-        public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadAsync(s_Scenes.Find(s => s.loaded && s.name == sceneName)); }
-        public static AsyncOperation UnloadSceneAsync(Scene scene) { return UnloadAsync(scene.Data); }
-
-        static AsyncOperation UnloadAsync(SceneData scene)
-        {
-            if (!Unload(scene)) return null;
-            AsyncOperation op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-
-        static int IndexOf(string sceneName)
-        {
-            foreach (KeyValuePair<int, KeyValuePair<string, Action>> b in s_Builders)
-                if (b.Value.Key == sceneName) return b.Key;
-            Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
-            return -1;
-        }
 
         static bool Check(int buildIndex)
         {
@@ -164,7 +122,7 @@ namespace UnityEngine.SceneManagement
         {
             foreach (GameObject go in GameObject.s_SceneObjects.ToArray())
             {
-                if (go.m_Destroyed || go.transform.m_Parent != null || go.m_DontDestroyOnLoad || !go.InScene) continue;
+                if (go.m_Destroyed || go.transform.m_Parent != null || !go.InScene) continue;
                 if (scene == null || go.m_SceneHandle == scene.handle) go.DestroyNow();
             }
         }

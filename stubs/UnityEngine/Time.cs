@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Time: the player loop advances it once a frame (PlayerLoop.Step); inside
-// FixedUpdate, deltaTime is fixedDeltaTime as in Unity. realtimeSinceStartup is real (wall-clock) time.
+// FixedUpdate, deltaTime is fixedDeltaTime as in Unity.
 namespace UnityEngine
 {
     public static class Time
@@ -17,8 +17,6 @@ namespace UnityEngine
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
 
         public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
-
-        public static float realtimeSinceStartup { get { return PlayerLoop.RealTime; } }
 
         internal static void BeginFrame(float unscaledDelta)
         {

@@ -13,18 +13,13 @@ namespace Vuforia
 
         public enum CameraDeviceMode
         {
-            MODE_DEFAULT,
-            MODE_OPTIMIZE_SPEED,
-            MODE_OPTIMIZE_QUALITY
+            MODE_OPTIMIZE_SPEED
         }
 
         public enum FocusMode
         {
             FOCUS_MODE_NORMAL,
-            FOCUS_MODE_TRIGGERAUTO,
-            FOCUS_MODE_CONTINUOUSAUTO,
-            FOCUS_MODE_INFINITY,
-            FOCUS_MODE_MACRO
+            FOCUS_MODE_CONTINUOUSAUTO
         }
 
         static readonly CameraDevice instance = new CameraDevice();

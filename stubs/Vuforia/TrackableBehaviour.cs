@@ -12,7 +12,6 @@ namespace Vuforia
         {
             NOT_FOUND = -1,
             UNKNOWN = 0,
-            UNDEFINED = 1,
             DETECTED = 2,
             TRACKED = 3,
             EXTENDED_TRACKED = 4
@@ -29,20 +28,10 @@ namespace Vuforia
             set { mTrackableName = value; }
         }
 
-        public Status CurrentStatus
-        {
-            get { return status; }
-        }
-
         public void RegisterTrackableEventHandler(ITrackableEventHandler trackableEventHandler)
         {
             if (!handlers.Contains(trackableEventHandler))
                 handlers.Add(trackableEventHandler);
-        }
-
-        public bool UnregisterTrackableEventHandler(ITrackableEventHandler trackableEventHandler)
-        {
-            return handlers.Remove(trackableEventHandler);
         }
 
         /// <summary>

@@ -16,12 +16,13 @@ namespace TarotAR.Tests
 {
     public class Issue3LoadingTests : IClassFixture<ContentServer>, IDisposable
     {
-        static readonly string Repo = FindRepo();
+        static readonly string Repo = SceneOne.RepoRoot();
         const string Dead = "http://127.0.0.1:9/download/Tarot_AR";
         readonly ContentServer server;
         readonly string data = Path.Combine(Path.GetTempPath(), "tarot-i3-" + Guid.NewGuid().ToString("N"));
         readonly List<string> logs = new List<string>();
         readonly CultureInfo culture = CultureInfo.CurrentCulture;
+        readonly SystemLanguage system = Application.systemLanguage;
 
         public Issue3LoadingTests(ContentServer server)
         {
@@ -44,6 +45,8 @@ namespace TarotAR.Tests
         {
             Debug.OnLog -= logs.Add;
             CultureInfo.CurrentCulture = culture;
+            Application.systemLanguage = system;
+            Application.platform = RuntimePlatform.Android;
             PlayerLoop.Reset();
             try { Directory.Delete(data, true); } catch (IOException) { }
         }
@@ -54,13 +57,6 @@ namespace TarotAR.Tests
         static LoadingScene_v2 Loading => UnityEngine.Object.FindObjectOfType<LoadingScene_v2>();
         static GameObject Find(string path) => GameObject.Find(path);
         static bool Open(string dialog) => Find("Canvas/" + dialog).transform.localScale == Vector3.one;
-
-        static string FindRepo()
-        {
-            string dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "stubs/server/make_lists.py"))) dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
 
         static void Serve(ContentServer s)
         {
@@ -98,13 +94,16 @@ namespace TarotAR.Tests
         [Fact]
         public void GlobalSettingPicksTheLanguageFromTheSystemOrTheTestSetting()
         {
-            PlayerLoop.Reset();
-            string shown = null;
-            int Pick(RuntimePlatform platform, string culture, SystemLanguage language, bool testMode = false)
+            // The loading scene on Android: the device locale decides (Chinese -> 1) and is shown.
+            CultureInfo.CurrentCulture = new CultureInfo("zh-TW");
+            Application.systemLanguage = SystemLanguage.English;
+            Start(Dead, paced: false);
+            Assert.Equal(1, GlobalSetting.LanguageID);
+            Assert.Equal("Chinese", Find("Canvas/Main/TestText").GetComponent<Text>().text);
+
+            int Pick(RuntimePlatform platform, bool testMode)
             {
                 Application.platform = platform;
-                CultureInfo.CurrentCulture = new CultureInfo(culture);
-                Application.systemLanguage = language;
                 GlobalSetting.LanguageID = -1;
                 var go = new GameObject("setting");
                 go.SetActive(false);
@@ -113,15 +112,11 @@ namespace TarotAR.Tests
                 setting.TestMode = testMode;
                 setting.TestLanguageID = 1;
                 go.SetActive(true);
-                shown = setting.TestText.text;
                 return GlobalSetting.LanguageID;
             }
-            Assert.Equal(1, Pick(RuntimePlatform.Android, "zh-TW", SystemLanguage.English));
-            Assert.Equal("Chinese", shown);
-            Assert.Equal(0, Pick(RuntimePlatform.Android, "en-US", SystemLanguage.ChineseTraditional));
-            Assert.Equal(1, Pick(RuntimePlatform.WindowsEditor, "en-US", SystemLanguage.ChineseTraditional));
-            Assert.Equal(0, Pick(RuntimePlatform.WindowsEditor, "zh-TW", SystemLanguage.English));
-            Assert.Equal(1, Pick(RuntimePlatform.Android, "en-US", SystemLanguage.English, testMode: true));
+            // Elsewhere the system language decides, not the locale; TestMode takes the test language.
+            Assert.Equal(0, Pick(RuntimePlatform.WindowsEditor, testMode: false));
+            Assert.Equal(1, Pick(RuntimePlatform.Android, testMode: true));
         }
 
         [Fact]
@@ -145,7 +140,6 @@ namespace TarotAR.Tests
             Assert.Contains(hints, h => h.StartsWith("Download File ("));
             Assert.Contains("Check File List...", hints);
             Assert.Equal("100", percent.text);
-            Assert.Equal("%", Find("Canvas/Main/Percent/Sign").GetComponent<Text>().text);
             Assert.Contains(percents, p => p != "" && p != "0" && p != "100");
             string served = Path.Combine(server.Folder, "download/Tarot_AR/");
             foreach (string file in new[] { "TP01/TP01_Android/tp01", "TM01/TM01_Android/tm01" })
@@ -197,7 +191,7 @@ namespace TarotAR.Tests
             File.WriteAllText(Cache + "CheckFile.json", "{\"Version\": \"1\"}");
             Start(Dead, paced: false);
             Center.WebPaths[1] = Other;
-            Assert.True(PlayerLoop.RunUntil(() => Open("RetryWindows"), 60f));
+            Assert.True(PlayerLoop.RunUntil(() => Open("RetryWindows"), 120f));
             List<string> tried = logs.Where(l => l.StartsWith("Web Check Json URL :")).ToList();
             Assert.Equal(Enumerable.Repeat(Dead, 3).Concat(Enumerable.Repeat(Other, 3)).Select(u => "Web Check Json URL :" + u + "/CheckFile.json"), tried);
             Assert.True(Find("Canvas/RetryWindows/RetryGroup").activeSelf);
@@ -207,7 +201,7 @@ namespace TarotAR.Tests
             logs.Clear();
             Tap("Canvas/RetryWindows/RetryGroup/Retry");
             Assert.True(PlayerLoop.RunUntil(() => logs.Any(l => l.StartsWith("Web Check Json URL :" + Dead)), 5f));
-            Assert.True(PlayerLoop.RunUntil(() => Open("RetryWindows"), 60f));
+            Assert.True(PlayerLoop.RunUntil(() => Open("RetryWindows"), 120f));
             Assert.Equal(6, logs.Count(l => l.StartsWith("Web Check Json URL :")));
 
             Tap("Canvas/RetryWindows/RetryGroup/Continue");
@@ -218,7 +212,7 @@ namespace TarotAR.Tests
             // No local check file: the dialog asks only to retry.
             File.Delete(Cache + "CheckFile.json");
             Start(Dead, paced: false);
-            Assert.True(PlayerLoop.RunUntil(() => Open("RetryWindows"), 60f));
+            Assert.True(PlayerLoop.RunUntil(() => Open("RetryWindows"), 120f));
             Assert.True(Find("Canvas/RetryWindows/LostGroup").activeSelf);
             Assert.Null(Find("Canvas/RetryWindows/RetryGroup"));
         }

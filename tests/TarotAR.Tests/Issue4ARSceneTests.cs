@@ -238,10 +238,22 @@ namespace TarotAR.Tests
         }
 
         [Fact]
-        public void LongTextIsBrokenIntoLinesOfItsWidth()
+        public void LongTextIsBrokenIntoLinesOfItsWidthAndThePercentSignFollowsItsText()
         {
             StartScene();
             Assert.Equal("Ten stars watch over the cards; each\n one lends its light to a different \nstory.", Ui<Text>("TenStarsPanel/Window/Intro").text);
+
+            // The loading scene on a later start: its percentage stays empty until the load of scene 1 counts it up.
+            GlobalSetting.OneLoad = true;
+            SceneManager.LoadScene(0);
+            PlayerLoop.Step();
+            Text percent = GameObject.Find("Canvas/Main/Percent").GetComponent<Text>(), sign = GameObject.Find("Canvas/Main/Percent/Sign").GetComponent<Text>();
+            Assert.Equal(("", ""), (percent.text, sign.text));
+            Assert.True(PlayerLoop.RunUntil(() => sign.text == "%", 2f));
+            Assert.NotEqual("", percent.text);
+            percent.text = "";
+            PlayerLoop.Step();
+            Assert.Equal("", sign.text);
         }
     }
 }

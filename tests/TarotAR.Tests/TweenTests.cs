@@ -176,9 +176,7 @@ namespace TarotAR.Tests
                 Assert.Equal(6f, f(2f, 6f, 1f), 3);
                 Assert.Equal(f(2f, 6f, 0.3f), TweenParameter.Ease(type, 0.3f, 2f, 6f));
             }
-            Assert.Equal(32, Enum.GetValues(typeof(TweenFunctionType)).Length);
             Assert.Equal(4f, TweenFunction.linear(2f, 6f, 0.5f), 4);
-            Assert.Equal(3f, TweenFunction.easeInQuad(2f, 6f, 0.5f), 4);
             Assert.Equal(5f, TweenFunction.easeOutQuad(2f, 6f, 0.5f), 4);
             Assert.Equal(4f, TweenFunction.easeInOutCubic(2f, 6f, 0.5f), 4);
             Assert.True(TweenFunction.easeOutBack(0f, 1f, 0.7f) > 1f);

@@ -12,16 +12,6 @@ namespace UnityEngine
             deviceName = name;
             frontFacing = isFrontFacing;
         }
-
-        public string name
-        {
-            get { return deviceName; }
-        }
-
-        public bool isFrontFacing
-        {
-            get { return frontFacing; }
-        }
     }
 
     public class WebCamTexture

@@ -13,11 +13,6 @@ namespace UnityEngine
         public float outTangent;
 
         public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-        }
     }
 
     [Serializable]
@@ -38,59 +33,6 @@ namespace UnityEngine
                 if (value != null) m_Keys.AddRange(value);
                 m_Keys.Sort((a, b) => a.time.CompareTo(b.time));
             }
-        }
-
-        public int length => m_Keys.Count;
-
-        public Keyframe this[int index] => m_Keys[index];
-
-        // Adds a key and returns its index, or -1 when a key already has that time.
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-            if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
-            m_Keys.Insert(i, key);
-            return i;
-        }
-
-        // Adds a key whose tangents follow the slope between its neighbours.
-        public int AddKey(float time, float value)
-        {
-            int i = AddKey(new Keyframe(time, value));
-            if (i >= 0) SmoothTangents(i, 0f);
-            return i;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            m_Keys.RemoveAt(index);
-            int i = AddKey(key);
-            if (i < 0) m_Keys.Insert(index, key);
-            return i < 0 ? index : i;
-        }
-
-        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
-
-        // Sets both tangents of the key to the slope between its neighbours (0 at an end, flattened by weight).
-        public void SmoothTangents(int index, float weight)
-        {
-            Keyframe k = m_Keys[index];
-            float slope = 0f;
-            if (index > 0 && index < m_Keys.Count - 1)
-            {
-                Keyframe p = m_Keys[index - 1], n = m_Keys[index + 1];
-                slope = (n.value - p.value) / (n.time - p.time);
-            }
-            else if (m_Keys.Count > 1)
-            {
-                Keyframe p = m_Keys[index > 0 ? index - 1 : index], n = m_Keys[index > 0 ? index : index + 1];
-                slope = (n.value - p.value) / (n.time - p.time);
-            }
-            slope *= 1f - weight;
-            k.inTangent = slope;
-            k.outTangent = slope;
-            m_Keys[index] = k;
         }
 
         public float Evaluate(float time)
@@ -114,21 +56,5 @@ namespace UnityEngine
             float h11 = s3 - s2;
             return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
         }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) =>
-            Linear(timeStart, value, timeEnd, value);
     }
 }

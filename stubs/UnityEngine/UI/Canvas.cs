@@ -1,10 +1,10 @@
 // Stand-in for UnityEngine.Canvas, UnityEngine.CanvasGroup and UnityEngine.UI.CanvasScaler.
 // A root screen-space Canvas lays its RectTransform over the screen as Unity does: its size is the
 // screen size divided by the scale factor, its scale is the scale factor, its centre is the screen
-// centre, so the world corners of the UI under it are screen pixels (no camera placement is done for
-// ScreenSpaceCamera). The CanvasScaler computes that scale factor from Screen and its reference
-// resolution. A CanvasGroup's alpha fades everything below it, blocksRaycasts=false lets pointer
-// events through and interactable=false switches off the Selectables below it.
+// centre, so the world corners of the UI under it are screen pixels. The CanvasScaler computes that
+// scale factor from Screen and its reference resolution. A CanvasGroup's alpha fades everything below
+// it, blocksRaycasts=false lets pointer events through and interactable=false switches off the
+// Selectables below it.
 using System;
 using UnityEngine.EventSystems;
 
@@ -13,7 +13,6 @@ namespace UnityEngine
     public enum RenderMode
     {
         ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
         WorldSpace = 2
     }
 
@@ -93,8 +92,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_MatchWidthOrHeight;
 
         public ScaleMode uiScaleMode { get { return m_UiScaleMode; } set { m_UiScaleMode = value; } }
-        // The canvas scale factor in ConstantPixelSize mode.
-        public float scaleFactor { get { return m_ScaleFactor; } set { m_ScaleFactor = Mathf.Max(0.01f, value); } }
         public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
         public float matchWidthOrHeight { get { return m_MatchWidthOrHeight; } set { m_MatchWidthOrHeight = value; } }
 

@@ -15,20 +15,6 @@ namespace UnityEngine.UI
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-
-        // The nearest Canvas at or above this object.
-        public Canvas canvas
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parent)
-                {
-                    Canvas c = t.GetComponent<Canvas>();
-                    if (c != null && c.enabled) return c;
-                }
-                return null;
-            }
-        }
     }
 
     public abstract class MaskableGraphic : Graphic

@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.UI.ScrollRect and Scrollbar. The normalized positions are computed from the
-// content's rect against the viewport's rect (0 = left/bottom edges aligned, 1 = right/top), and
-// setting one moves content.anchoredPosition. A drag moves the content with the pointer, clamped so
-// that it keeps covering the viewport (no elastic overshoot, no inertia). LateUpdate passes a moved
-// position on to the linked scrollbars and to onValueChanged; a linked scrollbar's value moves the content.
+// content's rect against the ScrollRect's own rect, the viewport (0 = left/bottom edges aligned,
+// 1 = right/top), and setting one moves content.anchoredPosition. A drag moves the content with the
+// pointer, clamped so that it keeps covering the viewport (no elastic overshoot, no inertia). LateUpdate
+// passes a moved position on to the linked vertical scrollbar; a linked scrollbar's value moves the content.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -11,16 +11,10 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2> { }
-
         [SerializeField] RectTransform m_Content;
         [SerializeField] bool m_Horizontal = true;
         [SerializeField] bool m_Vertical = true;
-        [SerializeField] RectTransform m_Viewport;
-        [SerializeField] Scrollbar m_HorizontalScrollbar;
         [SerializeField] Scrollbar m_VerticalScrollbar;
-        [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         [NonSerialized] bool m_Dragging;
         [NonSerialized] Vector2 m_PointerStartLocalCursor;
@@ -31,19 +25,6 @@ namespace UnityEngine.UI
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-
-        public Scrollbar horizontalScrollbar
-        {
-            get { return m_HorizontalScrollbar; }
-            set
-            {
-                if (m_HorizontalScrollbar != null && IsActive()) m_HorizontalScrollbar.onValueChanged.RemoveListener(SetHorizontalNormalizedPosition);
-                m_HorizontalScrollbar = value;
-                if (m_HorizontalScrollbar != null && IsActive()) m_HorizontalScrollbar.onValueChanged.AddListener(SetHorizontalNormalizedPosition);
-            }
-        }
 
         public Scrollbar verticalScrollbar
         {
@@ -56,7 +37,7 @@ namespace UnityEngine.UI
             }
         }
 
-        protected RectTransform viewRect { get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; } }
+        protected RectTransform viewRect { get { return (RectTransform)transform; } }
 
         public float horizontalNormalizedPosition { get { return GetNormalizedPosition(0); } set { SetNormalizedPosition(value, 0); } }
         public float verticalNormalizedPosition { get { return GetNormalizedPosition(1); } set { SetNormalizedPosition(value, 1); } }
@@ -67,18 +48,15 @@ namespace UnityEngine.UI
             set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
         }
 
-        void SetHorizontalNormalizedPosition(float value) { SetNormalizedPosition(value, 0); }
         void SetVerticalNormalizedPosition(float value) { SetNormalizedPosition(value, 1); }
 
         protected override void OnEnable()
         {
-            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.AddListener(SetHorizontalNormalizedPosition);
             if (m_VerticalScrollbar != null) m_VerticalScrollbar.onValueChanged.AddListener(SetVerticalNormalizedPosition);
         }
 
         protected override void OnDisable()
         {
-            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.RemoveListener(SetHorizontalNormalizedPosition);
             if (m_VerticalScrollbar != null) m_VerticalScrollbar.onValueChanged.RemoveListener(SetVerticalNormalizedPosition);
             m_Dragging = false;
         }
@@ -183,9 +161,7 @@ namespace UnityEngine.UI
             Vector2 position = m_Content.anchoredPosition;
             if (m_HasPrev && position == m_PrevPosition) return;
             Vector2 normalized = normalizedPosition;
-            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.value = normalized.x;
             if (m_VerticalScrollbar != null) m_VerticalScrollbar.value = normalized.y;
-            if (m_HasPrev) m_OnValueChanged.Invoke(normalized);
             m_PrevPosition = position;
             m_HasPrev = true;
         }

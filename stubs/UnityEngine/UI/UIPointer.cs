@@ -6,8 +6,8 @@
 // object going up from the hit object that has an active, enabled handler, and there to each such
 // component: enter/exit, down (else the click handler takes the press), a drag after 10 pixels
 // (begin/drag, and up to the pressed object if another one drags), up, click when released over the
-// object pressed and not dragged away, end drag. The pointer is also fed to Input (mouse button 0 and
-// one touch). Call these between frames, not from inside one.
+// object pressed and not dragged away, end drag. The pointer is also fed to Input (one touch). Call
+// these between frames, not from inside one.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,8 +62,6 @@ namespace UnityEngine.EventSystems
         public static GameObject Down(Vector2 screenPoint)
         {
             if (s_Press != null) Up(s_Press.position);
-            Input.SetMousePosition(screenPoint);
-            Input.SetMouseButton(0, true);
             Input.SetTouch(screenPoint);
             PointerEventData e = new PointerEventData(EventSystem.current)
             {
@@ -90,7 +88,6 @@ namespace UnityEngine.EventSystems
         /// <summary>Moves the held pointer to a screen point (starting and continuing a drag).</summary>
         public static void Move(Vector2 screenPoint)
         {
-            Input.SetMousePosition(screenPoint);
             PointerEventData e = s_Press;
             if (e == null) return;
             Input.SetTouch(screenPoint);
@@ -126,8 +123,6 @@ namespace UnityEngine.EventSystems
         /// <summary>Releases the held pointer at a screen point. Returns the object under it.</summary>
         public static GameObject Up(Vector2 screenPoint)
         {
-            Input.SetMousePosition(screenPoint);
-            Input.SetMouseButton(0, false);
             Input.ReleaseTouch();
             PointerEventData e = s_Press;
             if (e == null) return null;
