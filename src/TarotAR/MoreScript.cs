@@ -145,6 +145,7 @@ namespace TarotAR {
             Modetween = TweenParameter.NewTween(this, string.Empty, 0.75f, (o, t, s) => {
                 CVG.alpha = Mathf.Lerp(TempAlpha, 1, t);
             }, TweenFunctionType.linear, 0, LoopType.None, 0, 0, 1, null, null, (o) => {
+                SwitchEndEvent.Invoke();
                 MainCVG.blocksRaycasts = false;
                 CVG.blocksRaycasts = true;
             }, 1f, false, false, 0.2f).RunTween();

@@ -147,7 +147,10 @@ namespace TarotAR.Tests
             ShowCard("TP01");
             Tap("MainUI/CombinationMenu/Block/Tab", 0.6f);
             Assert.Equal(more.MoveRange[0], more.Block.anchoredPosition);
+            int switched = 0;
+            more.SwitchEndEvent.AddListener(() => switched++);
             Tap("MainUI/CombinationMenu/Block/MainGodCombin", 1f);
+            Assert.Equal(1, switched);
 
             Assert.Equal(more.MoveRange[1], more.Block.anchoredPosition);
             Assert.Equal("Main god combinations", more.Title.text);
