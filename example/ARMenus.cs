@@ -1,5 +1,12 @@
 // The AR scene's menus (language, privacy, combinations, photo mode, windows, links, going back), added to scene 1.
 // Each component gets the fields and inspector events that the scene would hold.
+// Objects a person taps (paths for `tap`):
+//   ARCanvas/MainUI/MenuBar/{HowToPlayButton,AboutButton,PrivacyButton,LanguageButton,PhotoButton,HomeButton,WebsiteButton}
+//   ARCanvas/LanguageGroup/{English,Tw_Zh,Close}
+//   ARCanvas/MainUI/PrivacyWindow/Main/Entry0|Entry1, ARCanvas/MainUI/PrivacyWindow/Detail/Back
+//   ARCanvas/MainUI/CombinationMenu/Block/{Tab,MainGodCombin,DinosaurCombin} (once a card is shown)
+//   ARCanvas/CombinationView/{Back,HintButton,CombinGroup/Next,CombinGroup/Previous}, ARCanvas/CombinationView/CombinGroup/Row/Buttons/<button>
+//   ARCanvas/PhotoUI/{CameraSwitch,Shutter,Return}
 using TarotAR;
 using UnityEngine;
 using UnityEngine.EventSystems;
