@@ -14,16 +14,18 @@ using UnityEngine.UI;
 
 public static class ARMenus
 {
-    static readonly string[] Languages = { "English", "Tw_Zh" };
+    static string[] Languages;
     static Font[] fonts;
 
-    public static void Build(Transform canvas)
+    /// <summary>Adds the menus to the AR scene's canvas; the scene's language names and fonts are given in the same order.</summary>
+    public static void Build(Transform canvas, string[] languages, Font[] sceneFonts)
     {
-        fonts = new[] { new Font { name = "Font_English" }, new Font { name = "Font_Tw_Zh" } };
+        Languages = languages;
+        fonts = sceneFonts;
         var server = Object.FindObjectOfType<ServerTool_v2>();
         // The scene's cover (ReturnScene raises it when leaving). Made before ReturnScene, whose Start then comes after the
         // cover's and lets taps through while the cover fades out; drawn over everything.
-        var cover = Object.FindObjectOfType<CoverChange>() ?? Cover(canvas);
+        var cover = global::Build.Cover(canvas);
 
         var main = global::Build.Group("MainUI", canvas);
         var combinationView = global::Build.Group("CombinationView", canvas);
@@ -75,26 +77,9 @@ public static class ARMenus
         cover.transform.SetAsLastSibling();
     }
 
-    // The cover over the whole scene: it fades out as the scene starts and in again when ReturnScene leaves it.
-    static CoverChange Cover(Transform canvas)
-    {
-        var image = global::Build.Image("Cover", canvas, 1080, 1920);
-        image.color = Color.black;
-        var cover = image.gameObject.AddComponent<CoverChange>();
-        cover.CG = image.gameObject.AddComponent<CanvasGroup>();
-        return cover;
-    }
-
-    static Sprite Art(string name)
-    {
-        var sprite = UnityEngine.Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
-        sprite.name = name;
-        return sprite;
-    }
-
     static Image Art(Image image, string sprite)
     {
-        image.sprite = Art(sprite);
+        image.sprite = global::Build.Sprite(sprite);
         return image;
     }
 
@@ -109,14 +94,6 @@ public static class ARMenus
         var label = global::Build.Text(name, parent, text, width, height, x, y);
         label.font = fonts[0];
         return label;
-    }
-
-    static void Trigger(GameObject go, EventTriggerType type, UnityEngine.Events.UnityAction call)
-    {
-        var trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
-        var entry = new EventTrigger.Entry { eventID = type };
-        entry.callback.AddPersistentListener(_ => call());
-        trigger.triggers.Add(entry);
     }
 
     // A window that slides in from the left of the screen; its text scrolls back to the top when it opens.
@@ -169,7 +146,7 @@ public static class ARMenus
                 Title = Label("Title", page, "", 800, 80, 0, 480),
                 MainImage = global::Build.Image("Picture", page, 600, 600, 0, 100),
                 content = Label("Content", page, "", 800, 300, 0, -350),
-                Image_List = new[] { Art(name.ToLower() + (j + 1) + "_English"), Art(name.ToLower() + (j + 1) + "_Tw_Zh") },
+                Image_List = new[] { global::Build.Sprite(name.ToLower() + (j + 1) + "_English"), global::Build.Sprite(name.ToLower() + (j + 1) + "_Tw_Zh") },
             };
         }
         return menu;
@@ -261,8 +238,8 @@ public static class ARMenus
         more.HintBlock.blocksRaycasts = false;
         Label("Text", more.HintBlock.transform, "Hold two cards side by side to see them combine.", 700, 300);
         var hintButton = global::Build.Button("HintButton", view.transform, null, 100, 100, 430, 800).gameObject;
-        Trigger(hintButton, EventTriggerType.PointerDown, () => more.HintBlockAction(true));
-        Trigger(hintButton, EventTriggerType.PointerUp, () => more.HintBlockAction(false));
+        global::Build.Trigger(hintButton, EventTriggerType.PointerDown, () => more.HintBlockAction(true));
+        global::Build.Trigger(hintButton, EventTriggerType.PointerUp, () => more.HintBlockAction(false));
 
         var combin = global::Build.Rect("CombinGroup", view.transform, 1080, 1920).gameObject;
         var lost = Art(global::Build.Image("LostGroup", view.transform, 800, 400), "no_combination").gameObject;
@@ -281,10 +258,10 @@ public static class ARMenus
         for (int t = 0; t < 2; t++)
         {
             center.MainSprList[t] = new MoreButtonCenter.MainImageType { Name = types[t], TypeSpr = new Sprite[14] };
-            for (int k = 0; k < 14; k++) center.MainSprList[t].TypeSpr[k] = Art(types[t] + (k + 1).ToString("00"));
+            for (int k = 0; k < 14; k++) center.MainSprList[t].TypeSpr[k] = global::Build.Sprite(types[t] + (k + 1).ToString("00"));
         }
         center.AidSprList = new Sprite[5];
-        for (int a = 0; a < 5; a++) center.AidSprList[a] = Art("aid_" + a);
+        for (int a = 0; a < 5; a++) center.AidSprList[a] = global::Build.Sprite("aid_" + a);
         center.ColorStr = new[] { new Color(0.93f, 0.8f, 0.4f, 1), new Color(0.4f, 0.7f, 0.95f, 1), new Color(0.9f, 0.45f, 0.45f, 1), new Color(0.5f, 0.85f, 0.5f, 1), new Color(0.75f, 0.55f, 0.9f, 1) };
 
         // The button row: a horizontal scroll view of six buttons (inactive until filled) with arrows held to page it.
@@ -294,7 +271,7 @@ public static class ARMenus
         row.content = global::Build.Rect("Buttons", rowView.transform, 1800, 200, 450, 0);
         more.CopyBtnParent = row.content.gameObject;
         more.CopyBtnParent.SetActive(false);
-        Sprite[] buttonSprites = { Art("combination_button"), Art("combination_button_selected") };
+        Sprite[] buttonSprites = { global::Build.Sprite("combination_button"), global::Build.Sprite("combination_button_selected") };
         more.MoreBtnList = new MoreButtonParent[6];
         for (int i = 0; i < 6; i++)
         {
@@ -316,10 +293,10 @@ public static class ARMenus
         scroll.MoreCenter = center;
         scroll.NextButton = Art(global::Build.Image("Next", combin.transform, 80, 150, 500, -650), "arrow_next").gameObject;
         scroll.BackButton = Art(global::Build.Image("Previous", combin.transform, 80, 150, -500, -650), "arrow_back").gameObject;
-        Trigger(scroll.NextButton, EventTriggerType.PointerDown, () => scroll.MouseDownAction(true));
-        Trigger(scroll.NextButton, EventTriggerType.PointerUp, scroll.MouseUpAction);
-        Trigger(scroll.BackButton, EventTriggerType.PointerDown, () => scroll.MouseDownAction(false));
-        Trigger(scroll.BackButton, EventTriggerType.PointerUp, scroll.MouseUpAction);
+        global::Build.Trigger(scroll.NextButton, EventTriggerType.PointerDown, () => scroll.MouseDownAction(true));
+        global::Build.Trigger(scroll.NextButton, EventTriggerType.PointerUp, scroll.MouseUpAction);
+        global::Build.Trigger(scroll.BackButton, EventTriggerType.PointerDown, () => scroll.MouseDownAction(false));
+        global::Build.Trigger(scroll.BackButton, EventTriggerType.PointerUp, scroll.MouseUpAction);
         scroll.NextButton.SetActive(false);
         scroll.BackButton.SetActive(false);
 

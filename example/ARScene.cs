@@ -51,7 +51,7 @@ public static class ARScene
         var cardPanel = B.Rect("CardPanel", ui, 1080, 1920);
         var cardUI = cardPanel.gameObject.AddComponent<UITransitions>();
         var tab = B.Image("Tab", cardPanel, 300, 90, 0, -900);
-        var tabTrigger = Trigger(tab.gameObject, cardUI.UIEnetrEffects);
+        var tabTrigger = B.Trigger(tab.gameObject, EventTriggerType.PointerClick, cardUI.UIEnetrEffects);
         var info = B.Rect("Info", cardPanel, 1000, 900);
         B.Image("Background", info, 1000, 900).color = new Color(0f, 0f, 0f, 0.6f);
         cardUI.MainButton = tabTrigger;
@@ -84,7 +84,7 @@ public static class ARScene
         string[] aidNames = { "EN", "TW" };
         for (int lang = 0; lang < 2; lang++)
             for (int k = 0; k < setText.aidList[lang].Languages.Length; k++)
-                setText.aidList[lang].Languages[k] = Sprite("Aid_" + aidNames[lang] + "_" + k);
+                setText.aidList[lang].Languages[k] = B.Sprite("Aid_" + aidNames[lang] + "_" + k);
         setText.Color_Str = new[] { new Color(1f, 0.84f, 0f, 1f), new Color(0.4f, 0.7f, 1f, 1f), new Color(0.8f, 0.6f, 1f, 1f), new Color(1f, 0.5f, 0.4f, 1f), new Color(0.5f, 1f, 0.6f, 1f) };
 
         var cardLanguage = B.Add<CharacterLanguage_Center>("CardLanguage");
@@ -98,7 +98,7 @@ public static class ARScene
         setAudio.ModelAudio = narration.gameObject.AddComponent<AudioSource>();
         setAudio.audioBtn = narration;
         setAudio.audioIcon = B.Image("Icon", narration.transform, 100, 100);
-        setAudio.audioSp = new[] { Sprite("Icon_Speaker"), Sprite("Icon_Play") };
+        setAudio.audioSp = new[] { B.Sprite("Icon_Speaker"), B.Sprite("Icon_Play") };
         setAudio.audioIcon.sprite = setAudio.audioSp[0];
         narration.enabled = false;
         narration.onClick.AddPersistentListener(setAudio.SwAudioButton);
@@ -153,7 +153,7 @@ public static class ARScene
             UIText(starsTitle, "The ten stars", 48, "十顆星", 52),
         };
 
-        ARMenus.Build(canvas.transform);
+        ARMenus.Build(canvas.transform, languages, fonts);
     }
 
     // The paged card guide: one page per served card with its narration; the AR camera is off while it is open.
@@ -166,7 +166,7 @@ public static class ARScene
         var window = B.Rect("Window", panel, 1000, 1500);
         B.Image("Background", window, 1000, 1500).color = new Color(0f, 0f, 0f, 0.8f);
         var title = B.Text("Title", window, "", 600, 90, 0, 680);
-        transitions.MainButton = Trigger(button.gameObject, transitions.UIEnetrEffects);
+        transitions.MainButton = B.Trigger(button.gameObject, EventTriggerType.PointerClick, transitions.UIEnetrEffects);
         transitions.MainImage = B.Image("Icon", button.transform, 120, 120);
         transitions.SubImage = B.Image("IconClose", button.transform, 120, 120);
         transitions.OpenType = BelteMex.Tween.TweenFunctionType.easeOutBack;
@@ -194,7 +194,7 @@ public static class ARScene
             int page = i;
             B.Button("Dot" + i, pager.DotPar, () => pager.ToPoint(page), 40, 40, (i - (Cards.Length - 1) / 2f) * 80, 0);
             var pageImage = B.Image("Page_" + Cards[i], pages, 880, 1080, (i - (Cards.Length - 1) / 2f) * 900, 0);
-            pageImage.sprite = Sprite("Card_" + Cards[i]);
+            pageImage.sprite = B.Sprite("Card_" + Cards[i]);
             B.Text("Name", pageImage.transform, Cards[i], 400, 80, 0, 450);
             var voice = B.Button("Narration", pageImage.transform, null, 140, 140, 0, -400);
             var aps = stopper.APS[i] = voice.gameObject.AddComponent<AudioPointStart>();
@@ -202,7 +202,7 @@ public static class ARScene
             aps.AudioBtn = voice;
             aps.AudioImage = B.Image("Icon", voice.transform, 100, 100);
             aps.AS = voice.gameObject.AddComponent<AudioSource>();
-            aps.audioSp = new[] { Sprite("Icon_Speaker"), Sprite("Icon_Play") };
+            aps.audioSp = new[] { B.Sprite("Icon_Speaker"), B.Sprite("Icon_Play") };
             aps.AudioImage.sprite = aps.audioSp[1];
             aps.Op = true;
             voice.onClick.AddPersistentListener(aps.ActionVoice);
@@ -224,9 +224,9 @@ public static class ARScene
         B.Image("Background", window, 1000, 1500).color = new Color(0f, 0f, 0f, 0.8f);
         var title = B.Text("Title", window, "", 600, 90, 0, 680);
         transitions.Op = true;
-        transitions.MainButton = Trigger(button.gameObject, transitions.UIEnetrEffects);
+        transitions.MainButton = B.Trigger(button.gameObject, EventTriggerType.PointerClick, transitions.UIEnetrEffects);
         transitions.MainImage = button;
-        transitions.SpriteList = new[] { Sprite("Icon_Close"), Sprite("Icon_Stars") };
+        transitions.SpriteList = new[] { B.Sprite("Icon_Close"), B.Sprite("Icon_Stars") };
         button.sprite = transitions.SpriteList[1];
         transitions.OpenType = BelteMex.Tween.TweenFunctionType.easeInOutSine;
         transitions.CloseType = BelteMex.Tween.TweenFunctionType.easeInOutSine;
@@ -248,7 +248,7 @@ public static class ARScene
         string[] aidNames = { "EN", "TW" };
         for (int lang = 0; lang < 2; lang++)
             for (int k = 0; k < stars.AdList[lang].Element.Length; k++)
-                stars.AdList[lang].Element[k] = Sprite("StarAd_" + aidNames[lang] + "_" + k);
+                stars.AdList[lang].Element[k] = B.Sprite("StarAd_" + aidNames[lang] + "_" + k);
         stars.TenStarList = new TenStarsLanguage_Center.TenStarElement[3];
         for (int i = 0; i < stars.TenStarList.Length; i++)
         {
@@ -278,24 +278,9 @@ public static class ARScene
         };
     }
 
-    // An EventTrigger whose pointer click calls the action, as the inspector wires it.
-    static EventTrigger Trigger(GameObject go, UnityAction action)
-    {
-        var trigger = go.AddComponent<EventTrigger>();
-        var entry = new EventTrigger.Entry { eventID = EventTriggerType.PointerClick };
-        entry.callback.AddPersistentListener(data => action());
-        trigger.triggers.Add(entry);
-        return trigger;
-    }
-
     // A serialized private field, as the inspector sets it.
     static T Inspector<T>(object owner, string field)
     {
         return (T)owner.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-    }
-
-    static Sprite Sprite(string name)
-    {
-        return new Sprite { name = name };
     }
 }

@@ -1,6 +1,8 @@
 // Small helpers that the scene builders use to make the objects a scene file would hold.
+using TarotAR;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 static class Build
@@ -63,5 +65,33 @@ static class Build
     public static CanvasGroup Group(string name, Transform parent, float width = 1080, float height = 1920)
     {
         return Rect(name, parent, width, height).gameObject.AddComponent<CanvasGroup>();
+    }
+
+    /// <summary>The scene's black cover over the whole canvas, which fades out as the scene starts.</summary>
+    public static CoverChange Cover(Transform canvas)
+    {
+        var image = Image("Cover", canvas, 1080, 1920);
+        image.color = Color.black;
+        var cover = image.gameObject.AddComponent<CoverChange>();
+        cover.CG = image.gameObject.AddComponent<CanvasGroup>();
+        return cover;
+    }
+
+    /// <summary>An entry of the object's EventTrigger (added if missing) that calls the action, as the inspector wires it.</summary>
+    public static EventTrigger Trigger(GameObject go, EventTriggerType type, UnityAction call)
+    {
+        var trigger = go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>();
+        var entry = new EventTrigger.Entry { eventID = type };
+        entry.callback.AddPersistentListener(_ => call());
+        trigger.triggers.Add(entry);
+        return trigger;
+    }
+
+    /// <summary>A placeholder sprite: a blank 2x2 texture under the given name.</summary>
+    public static Sprite Sprite(string name)
+    {
+        var sprite = UnityEngine.Sprite.Create(new Texture2D(2, 2), new UnityEngine.Rect(0, 0, 2, 2), Vector2.zero);
+        sprite.name = name;
+        return sprite;
     }
 }

@@ -25,10 +25,7 @@ public static class LoadingScene
         sign.MyText = sign.GetComponent<Text>();
         var textLog = global::Build.Text("TextLog", main.transform, "", 900, 200, 0, -800);
 
-        var coverImage = global::Build.Image("Cover", root, 1080, 1920);
-        coverImage.color = Color.black;
-        var cover = coverImage.gameObject.AddComponent<CoverChange>();
-        cover.CG = coverImage.gameObject.AddComponent<CanvasGroup>();
+        var cover = global::Build.Cover(root);
 
         // The components of the scene.
         var setting = global::Build.Add<GlobalSetting>("GlobalSetting");

@@ -214,7 +214,7 @@ namespace UnityEngine
     }
 
     // A background operation; the coroutine runner waits while !isDone. Scene loads drive it from
-    // SceneManager; other kinds (resource/bundle requests) set it through Complete / SetProgress.
+    // SceneManager; other kinds (bundle requests) finish it through Complete.
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_IsDone;
@@ -223,8 +223,6 @@ namespace UnityEngine
         public virtual bool isDone { get { return m_IsDone; } }
         public virtual float progress { get { return m_Progress; } }
         public bool allowSceneActivation { get; set; } = true;
-
-        internal void SetProgress(float progress) { m_Progress = progress; }
 
         internal void Complete()
         {

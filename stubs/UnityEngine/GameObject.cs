@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GameObject: name, tag, layer, isStatic, active state, its components
+// Stand-in for UnityEngine.GameObject: name, isStatic, active state, its components
 // (AddComponent runs the serializer fill, then Awake/OnEnable at once when the object is active in a
 // scene), GetComponent(s)(InChildren), SendMessage and Find.
 // Stand-in-only helper: CreatePrefab(name) makes an object outside every scene (a prefab/asset): the
@@ -34,7 +34,7 @@ namespace UnityEngine
                 if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
 
-        GameObject(string name, bool rect, bool prefab) { Init(name, rect, prefab); }
+        internal GameObject(string name, bool rect, bool prefab) { Init(name, rect, prefab); }
 
         void Init(string name, bool rect, bool prefab)
         {
@@ -53,16 +53,9 @@ namespace UnityEngine
             return new GameObject(name, false, true);
         }
 
-        internal static GameObject CreateDetached(string name, bool rect, bool prefab)
-        {
-            return new GameObject(name, rect, prefab);
-        }
-
         public GameObject gameObject { get { return this; } }
         public Transform transform { get { return m_Transform; } }
 
-        public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool isStatic { get; set; }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
@@ -120,10 +113,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
-            }
+                if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);

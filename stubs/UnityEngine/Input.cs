@@ -15,11 +15,8 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -73,11 +70,8 @@ namespace UnityEngine
                 Vector2 last = s_Touch.position;
                 s_Touch = new Touch
                 {
-                    fingerId = 0,
                     position = s_TouchPosition,
-                    deltaPosition = s_FrameTouch ? s_TouchPosition - last : Vector2.zero,
-                    phase = !s_FrameTouch ? TouchPhase.Began : s_TouchPosition != last ? TouchPhase.Moved : TouchPhase.Stationary,
-                    tapCount = 1
+                    phase = !s_FrameTouch ? TouchPhase.Began : s_TouchPosition != last ? TouchPhase.Moved : TouchPhase.Stationary
                 };
                 s_FrameTouch = true;
                 s_TouchCount = 1;
@@ -85,7 +79,6 @@ namespace UnityEngine
             else if (s_FrameTouch)
             {
                 s_Touch.phase = TouchPhase.Ended;
-                s_Touch.deltaPosition = Vector2.zero;
                 s_FrameTouch = false;
                 s_TouchCount = 1;
             }

@@ -118,7 +118,7 @@ namespace UnityEngine
             List<Object> result = new List<Object>();
             foreach (GameObject go in GameObject.s_SceneObjects)
             {
-                if (go.m_Destroyed || !go.activeInHierarchy) continue;
+                if (!go.InScene || !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) result.Add(go);
                 foreach (Component c in go.m_Components)
                 {

@@ -150,27 +150,26 @@ namespace UnityEngine
             return list;
         }
 
-        static readonly Dictionary<(Type, string), MethodInfo> s_Messages = new Dictionary<(Type, string), MethodInfo>();
-
         // Calls a parameterless message by name; a message returning IEnumerator runs as a coroutine.
         internal static void CallMessage(Component c, string name)
         {
-            MethodInfo m;
-            if (!s_Messages.TryGetValue((c.GetType(), name), out m))
-            {
-                m = FindMethod(c.GetType(), name, null, true);
-                s_Messages[(c.GetType(), name)] = m;
-            }
+            MethodInfo m = FindMethod(c.GetType(), name, null, true);
             if (m == null) return;
             object result = Invoke(c, m, null);
             IEnumerator routine = result as IEnumerator;
             if (routine != null && c is MonoBehaviour mb) mb.StartCoroutine(routine);
         }
 
+        static readonly Dictionary<(Type, string, Type, bool), MethodInfo> s_Methods = new Dictionary<(Type, string, Type, bool), MethodInfo>();
+
         // An instance method by name declared on the type or a base below MonoBehaviour, public or
-        // private, taking no parameter or one parameter that can take the value.
+        // private, taking no parameter or one parameter that can take the value. The answer depends
+        // only on the types, so it is looked up once for each.
         internal static MethodInfo FindMethod(Type type, string name, object value, bool noParameters = false)
         {
+            var key = (type, name, value == null ? null : value.GetType(), noParameters);
+            MethodInfo found;
+            if (s_Methods.TryGetValue(key, out found)) return found;
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             MethodInfo zero = null, one = null;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
@@ -183,8 +182,9 @@ namespace UnityEngine
                     else if (ps.Length == 1 && one == null && (value == null || ps[0].ParameterType.IsInstanceOfType(value))) one = m;
                 }
             }
-            if (noParameters) return zero;
-            return value != null ? one ?? zero : zero ?? one;
+            found = noParameters ? zero : value != null ? one ?? zero : zero ?? one;
+            s_Methods[key] = found;
+            return found;
         }
 
         // Invokes; an exception is logged (as Unity does) instead of thrown.

@@ -182,7 +182,7 @@ namespace UnityEngine.SceneManagement
             AsyncOperation op = load.operation;
             if (op.m_Progress < 0.9f)
             {
-                op.SetProgress(Math.Min(0.9f, (float)Math.Round(op.m_Progress + 0.3f, 1)));
+                op.m_Progress = Math.Min(0.9f, (float)Math.Round(op.m_Progress + 0.3f, 1));
                 return;
             }
             if (!op.allowSceneActivation) return;

@@ -3,7 +3,7 @@
 //   [SerializeField]; not static, [NonSerialized], readonly or const) a null string becomes "", a null
 //   array an empty array, a null List<T> an empty list, a null [Serializable] class (UnityEvent too) a
 //   new instance, and null elements of arrays/lists of such classes new instances; it recurses into them.
-// - Instantiate: copies the whole hierarchy (active state, tag, layer, local pose, every component with
+// - Instantiate: copies the whole hierarchy (active state, local pose, every component with
 //   its serialized fields; for the engine stand-in's own components all their fields but [NonSerialized]
 //   ones), deep-copying [Serializable] classes, arrays and lists; references to objects inside the
 //   copied hierarchy point at the copies. Then the copies wake (Awake/OnEnable) when active.
@@ -181,10 +181,8 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map, List<Component> sources)
         {
-            GameObject copy = GameObject.CreateDetached(source.name, source.transform is RectTransform, true);
+            GameObject copy = new GameObject(source.name, source.transform is RectTransform, true);
             copy.m_ActiveSelf = source.m_ActiveSelf;
-            copy.tag = source.tag;
-            copy.layer = source.layer;
             copy.isStatic = source.isStatic;
             map[source] = copy;
 

@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float fixedTime { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -27,17 +26,13 @@ namespace UnityEngine
             time += s_DeltaTime;
         }
 
-        internal static void BeginFixedStep()
-        {
-            s_InFixedStep = true;
-            fixedTime += fixedDeltaTime;
-        }
+        internal static void BeginFixedStep() { s_InFixedStep = true; }
 
         internal static void EndFixedStep() { s_InFixedStep = false; }
 
         internal static void ResetState()
         {
-            time = unscaledTime = unscaledDeltaTime = fixedTime = s_DeltaTime = 0f;
+            time = unscaledTime = unscaledDeltaTime = s_DeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;

@@ -1,17 +1,9 @@
 // Stand-in for UnityEngine.WebCamTexture / WebCamDevice: only the device list. No camera exists here;
-// the list answers from the CameraAvailable setting (the example's or a test's): one back camera, or none.
+// the list answers from the CameraAvailable setting (the example's or a test's): one camera, or none.
 namespace UnityEngine
 {
     public struct WebCamDevice
     {
-        readonly string deviceName;
-        readonly bool frontFacing;
-
-        public WebCamDevice(string name, bool isFrontFacing)
-        {
-            deviceName = name;
-            frontFacing = isFrontFacing;
-        }
     }
 
     public class WebCamTexture
@@ -23,7 +15,7 @@ namespace UnityEngine
         {
             get
             {
-                return CameraAvailable ? new[] { new WebCamDevice("Camera 0", false) } : new WebCamDevice[0];
+                return new WebCamDevice[CameraAvailable ? 1 : 0];
             }
         }
     }

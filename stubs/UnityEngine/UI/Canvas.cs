@@ -6,6 +6,7 @@
 // it, blocksRaycasts=false lets pointer events through and interactable=false switches off the
 // Selectables below it.
 using System;
+using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -76,6 +77,14 @@ namespace UnityEngine
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
+
+        // The enabled groups on t and above it, nearest first: the ones whose settings reach t.
+        internal static IEnumerable<CanvasGroup> Above(Transform t)
+        {
+            for (; t != null; t = t.parent)
+                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
+                    if (g.enabled) yield return g;
+        }
     }
 }
 

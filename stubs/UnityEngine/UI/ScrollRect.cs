@@ -42,12 +42,6 @@ namespace UnityEngine.UI
         public float horizontalNormalizedPosition { get { return GetNormalizedPosition(0); } set { SetNormalizedPosition(value, 0); } }
         public float verticalNormalizedPosition { get { return GetNormalizedPosition(1); } set { SetNormalizedPosition(value, 1); } }
 
-        public Vector2 normalizedPosition
-        {
-            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
-            set { SetNormalizedPosition(value.x, 0); SetNormalizedPosition(value.y, 1); }
-        }
-
         void SetVerticalNormalizedPosition(float value) { SetNormalizedPosition(value, 1); }
 
         protected override void OnEnable()
@@ -143,8 +137,9 @@ namespace UnityEngine.UI
             m_Content.anchoredPosition = m_ContentStartPosition + ViewToContentParent(pointerDelta);
             for (int axis = 0; axis < 2; axis++)
             {
+                // Out of 0..1 only where content is hidden (else the position reads 0 or 1).
                 float n = GetNormalizedPosition(axis);
-                if (HiddenLength(axis, out viewMin, out contentMin) > 0f && (n < 0f || n > 1f))
+                if (n < 0f || n > 1f)
                     SetNormalizedPosition(Mathf.Clamp01(n), axis);
             }
         }
@@ -160,8 +155,7 @@ namespace UnityEngine.UI
             if (m_Content == null) return;
             Vector2 position = m_Content.anchoredPosition;
             if (m_HasPrev && position == m_PrevPosition) return;
-            Vector2 normalized = normalizedPosition;
-            if (m_VerticalScrollbar != null) m_VerticalScrollbar.value = normalized.y;
+            if (m_VerticalScrollbar != null) m_VerticalScrollbar.value = verticalNormalizedPosition;
             m_PrevPosition = position;
             m_HasPrev = true;
         }

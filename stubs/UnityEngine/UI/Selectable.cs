@@ -17,9 +17,8 @@ namespace UnityEngine.UI
         public virtual bool IsInteractable()
         {
             if (!m_Interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
-                    if (g.enabled && !g.interactable) return false;
+            foreach (CanvasGroup g in CanvasGroup.Above(transform))
+                if (!g.interactable) return false;
             return true;
         }
 

@@ -65,19 +65,14 @@ namespace UnityEngine.EventSystems
             Input.SetTouch(screenPoint);
             PointerEventData e = new PointerEventData(EventSystem.current)
             {
-                pointerId = 0,
                 button = PointerEventData.InputButton.Left,
                 position = screenPoint,
                 pressPosition = screenPoint,
-                delta = Vector2.zero,
-                eligibleForClick = true,
-                clickCount = 1,
-                clickTime = Time.unscaledTime
+                eligibleForClick = true
             };
             s_Press = e;
             GameObject hit = Raycast(screenPoint);
             Hover(e, hit);
-            e.rawPointerPress = hit;
             GameObject pressed = ExecuteHierarchy<IPointerDownHandler>(hit, h => h.OnPointerDown(e));
             if (pressed == null) pressed = GetHandler<IPointerClickHandler>(hit);
             e.pointerPress = pressed;
@@ -91,7 +86,6 @@ namespace UnityEngine.EventSystems
             PointerEventData e = s_Press;
             if (e == null) return;
             Input.SetTouch(screenPoint);
-            e.delta = screenPoint - e.position;
             e.position = screenPoint;
             Hover(e, Raycast(screenPoint));
             if (e.pointerDrag == null) return;
@@ -109,7 +103,6 @@ namespace UnityEngine.EventSystems
                 Execute<IPointerUpHandler>(e.pointerPress, h => h.OnPointerUp(e));
                 e.eligibleForClick = false;
                 e.pointerPress = null;
-                e.rawPointerPress = null;
             }
             Execute<IDragHandler>(e.pointerDrag, h => h.OnDrag(e));
         }
@@ -126,7 +119,6 @@ namespace UnityEngine.EventSystems
             Input.ReleaseTouch();
             PointerEventData e = s_Press;
             if (e == null) return null;
-            e.delta = screenPoint - e.position;
             e.position = screenPoint;
             Execute<IPointerUpHandler>(e.pointerPress, h => h.OnPointerUp(e));
             GameObject hit = Raycast(screenPoint);
@@ -138,7 +130,6 @@ namespace UnityEngine.EventSystems
             e.eligibleForClick = false;
             e.dragging = false;
             e.pointerPress = null;
-            e.rawPointerPress = null;
             e.pointerDrag = null;
             Hover(e, null);
             s_Press = null;
@@ -159,7 +150,7 @@ namespace UnityEngine.EventSystems
         {
             GameObject top = null;
             foreach (Canvas canvas in RootCanvases())
-                Walk(canvas.transform, screenPoint, ref top);
+                Walk(canvas.transform, t => { if (Hits(t, screenPoint)) top = t.gameObject; });
             return top;
         }
 
@@ -176,30 +167,31 @@ namespace UnityEngine.EventSystems
         // Active root screen-space canvases, bottom first; their rects laid over the screen.
         internal static List<Canvas> RootCanvases()
         {
-            UpdateCanvases();
-            return Object.FindObjectsOfType<Canvas>()
+            return UpdateCanvases()
                 .Where(c => c.isActiveAndEnabled && c.isRootCanvas && c.renderMode != RenderMode.WorldSpace)
                 .OrderBy(c => c.sortingOrder).ToList();
         }
 
-        static void UpdateCanvases()
+        static Canvas[] UpdateCanvases()
         {
-            foreach (Canvas c in Object.FindObjectsOfType<Canvas>()) c.UpdateRect();
+            Canvas[] all = Object.FindObjectsOfType<Canvas>();
+            foreach (Canvas c in all) c.UpdateRect();
+            return all;
         }
 
-        // Hierarchy order is drawing order: a later hit lies on top.
-        static void Walk(Transform t, Vector2 point, ref GameObject top)
+        // Visits the active objects from t down in hierarchy order, which is drawing order: a later one lies on top.
+        internal static void Walk(Transform t, Action<Transform> visit)
         {
             if (!t.gameObject.activeInHierarchy) return;
+            visit(t);
+            for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), visit);
+        }
+
+        static bool Hits(Transform t, Vector2 point)
+        {
             foreach (Graphic g in t.GetComponents<Graphic>())
-            {
-                if (g.isActiveAndEnabled && g.raycastTarget && Contains(g.rectTransform, point) && !PassesThrough(t))
-                {
-                    top = t.gameObject;
-                    break;
-                }
-            }
-            for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), point, ref top);
+                if (g.isActiveAndEnabled && g.raycastTarget && Contains(g.rectTransform, point) && !PassesThrough(t)) return true;
+            return false;
         }
 
         static bool Contains(RectTransform rt, Vector2 point)
@@ -212,9 +204,8 @@ namespace UnityEngine.EventSystems
 
         static bool PassesThrough(Transform t)
         {
-            for (; t != null; t = t.parent)
-                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
-                    if (g.enabled && !g.blocksRaycasts) return true;
+            foreach (CanvasGroup g in CanvasGroup.Above(t))
+                if (!g.blocksRaycasts) return true;
             return false;
         }
 

@@ -14,13 +14,12 @@ namespace UnityEngine.UI
         {
             List<string> lines = new List<string>();
             foreach (Canvas canvas in EventSystems.UIPointer.RootCanvases())
-                Walk(canvas.transform, canvas.transform, lines);
+                EventSystems.UIPointer.Walk(canvas.transform, t => Add(t, canvas.transform, lines));
             return string.Join("\n", lines);
         }
 
-        static void Walk(Transform t, Transform canvas, List<string> lines)
+        static void Add(Transform t, Transform canvas, List<string> lines)
         {
-            if (!t.gameObject.activeInHierarchy) return;
             foreach (Graphic g in t.GetComponents<Graphic>())
             {
                 if (!g.isActiveAndEnabled) continue;
@@ -39,7 +38,6 @@ namespace UnityEngine.UI
                 lines.Add(Path(t) + "  " + shows + "  color " + Hex(g.color) + "  alpha " + F(GroupAlpha(t)) + "  scale " + Scale(t, canvas));
                 break;
             }
-            for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), canvas, lines);
         }
 
         static string Path(Transform t)
@@ -52,9 +50,7 @@ namespace UnityEngine.UI
         static float GroupAlpha(Transform t)
         {
             float alpha = 1f;
-            for (; t != null; t = t.parent)
-                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
-                    if (g.enabled) alpha *= g.alpha;
+            foreach (CanvasGroup g in CanvasGroup.Above(t)) alpha *= g.alpha;
             return alpha;
         }
 
