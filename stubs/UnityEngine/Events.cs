@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine.Events: UnityAction (0-2 arguments) and UnityEvent (0-2 arguments; the
-// project calls none of the two-argument one's members) with runtime listeners (AddListener /
-// RemoveListener) and persistent listeners, the ones a scene sets in the inspector. Invoke calls the
-// persistent listeners, then the runtime ones.
+// Stand-in for UnityEngine.Events: UnityAction (0-2 arguments) and UnityEvent (0-2 arguments) with
+// runtime listeners (AddListener / RemoveListener) and persistent listeners, the ones a scene sets in
+// the inspector. Invoke calls the persistent listeners, then the runtime ones.
 // Stand-in only: AddPersistentListener adds an inspector-style listener (copied by Instantiate with its
 // target remapped).
 using System;
@@ -35,6 +34,7 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { AddCall(call); }
+        public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void AddPersistentListener(UnityAction call) { AddPersistentCall(call); }
 
         public void Invoke()
@@ -59,5 +59,12 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
+        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
+        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
+
+        public void Invoke(T0 arg0, T1 arg1)
+        {
+            foreach (Delegate d in Calls()) ((UnityAction<T0, T1>)d)(arg0, arg1);
+        }
     }
 }

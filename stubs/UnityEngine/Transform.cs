@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Transform: parent/children with sibling order, local and world position,
 // rotation and scale (the world pose is composed through the parents), SetParent / the parent setter
-// keeping the world pose, TransformPoint / InverseTransformPoint, Find and enumeration over the children.
+// keeping the world pose, TransformPoint / InverseTransformPoint, localToWorldMatrix, Find and enumeration
+// over the children.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -60,6 +61,15 @@ namespace UnityEngine
         public Vector3 lossyScale
         {
             get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+        }
+
+        public Matrix4x4 localToWorldMatrix
+        {
+            get
+            {
+                Matrix4x4 local = Matrix4x4.TRS(localPosition, m_LocalRotation, m_LocalScale);
+                return m_Parent == null ? local : m_Parent.localToWorldMatrix * local;
+            }
         }
 
         public Vector3 TransformPoint(Vector3 position)
