@@ -40,7 +40,7 @@ namespace BelteMex
             {
                 isFail = true;
             }
-            if (isFail)
+            if (isFail || launchIntent == null)
             {
                 return false;
             }

@@ -20,6 +20,9 @@ namespace UnityEngine
 
         public static string identifier { get; set; } = "com.example.tarotar";
 
+        /// <summary>No engine runs here: the stand-in names itself.</summary>
+        public static string unityVersion { get { return "stand-in"; } }
+
         [Obsolete("use Application.identifier")]
         public static string bundleIdentifier { get { return identifier; } }
 
@@ -70,6 +73,9 @@ namespace UnityEngine
         LinuxPlayer = 13,
         LinuxEditor = 16,
         WebGLPlayer = 17,
+        BlackBerryPlayer = 22,
+        WP8Player = 26,
+        SamsungTVPlayer = 28,
         // The legacy name of the macOS player, used by old scripts.
         [Obsolete("use OSXPlayer")]
         MacOSXPlayer = 1

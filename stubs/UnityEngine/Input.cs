@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Input: one touch, as UIPointer feeds it (stand-in only: SetTouch,
-// ReleaseTouch). What is fed takes effect at the start of the next frame, so a touch is Began in its
+// ReleaseTouch), the mouse position that follows it, and held keys (SetKey). What is fed takes effect at the start of the next frame, so a touch is Began in its
 // first frame, Moved or Stationary while it stays, and Ended in the frame after its release.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -19,8 +20,30 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
+    public enum KeyCode
+    {
+        None = 0,
+        W = 119,
+        LeftArrow = 276,
+        LeftControl = 306
+    }
+
     public static class Input
     {
+        static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
+
+        /// <summary>Held keys (stand-in only: SetKey, which takes effect at once).</summary>
+        public static bool GetKey(KeyCode key) { return s_Keys.Contains(key); }
+
+        /// <summary>Stand-in only: presses or releases a key.</summary>
+        public static void SetKey(KeyCode key, bool held)
+        {
+            if (held) s_Keys.Add(key); else s_Keys.Remove(key);
+        }
+
+        /// <summary>The mouse follows the fed touch, as Unity's mouse simulation does on a device.</summary>
+        public static Vector3 mousePosition { get { return s_TouchPosition; } }
+
         // What the feeders set.
         static bool s_TouchHeld;
         static Vector2 s_TouchPosition;

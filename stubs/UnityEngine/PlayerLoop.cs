@@ -102,6 +102,7 @@ namespace UnityEngine
             s_Destroys.Clear();
             Coroutine.Clear();
             SceneManager.ResetState();
+            Resources.ResetState();
             Time.ResetState();
             s_LastFrame = -1;
             s_FixedAccumulator = 0f;

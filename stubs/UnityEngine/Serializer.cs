@@ -6,7 +6,8 @@
 // - Instantiate: copies the whole hierarchy (active state, local pose, every component with
 //   its serialized fields; for the engine stand-in's own components all their fields but [NonSerialized]
 //   ones), deep-copying [Serializable] classes, arrays and lists; references to objects inside the
-//   copied hierarchy point at the copies. Then the copies wake (Awake/OnEnable) when active.
+//   copied hierarchy point at the copies; ISerializationCallbackReceiver components get
+//   OnBeforeSerialize before the copy and their copies OnAfterDeserialize after it. Then the copies wake (Awake/OnEnable) when active.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -154,9 +155,11 @@ namespace UnityEngine
             foreach (Component c in sources)
             {
                 Component d = (Component)map[c];
+                if (c is ISerializationCallbackReceiver before) before.OnBeforeSerialize();
                 CopyFields(c, d, map, 0);
                 if (c is Behaviour b) ((Behaviour)d).m_Enabled = b.m_Enabled;
                 Fill(d);
+                if (d is ISerializationCallbackReceiver after) after.OnAfterDeserialize();
             }
             copy.name = source.name + "(Clone)";
 

@@ -35,7 +35,7 @@ namespace BelteMex.ProgramTool
             public string Label;
             public StatementType Type;
             [ShowIfCondition("condition_IfElse", true)]
-            public MethodEntry.BooleanFunction If;
+            public PropertyDrawerLib.MethodEntry.BooleanFunction If;
 
             [ShowIfCondition("condition_IfEqual", true)]
             public MethodCommand IfValue1;

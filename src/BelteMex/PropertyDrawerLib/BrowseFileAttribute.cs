@@ -1,6 +1,5 @@
 namespace BelteMex.PropertyDrawerLib
 {
-    using BelteMex.UnityUtility;
     using UnityEngine;
 
     /// <summary>

@@ -8,11 +8,11 @@ namespace BelteMex.Tween {
 	public class Tween : MonoBehaviour {
 
 		[System.Serializable]
-		public class TweenEvent : MethodEntry.ActionEntry<object, float, RunState> {
+		public class TweenEvent : PropertyDrawerLib.MethodEntry.ActionEntry<object, float, RunState> {
 		}
 
 		[System.Serializable]
-		public class TweenFuncEvent : MethodEntry.FunctionEntry<float,float,float,float> {
+		public class TweenFuncEvent : PropertyDrawerLib.MethodEntry.FunctionEntry<float,float,float,float> {
 		}
 
 		[HeaderAttribute("Start Values(Not changed at running)")]
@@ -33,7 +33,7 @@ namespace BelteMex.Tween {
 
 		[ShowIfCondition("HideUnityEvent")]
 		[SerializeField]
-		private MethodEntry.FloatAction Value;
+		private PropertyDrawerLib.MethodEntry.FloatAction Value;
 
 		[SerializeField]
 		[ShowIfCondition("HideUnityEvent")]

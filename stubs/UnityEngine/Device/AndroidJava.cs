@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.AndroidJavaClass / AndroidJavaObject: no Java VM exists, so they answer the
 // Java calls the project makes from this machine: java/util/Locale's getDefault (the current culture),
-// US, and getDisplayLanguage. Any other call throws.
+// US, and getDisplayLanguage; UnityPlayer's currentActivity with its package manager, where no other
+// app is installed (getLaunchIntentForPackage gives null, and startActivity of null throws as Java
+// does). Any other call throws.
 using System;
 using System.Globalization;
 
@@ -39,6 +41,17 @@ namespace UnityEngine
                 }
                 return (ReturnType)(object)name;
             }
+            if (className == "android/app/Activity" && methodName == "getPackageManager")
+                return (ReturnType)(object)new AndroidJavaObject("android.content.pm.PackageManager");
+            if (className == "android/content/pm/PackageManager" && methodName == "getLaunchIntentForPackage")
+                return default(ReturnType);
+            throw Unanswered(methodName);
+        }
+
+        public void Call(string methodName, params object[] args)
+        {
+            if (className == "android/app/Activity" && methodName == "startActivity" && args[0] == null)
+                throw new AndroidJavaException("java.lang.NullPointerException");
             throw Unanswered(methodName);
         }
 
@@ -53,12 +66,21 @@ namespace UnityEngine
         {
             if (className == "java/util/Locale" && fieldName == "US")
                 return (FieldType)(object)Wrap(className, CultureInfo.GetCultureInfo("en-US"));
+            if (className == "com/unity3d/player/UnityPlayer" && fieldName == "currentActivity")
+                return (FieldType)(object)new AndroidJavaObject("android.app.Activity");
             throw Unanswered(fieldName);
         }
 
         Exception Unanswered(string member)
         {
             return new NotSupportedException("Java " + className + "." + member + " is not answered off-device");
+        }
+    }
+
+    public class AndroidJavaException : Exception
+    {
+        public AndroidJavaException(string message) : base(message)
+        {
         }
     }
 

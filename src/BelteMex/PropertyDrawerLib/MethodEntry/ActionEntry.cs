@@ -27,7 +27,7 @@ namespace BelteMex.PropertyDrawerLib.MethodEntry
 		{
 			// Unlike SingleReturnEntry, a failed bind falls back to defaultFunc instead of staying
 			// null.
-			func = BelteMex.PropertyDrawerLib.AppUtility.MakeDelegate<Action>( current, TargetMethod );
+			func = AppUtility.MakeDelegate<Action>( current, TargetMethod );
 			if (func == null) {
 				func = new Action (defaultFunc);
 			}
@@ -114,7 +114,7 @@ namespace BelteMex.PropertyDrawerLib.MethodEntry
 
 		public override void init ()
 		{
-			func = BelteMex.PropertyDrawerLib.AppUtility.MakeDelegate<Action<T1>>( current, TargetMethod );
+			func = AppUtility.MakeDelegate<Action<T1>>( current, TargetMethod );
 
 			if (func == null) {
 				func = defaultFunc;
@@ -193,7 +193,7 @@ namespace BelteMex.PropertyDrawerLib.MethodEntry
 
 		public override void init ()
 		{
-			func = BelteMex.PropertyDrawerLib.AppUtility.MakeDelegate<Action<T1, T2>>( current, TargetMethod );
+			func = AppUtility.MakeDelegate<Action<T1, T2>>( current, TargetMethod );
 			if (func == null) {
 				func = defaultFunc;
 			}
@@ -343,7 +343,7 @@ namespace BelteMex.PropertyDrawerLib.MethodEntry
 
 		public override void init ()
 		{
-			func = BelteMex.PropertyDrawerLib.AppUtility.MakeDelegate<Action<T1, T2, T3, T4>>( current, TargetMethod );
+			func = AppUtility.MakeDelegate<Action<T1, T2, T3, T4>>( current, TargetMethod );
 			if (func == null) {
 				func = defaultFunc;
 			}

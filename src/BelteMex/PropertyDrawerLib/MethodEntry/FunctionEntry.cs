@@ -33,7 +33,7 @@ namespace BelteMex.PropertyDrawerLib.MethodEntry
 
 		public override void init ()
 		{
-			func = BelteMex.PropertyDrawerLib.AppUtility.MakeDelegate<Func<Ret>>( current, TargetMethod );
+			func = AppUtility.MakeDelegate<Func<Ret>>( current, TargetMethod );
 			if (func == null) {
 				func = defaultFunc;
 			}
@@ -195,7 +195,7 @@ namespace BelteMex.PropertyDrawerLib.MethodEntry
 
 		public override void init ()
 		{
-			func = BelteMex.PropertyDrawerLib.AppUtility.MakeDelegate<Func<T1, T2, Ret>>( current, TargetMethod );
+			func = AppUtility.MakeDelegate<Func<T1, T2, Ret>>( current, TargetMethod );
 			if (func == null) {
 				func = defaultFunc;
 			}
@@ -347,7 +347,7 @@ namespace BelteMex.PropertyDrawerLib.MethodEntry
 
 		public override void init ()
 		{
-			func = BelteMex.PropertyDrawerLib.AppUtility.MakeDelegate<Func<T1, T2, T3, T4, Ret>>( current, TargetMethod );
+			func = AppUtility.MakeDelegate<Func<T1, T2, T3, T4, Ret>>( current, TargetMethod );
 
 			if (func == null) {
 				func = defaultFunc;

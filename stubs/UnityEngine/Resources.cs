@@ -1,0 +1,44 @@
+// Stand-in for UnityEngine.Resources and the serialization callbacks. No asset files exist here, so
+// the example or a test registers each asset under its Resources path (stand-in only: Register).
+// The first Load deserializes the asset, as Unity does when it reads it: the
+// ISerializationCallbackReceiver components of a prefab get OnAfterDeserialize. Instantiate calls
+// OnBeforeSerialize on the original's components and OnAfterDeserialize on the copies' (Serializer.cs).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public interface ISerializationCallbackReceiver
+    {
+        void OnBeforeSerialize();
+        void OnAfterDeserialize();
+    }
+
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
+        static readonly HashSet<Object> s_Read = new HashSet<Object>();
+
+        /// <summary>Stand-in only: the asset found at this path of a Resources folder.</summary>
+        public static void Register(string path, Object asset)
+        {
+            s_Assets[path] = asset;
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            Object asset;
+            if (!s_Assets.TryGetValue(path, out asset)) return null;
+            GameObject go = asset as GameObject;
+            if (go != null && s_Read.Add(go))
+                foreach (ISerializationCallbackReceiver r in go.GetComponentsInChildren<ISerializationCallbackReceiver>(true))
+                    r.OnAfterDeserialize();
+            return asset as T;
+        }
+
+        internal static void ResetState()
+        {
+            s_Assets.Clear();
+            s_Read.Clear();
+        }
+    }
+}
