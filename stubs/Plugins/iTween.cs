@@ -1,6 +1,7 @@
-// Stand-in for the iTween plugin: only ValueTo on floats, Hash and Stop, as ScrollRectCtrl calls them.
-// A tween is a component on the target GameObject, run by the player loop's Update, which sends its
-// callbacks by method name (SendMessage, public or private) and removes itself at the end.
+// Stand-in for the iTween plugin: only ValueTo on floats and Vector3s, Hash and Stop, as the project
+// calls them. A tween is a component on the target GameObject, run by the player loop's Update, which
+// sends its callbacks by method name (SendMessage, public or private) or calls them as delegates (with
+// the value, and the "userdata" value for a two-argument one), and removes itself at the end.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -10,12 +11,13 @@ public class iTween : MonoBehaviour
     public enum EaseType
     {
         linear,
-        easeOutQuad
+        easeOutQuad,
+        easeInOutQuart
     }
 
     Hashtable args;
-    float from;
-    float to;
+    object from;
+    object to;
     float duration;
     float elapsed;
     EaseType easeType;
@@ -40,10 +42,10 @@ public class iTween : MonoBehaviour
     {
         iTween tween = target.AddComponent<iTween>();
         tween.args = args;
-        tween.from = Convert.ToSingle(args["from"]);
-        tween.to = Convert.ToSingle(args["to"]);
+        tween.from = args["from"] is Vector3 ? args["from"] : Convert.ToSingle(args["from"]);
+        tween.to = args["to"] is Vector3 ? args["to"] : Convert.ToSingle(args["to"]);
         if (args.Contains("speed"))
-            tween.duration = Math.Abs(tween.to - tween.from) / Convert.ToSingle(args["speed"]);
+            tween.duration = Math.Abs(Convert.ToSingle(tween.to) - Convert.ToSingle(tween.from)) / Convert.ToSingle(args["speed"]);
         else
             tween.duration = args.Contains("time") ? Convert.ToSingle(args["time"]) : 1f;
         tween.easeType = args.Contains("easetype") ? (EaseType)args["easetype"] : EaseType.linear;
@@ -73,13 +75,20 @@ public class iTween : MonoBehaviour
         }
         elapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
         float t = duration > 0f ? Math.Min(elapsed / duration, 1f) : 1f;
-        Callback("onupdate", from + (to - from) * Ease(t));
+        Callback("onupdate", Value(Ease(t)));
         if (t >= 1f && !stopped)
         {
             stopped = true;
-            Callback("oncomplete", null);
+            Callback("oncomplete", null, Value(1f));
             Destroy(this);
         }
+    }
+
+    object Value(float eased)
+    {
+        if (from is Vector3)
+            return Vector3.LerpUnclamped((Vector3)from, (Vector3)to, eased);
+        return (float)from + ((float)to - (float)from) * eased;
     }
 
     float Ease(float t)
@@ -88,15 +97,27 @@ public class iTween : MonoBehaviour
         {
             case EaseType.easeOutQuad:
                 return 1f - (1f - t) * (1f - t);
+            case EaseType.easeInOutQuart:
+                return t < 0.5f ? 8f * t * t * t * t : 1f - 8f * (1f - t) * (1f - t) * (1f - t) * (1f - t);
             default:
                 return t;
         }
     }
 
     // Sends args[key] (a method name) to args[key + "target"] or this object, with the value, or
-    // with args[key + "params"] when given.
-    void Callback(string key, object value)
+    // with args[key + "params"] when given; a delegate gets the value (or delegateValue).
+    void Callback(string key, object value, object delegateValue = null)
     {
+        Delegate call = args[key] as Delegate;
+        if (call != null)
+        {
+            object v = value ?? delegateValue;
+            if (call.Method.GetParameters().Length == 2)
+                call.DynamicInvoke(v, args["userdata"]);
+            else
+                call.DynamicInvoke(v);
+            return;
+        }
         string method = args[key] as string;
         if (method == null)
             return;

@@ -20,6 +20,10 @@ namespace UnityEngine
 
         public static string identifier { get; set; } = "com.example.tarotar";
 
+        public static bool isPlaying { get { return true; } }
+        public static bool isWebPlayer { get { return false; } }
+        public static int targetFrameRate { get; set; } = -1;
+
         /// <summary>No engine runs here: the stand-in names itself.</summary>
         public static string unityVersion { get { return "stand-in"; } }
 

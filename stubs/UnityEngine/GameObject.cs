@@ -149,6 +149,15 @@ namespace UnityEngine
                 if (c is T t && !c.m_Destroyed) list.Add(t);
         }
 
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+        // The first one, depth first from this object, among the active objects.
+        public T GetComponentInChildren<T>()
+        {
+            T[] all = GetComponentsInChildren<T>(false);
+            return all.Length > 0 ? all[0] : default(T);
+        }
+
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             List<T> list = new List<T>();

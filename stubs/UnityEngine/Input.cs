@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input: one touch, as UIPointer feeds it (stand-in only: SetTouch,
-// ReleaseTouch), the mouse position that follows it, and held keys (SetKey). What is fed takes effect at the start of the next frame, so a touch is Began in its
+// ReleaseTouch), the mouse that follows it, and held keys (SetKey). What is fed takes effect at the start of the next frame, so a touch is Began in its
 // first frame, Moved or Stationary while it stays, and Ended in the frame after its release.
 using System;
 using System.Collections.Generic;
@@ -41,8 +41,12 @@ namespace UnityEngine
             if (held) s_Keys.Add(key); else s_Keys.Remove(key);
         }
 
-        /// <summary>The mouse follows the fed touch, as Unity's mouse simulation does on a device.</summary>
-        public static Vector3 mousePosition { get { return s_TouchPosition; } }
+        // The mouse follows the touch, as Unity's mouse simulation does on a device: button 0 is
+        // down in the touch's Began frame, held while it lasts, up in its Ended frame.
+        public static Vector3 mousePosition { get { return s_Touch.position; } }
+        public static bool GetMouseButton(int button) { return button == 0 && s_TouchCount > 0 && s_Touch.phase != TouchPhase.Ended; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && s_TouchCount > 0 && s_Touch.phase == TouchPhase.Began; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && s_TouchCount > 0 && s_Touch.phase == TouchPhase.Ended; }
 
         // What the feeders set.
         static bool s_TouchHeld;

@@ -51,6 +51,9 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
+        [Obsolete("use Object.Destroy")]
+        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+
         public static void Destroy(Object obj, float t)
         {
             if (IsNull(obj)) return;

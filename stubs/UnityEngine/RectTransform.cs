@@ -21,6 +21,30 @@ namespace UnityEngine
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
         public Vector2 anchoredPosition { get { return m_AnchoredPosition; } set { m_AnchoredPosition = value; } }
 
+        // The lower-left and upper-right corners' offsets from their anchors; setting one moves that
+        // edge alone.
+        public Vector2 offsetMin
+        {
+            get { return m_AnchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
+            set
+            {
+                Vector2 offset = value - offsetMin;
+                m_SizeDelta -= offset;
+                m_AnchoredPosition += Vector2.Scale(offset, Vector2.one - m_Pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get { return m_AnchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
+            set
+            {
+                Vector2 offset = value - offsetMax;
+                m_SizeDelta += offset;
+                m_AnchoredPosition += Vector2.Scale(offset, m_Pivot);
+            }
+        }
+
         public Vector3 anchoredPosition3D
         {
             get { return new Vector3(m_AnchoredPosition.x, m_AnchoredPosition.y, m_Z); }

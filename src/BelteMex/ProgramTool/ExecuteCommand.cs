@@ -303,7 +303,7 @@ namespace BelteMex.ProgramTool
         /// A missing variable leaves the text unchanged. A variable stored as null throws on
         /// ToString.
         /// </summary>
-        public void SetTextFromVariable(UI.Text text, string name)
+        public void SetTextFromVariable(UnityEngine.UI.Text text, string name)
         {
             object val;
             if (dic.TryGetValue(name, out val))

@@ -50,7 +50,7 @@ namespace BelteMex.UnityUI
         /// <summary>
         /// The info text.
         /// </summary>
-        public InformationText InfoText;
+        public TypesettingText InfoText;
         
         /// <summary>
         /// The scale of the value.

@@ -9,7 +9,7 @@ namespace BelteMex.UnityUI {
 	[ExecuteInEditMode]
 	public class SimpleAnimation : MonoBehaviour {
 		[DoToLua]
-		[ObjectField("Data", "folder1")]
+		[ObjectField("Data", new string[] { "folder1" })]
 		public SimpleAnimationClip[] Data;
 		private bool folder1;
 

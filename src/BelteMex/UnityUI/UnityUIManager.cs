@@ -1,5 +1,4 @@
 using UnityEngine;
-using BelteMex.DataInstance;
 using SLua;
 using UnityEngine.UI;
 

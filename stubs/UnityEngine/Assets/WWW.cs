@@ -104,6 +104,8 @@ namespace UnityEngine
 
         public byte[] bytes { get { return done && data != null ? data : new byte[0]; } }
 
+        public int size { get { return bytes.Length; } }
+
         public string text { get { return Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); } }
 
         /// <summary>A new texture sized from the downloaded image (2x2 when it is not one).</summary>

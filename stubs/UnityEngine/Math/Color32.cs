@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Color32: an RGBA colour of bytes, made from a Color.
+// Stand-in for UnityEngine.Color32: an RGBA colour of bytes, made from and into a Color.
 using System;
 
 namespace UnityEngine
@@ -15,5 +15,6 @@ namespace UnityEngine
         static byte ToByte(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
 
         public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
     }
 }

@@ -86,6 +86,8 @@ namespace UnityEngine
             return a;
         }
 
+        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
+
         // Spherical interpolation along the shorter arc; t outside [0, 1] extrapolates.
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
         {

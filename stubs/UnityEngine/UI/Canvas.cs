@@ -94,27 +94,36 @@ namespace UnityEngine.UI
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1 }
+        public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
 
         [SerializeField] ScaleMode m_UiScaleMode = ScaleMode.ConstantPixelSize;
         [SerializeField] float m_ScaleFactor = 1f;
         [SerializeField] Vector2 m_ReferenceResolution = new Vector2(800f, 600f);
         [SerializeField] float m_MatchWidthOrHeight;
+        [SerializeField] ScreenMatchMode m_ScreenMatchMode = ScreenMatchMode.MatchWidthOrHeight;
 
         public ScaleMode uiScaleMode { get { return m_UiScaleMode; } set { m_UiScaleMode = value; } }
         public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
         public float matchWidthOrHeight { get { return m_MatchWidthOrHeight; } set { m_MatchWidthOrHeight = value; } }
+        public ScreenMatchMode screenMatchMode { get { return m_ScreenMatchMode; } set { m_ScreenMatchMode = value; } }
 
         protected override void OnEnable() { Handle(); }
 
         protected virtual void Update() { Handle(); }
 
-        // ScaleWithScreenSize: 2 ^ Lerp(log2(screen.x / ref.x), log2(screen.y / ref.y), match).
+        // ScaleWithScreenSize: 2 ^ Lerp(log2(screen.x / ref.x), log2(screen.y / ref.y), match), or the
+        // smaller ratio (Expand: the reference fits inside the screen) or the larger (Shrink).
         protected virtual void Handle()
         {
             Canvas canvas = GetComponent<Canvas>();
             if (canvas == null || !canvas.isRootCanvas || canvas.renderMode == RenderMode.WorldSpace) return;
             float s = m_ScaleFactor;
-            if (m_UiScaleMode == ScaleMode.ScaleWithScreenSize)
+            if (m_UiScaleMode == ScaleMode.ScaleWithScreenSize && m_ScreenMatchMode != ScreenMatchMode.MatchWidthOrHeight)
+            {
+                float w = Screen.width / m_ReferenceResolution.x, h = Screen.height / m_ReferenceResolution.y;
+                s = m_ScreenMatchMode == ScreenMatchMode.Expand ? Math.Min(w, h) : Math.Max(w, h);
+            }
+            else if (m_UiScaleMode == ScaleMode.ScaleWithScreenSize)
             {
                 double logWidth = Math.Log(Screen.width / m_ReferenceResolution.x, 2);
                 double logHeight = Math.Log(Screen.height / m_ReferenceResolution.y, 2);

@@ -7,9 +7,23 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    // The tints of a Selectable's states, kept as data (nothing is drawn).
+    public struct ColorBlock
+    {
+        public Color normalColor { get; set; }
+        public Color highlightedColor { get; set; }
+        public Color pressedColor { get; set; }
+        public Color disabledColor { get; set; }
+        public float colorMultiplier { get; set; }
+        public float fadeDuration { get; set; }
+    }
+
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
         [SerializeField] bool m_Interactable = true;
+        [SerializeField] ColorBlock m_Colors;
+
+        public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 

@@ -187,7 +187,7 @@ namespace UnityEngine.EventSystems
             for (int i = 0; i < t.childCount; i++) Walk(t.GetChild(i), visit);
         }
 
-        static bool Hits(Transform t, Vector2 point)
+        internal static bool Hits(Transform t, Vector2 point)
         {
             foreach (Graphic g in t.GetComponents<Graphic>())
                 if (g.isActiveAndEnabled && g.raycastTarget && Contains(g.rectTransform, point) && !PassesThrough(t)) return true;
