@@ -83,7 +83,7 @@ namespace BelteMex.UnityUI
                     "from", 0f,
                     "to", 1f,
                     "time", Time,
-                    "easytype", iTween.EaseType.easeInOutQuart,
+                    "easetype", iTween.EaseType.easeInOutQuart,
                     "onupdate", (System.Action<float>)(OnAnimationUpdate),
                     "oncomplete", (System.Action<float>)(OnAnimationComplete)));
             }
@@ -93,7 +93,7 @@ namespace BelteMex.UnityUI
                     "from", 1f,
                     "to", 0f,
                     "time", Time,
-                    "easytype", iTween.EaseType.easeInOutQuart,
+                    "easetype", iTween.EaseType.easeInOutQuart,
                     "onupdate", (System.Action<float>)(OnAnimationUpdate),
                     "oncomplete", (System.Action<float>)(OnAnimationComplete)));
             }
