@@ -73,8 +73,6 @@ public class SeldadorSpriteCtrl : MonoBehaviour
 
         if (this.CtrlType == SeldadorSpriteCtrlType.KSCT_CROSSFADE)
         {
-            // runtime only grows in this mode. Any other mode needs it pushed above zero from
-            // outside, because the scale branch only runs when runtime > 0.
             runtime += Time.fixedDeltaTime;
 
             this.transform.localScale = new Vector3(scaleX1, scaleY1, scaleZ1);
@@ -103,26 +101,21 @@ public class SeldadorSpriteCtrl : MonoBehaviour
 
             // Play Scale
             float rr = 0;
-            if (runtime > 0)
             {
                 if (Playback)
                 {
                     runtime -= Time.fixedDeltaTime;
-                    // Once runtime drops to 0 the outer check fails, so the pulse stops until
-                    // runtime is raised again.
                     if (runtime <= 0)
                         Playback = false;
                 }
                 else
                 {
+                    runtime += Time.fixedDeltaTime;
                     if (runtime >= time)
                     {
                         if (this.loop)
                         {
                             runtime += Time.fixedDeltaTime;
-                            // runtime is set to zero right after, which ends the branch before any
-                            // reverse play can run.
-                            runtime = 0;
                             Playback = true;
                         }
                     }

@@ -9,8 +9,6 @@ public class passiveScaleRotate : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// This uses the raw quaternion z component, not an Euler angle, so the counter-rotation is
-		// only approximate.
-		transform.rotation = Quaternion.Euler(0,0, -transform.parent.transform.rotation.z);
+		transform.rotation = Quaternion.Euler(0,0, -transform.parent.transform.rotation.eulerAngles.z);
 	}
 }

@@ -120,6 +120,18 @@ namespace UnityEngine
             return Coroutine.Start(this, routine);
         }
 
+        /// <summary>Starts the IEnumerator method of that name, public or private.</summary>
+        public Coroutine StartCoroutine(string methodName)
+        {
+            System.Reflection.MethodInfo m = PlayerLoop.FindMethod(GetType(), methodName, null, true);
+            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+            {
+                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            return StartCoroutine((IEnumerator)m.Invoke(this, null));
+        }
+
         public void StopCoroutine(IEnumerator routine)
         {
             if (routine == null) return;

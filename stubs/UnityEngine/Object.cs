@@ -78,6 +78,11 @@ namespace UnityEngine
             return Serializer.Instantiate(original, null, false, null, null);
         }
 
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Serializer.Instantiate(original, null, false, position, rotation);
+        }
+
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Instantiate((Object)original);

@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop (stand-in only; the example and the tests drive it). One Step() is
 // one frame: BeforeFrame, Time advances, pending scene loads, Start of new scripts, FixedUpdate(s) with
-// their WaitForFixedUpdate coroutines, Update, async scene loads, coroutines, LateUpdate, OnGUI,
+// their WaitForFixedUpdate coroutines, Update, async scene loads, coroutines, legacy Animations, LateUpdate, OnGUI,
 // WaitForEndOfFrame coroutines, then pending Destroy. Messages are found by name, public or private.
 using System;
 using System.Collections;
@@ -66,6 +66,7 @@ namespace UnityEngine
             CallAll("Update");
             SceneManager.UpdateAsync();
             Coroutine.ResumeUpdate();
+            Animation.AdvanceAll(Time.deltaTime);
             CallAll("LateUpdate");
             CallAll("OnGUI");
             Coroutine.ResumeEndOfFrame();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Renderer, MeshRenderer, LineRenderer, Collider and BoxCollider: components
+// Stand-in for UnityEngine.Renderer, MeshRenderer, LineRenderer, SpriteRenderer, Collider and BoxCollider: components
 // with an enabled flag, renderers with their sorting layer and order; nothing is drawn and there is no
 // physics.
 namespace UnityEngine
@@ -16,6 +16,11 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer
     {
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
     }
 
     public class Collider : Component

@@ -24,6 +24,7 @@ namespace UnityEngine.SceneManagement
 
         internal SceneManager.SceneData Data { get { return SceneManager.Find(m_Handle); } }
         public int buildIndex { get { return Data != null ? Data.buildIndex : -1; } }
+        public string name { get { return Data != null ? Data.name : null; } }
     }
 
     public static class SceneManager
@@ -76,6 +77,14 @@ namespace UnityEngine.SceneManagement
         {
             if (!Check(sceneBuildIndex)) return;
             s_PendingLoads.Add(new Load { buildIndex = sceneBuildIndex, mode = mode });
+        }
+
+        /// <summary>Loads the registered scene of that name.</summary>
+        public static void LoadScene(string sceneName)
+        {
+            foreach (var b in s_Builders)
+                if (b.Value.Key == sceneName) { LoadScene(b.Key); return; }
+            Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings.");
         }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }

@@ -160,6 +160,9 @@ namespace UnityEngine
             return m_Children[index];
         }
 
+        /// <summary>The old name of Find.</summary>
+        public Transform FindChild(string n) { return Find(n); }
+
         // A child by name, or by a path of names ("A/B"), inactive ones included.
         public Transform Find(string n)
         {

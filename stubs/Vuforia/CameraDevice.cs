@@ -1,5 +1,5 @@
 // Stand-in for Vuforia.CameraDevice: the AR camera device. No camera exists here; it keeps the state
-// that its callers read back (initialised, active, direction).
+// that its callers read back (initialised, active, direction, focus mode).
 namespace Vuforia
 {
     public class CameraDevice
@@ -84,8 +84,13 @@ namespace Vuforia
             return direction;
         }
 
+        /// <summary>Stand-in only: the focus mode last set while the camera was initialised.</summary>
+        public FocusMode focusMode { get; private set; }
+
         public bool SetFocusMode(FocusMode mode)
         {
+            if (inited)
+                focusMode = mode;
             return inited;
         }
     }

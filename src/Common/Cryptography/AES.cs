@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Engines;
+using Org.BouncyCastle.Crypto.Modes;
+using Org.BouncyCastle.Crypto.Parameters;
 
 namespace Common.Cryptography
 {
@@ -105,6 +109,8 @@ namespace Common.Cryptography
             var keyBytes = config.UseRfc2898
                 ? new Rfc2898DeriveBytes(config.Password, config.SALTBytes).GetBytes(config.KeySizeInBytes)
                 : Encoding.UTF8.GetBytes(config.Password);
+            if (config.BlockSize == 256)
+                return Rijndael256(true, keyBytes, config, plainTextBytes);
             using (var symmetricKey = new RijndaelManaged())
             {
                 symmetricKey.Mode = config.Mode;
@@ -167,6 +173,12 @@ namespace Common.Cryptography
             var keyBytes = config.UseRfc2898
                 ? new Rfc2898DeriveBytes(config.Password, config.SALTBytes).GetBytes(keySize)
                 : Encoding.UTF8.GetBytes(config.Password);
+            if (config.BlockSize == 256)
+            {
+                var plain = Rijndael256(false, keyBytes, config, cipherTextBytes);
+                plain.CopyTo(plainTextBytes, 0);
+                return plain.Length;
+            }
             using (var symmetricKey = new RijndaelManaged())
             {
                 symmetricKey.Mode = config.Mode;
@@ -199,6 +211,28 @@ namespace Common.Cryptography
                     }
                 }
             }
+        }
+
+        // .NET refuses Rijndael's 256-bit block, so BouncyCastle's does it: CBC with zero padding, and
+        // a random IV written before the text.
+        static byte[] Rijndael256(bool encrypt, byte[] key, AESConfig config, byte[] data)
+        {
+            int skip = !encrypt && config.RandomIV ? 32 : 0;
+            byte[] iv = !config.RandomIV ? config.IVBytes : encrypt ? RandomNumberGenerator.GetBytes(32) : data[..32];
+            var cipher = new BufferedBlockCipher(new CbcBlockCipher(new RijndaelEngine(256)));
+            cipher.Init(encrypt, new ParametersWithIV(new KeyParameter(key), iv));
+            if (encrypt)
+                Array.Resize(ref data, (data.Length + 31) / 32 * 32);
+            byte[] output = cipher.DoFinal(data, skip, data.Length - skip);
+            return encrypt && config.RandomIV ? Combine(iv, output) : output;
+        }
+
+        static byte[] Combine(byte[] a, byte[] b)
+        {
+            var all = new byte[a.Length + b.Length];
+            a.CopyTo(all, 0);
+            b.CopyTo(all, a.Length);
+            return all;
         }
     }
 }

@@ -86,6 +86,50 @@ namespace UnityEngine
             return a;
         }
 
+        // The rotation whose forward (z) is the direction and whose up lies toward Vector3.up.
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            Vector3 f = forward.normalized;
+            if (f.sqrMagnitude < Mathf.Epsilon) return identity;
+            Vector3 r = Vector3.Cross(Vector3.up, f).normalized;
+            if (r.sqrMagnitude < Mathf.Epsilon) return FromToRotation(Vector3.forward, f);
+            Vector3 u = Vector3.Cross(f, r);
+            // The matrix with columns r, u, f as a quaternion.
+            float trace = r.x + u.y + f.z;
+            if (trace > 0f)
+            {
+                float s = (float)Math.Sqrt(trace + 1f) * 2f;
+                return new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, 0.25f * s);
+            }
+            if (r.x > u.y && r.x > f.z)
+            {
+                float s = (float)Math.Sqrt(1f + r.x - u.y - f.z) * 2f;
+                return new Quaternion(0.25f * s, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
+            }
+            if (u.y > f.z)
+            {
+                float s = (float)Math.Sqrt(1f + u.y - r.x - f.z) * 2f;
+                return new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s);
+            }
+            float s2 = (float)Math.Sqrt(1f + f.z - r.x - u.y) * 2f;
+            return new Quaternion((f.x + r.z) / s2, (f.y + u.z) / s2, 0.25f * s2, (r.y - u.x) / s2);
+        }
+
+        // The shortest rotation that turns one direction into the other.
+        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+        {
+            Vector3 a = fromDirection.normalized, b = toDirection.normalized;
+            float dot = Mathf.Clamp(a.x * b.x + a.y * b.y + a.z * b.z, -1f, 1f);
+            Vector3 axis = Vector3.Cross(a, b);
+            if (axis.sqrMagnitude < 1e-12f)
+            {
+                if (dot > 0f) return identity;
+                axis = Vector3.Cross(a, Vector3.right);
+                if (axis.sqrMagnitude < 1e-12f) axis = Vector3.Cross(a, Vector3.up);
+            }
+            return AngleAxis((float)Math.Acos(dot) * Mathf.Rad2Deg, axis);
+        }
+
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
 
         // Spherical interpolation along the shorter arc; t outside [0, 1] extrapolates.

@@ -1,0 +1,118 @@
+// Stand-in for UnityEngine.Animation (the legacy animation component), AnimationState, AnimationClip and
+// Animator. No curves are sampled: a clip is its name and length. The Animation holds a state for each
+// of its clips (the default clip and its list, as the scene file holds them), named by the clip; the
+// player loop advances the enabled states after Update's coroutines by deltaTime * speed. A state
+// that runs past its end (or below 0 when played backwards) stops and rewinds to 0, as with the default
+// wrap mode. The Animator keeps the state it was told to play and its speed.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AnimationClip : Object
+    {
+        /// <summary>Seconds; set by whoever makes the clip (there are no curves to measure).</summary>
+        public float length { get; set; }
+    }
+
+    public class AnimationState
+    {
+        public AnimationClip clip { get; internal set; }
+        public string name { get; internal set; }
+        public bool enabled { get; set; }
+        public float speed { get; set; } = 1f;
+        public float time { get; set; }
+        public float length { get { return clip.length; } }
+
+        public float normalizedTime
+        {
+            get { return length > 0f ? time / length : 0f; }
+            set { time = value * length; }
+        }
+    }
+
+    public class Animation : Behaviour
+    {
+        [SerializeField] AnimationClip m_Animation;
+        [SerializeField] AnimationClip[] m_Animations;
+        [NonSerialized] List<AnimationState> m_States;
+
+        /// <summary>The default clip.</summary>
+        public AnimationClip clip { get { return m_Animation; } set { m_Animation = value; } }
+
+        public AnimationState this[string name]
+        {
+            get { return States().Find(s => s.name == name); }
+        }
+
+        public bool isPlaying { get { return States().Exists(s => s.enabled); } }
+
+        /// <summary>Plays the named clip from where its state stands, stopping the others.</summary>
+        public bool Play(string animation)
+        {
+            AnimationState state = this[animation];
+            if (state == null)
+            {
+                Debug.LogError("The animation state " + animation + " could not be played because it couldn't be found!");
+                return false;
+            }
+            foreach (AnimationState s in States())
+                if (s != state) Rewind(s);
+            state.enabled = true;
+            return true;
+        }
+
+        /// <summary>Stops every state and rewinds it to the start.</summary>
+        public void Stop()
+        {
+            foreach (AnimationState s in States()) Rewind(s);
+        }
+
+        static void Rewind(AnimationState s)
+        {
+            s.enabled = false;
+            s.time = 0f;
+        }
+
+        List<AnimationState> States()
+        {
+            if (m_States != null) return m_States;
+            m_States = new List<AnimationState>();
+            List<AnimationClip> clips = new List<AnimationClip>(m_Animations ?? new AnimationClip[0]);
+            if (m_Animation != null && !clips.Contains(m_Animation)) clips.Insert(0, m_Animation);
+            foreach (AnimationClip c in clips)
+                if (c != null) m_States.Add(new AnimationState { clip = c, name = c.name });
+            return m_States;
+        }
+
+        internal static void AdvanceAll(float deltaTime)
+        {
+            foreach (GameObject go in GameObject.s_SceneObjects.ToArray())
+                foreach (Component c in go.m_Components.ToArray())
+                    if (c is Animation a && a.isActiveAndEnabled && a.m_States != null) a.Advance(deltaTime);
+        }
+
+        void Advance(float deltaTime)
+        {
+            foreach (AnimationState s in m_States)
+            {
+                if (!s.enabled) continue;
+                s.time += deltaTime * s.speed;
+                if ((s.speed > 0f && s.time >= s.length) || (s.speed < 0f && s.time <= 0f)) Rewind(s);
+            }
+        }
+    }
+
+    public class Animator : Behaviour
+    {
+        public float speed { get; set; } = 1f;
+
+        /// <summary>The state last played (stand-in only: there is no controller to run it).</summary>
+        public string playingState { get; private set; }
+
+        public void Play(string stateName)
+        {
+            playingState = stateName;
+        }
+    }
+}
