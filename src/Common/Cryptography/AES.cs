@@ -205,7 +205,7 @@ namespace Common.Cryptography
                             {
                                 cryptoStream.Read(new byte[keySize], 0, keySize);
                             }
-                            var decryptedByteCount = cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+                            var decryptedByteCount = cryptoStream.ReadAtLeast(plainTextBytes, plainTextBytes.Length, false);
                             return decryptedByteCount;
                         }
                     }
