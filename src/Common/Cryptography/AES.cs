@@ -224,15 +224,7 @@ namespace Common.Cryptography
             if (encrypt)
                 Array.Resize(ref data, (data.Length + 31) / 32 * 32);
             byte[] output = cipher.DoFinal(data, skip, data.Length - skip);
-            return encrypt && config.RandomIV ? Combine(iv, output) : output;
-        }
-
-        static byte[] Combine(byte[] a, byte[] b)
-        {
-            var all = new byte[a.Length + b.Length];
-            a.CopyTo(all, 0);
-            b.CopyTo(all, a.Length);
-            return all;
+            return encrypt && config.RandomIV ? [.. iv, .. output] : output;
         }
     }
 }
