@@ -237,6 +237,22 @@ namespace BelteMex.UnityUI
             return ReturnMat.MultiplyPoint(mouseOrigin);
         }
 
+        /// <summary>
+        /// The smallest and largest corner of the rect's area mapped into UIRoot's local space (its
+        /// four corners mapped, then taken per axis).
+        /// </summary>
+        public static void GetRectRangeInUICanvas(RectTransform rect, GameObject UIRoot, out Vector2 min, out Vector2 max)
+        {
+            Rect r = rect.rect;
+            min = max = GetPointInUICanvas(rect, UIRoot, r.min);
+            foreach (Vector2 corner in new Vector2[] { new Vector2(r.xMin, r.yMax), new Vector2(r.xMax, r.yMin), new Vector2(r.xMax, r.yMax) })
+            {
+                Vector2 p = GetPointInUICanvas(rect, UIRoot, corner);
+                min = Vector2.Min(min, p);
+                max = Vector2.Max(max, p);
+            }
+        }
+
         public static Vector2 GetPointInObject(RectTransform obj, GameObject UIRoot, Vector2 canvasPoint)
         {
             Vector3 mouseOrigin = canvasPoint;
