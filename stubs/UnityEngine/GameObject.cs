@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.GameObject: name, isStatic, active state, its components
+// Stand-in for UnityEngine.GameObject: name, isStatic, tag, layer, active state, its components
 // (AddComponent runs the serializer fill, then Awake/OnEnable at once when the object is active in a
 // scene), GetComponent(s)(InChildren), SendMessage and Find.
 // Stand-in-only helper: CreatePrefab(name) makes an object outside every scene (a prefab/asset): the
@@ -57,6 +57,8 @@ namespace UnityEngine
         public Transform transform { get { return m_Transform; } }
 
         public bool isStatic { get; set; }
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
 
         public bool activeSelf { get { return m_ActiveSelf; } }
 

@@ -54,6 +54,17 @@ namespace UnityEngine
         [Obsolete("use Object.Destroy")]
         public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
 
+        public static void DestroyImmediate(Object obj)
+        {
+            if (IsNull(obj)) return;
+            if (obj is Transform)
+            {
+                Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+                return;
+            }
+            obj.DestroyNow();
+        }
+
         public static void Destroy(Object obj, float t)
         {
             if (IsNull(obj)) return;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources and the serialization callbacks. No asset files exist here, so
+// Stand-in for UnityEngine.Resources (Load, FindObjectsOfTypeAll) and the serialization callbacks. No asset files exist here, so
 // the example or a test registers each asset under its Resources path (stand-in only: Register).
 // The first Load deserializes the asset, as Unity does when it reads it: the
 // ISerializationCallbackReceiver components of a prefab get OnAfterDeserialize. Instantiate calls
@@ -33,6 +33,19 @@ namespace UnityEngine
                 foreach (ISerializationCallbackReceiver r in go.GetComponentsInChildren<ISerializationCallbackReceiver>(true))
                     r.OnAfterDeserialize();
             return asset as T;
+        }
+
+        /// <summary>Every live object of the type: scene objects, inactive ones and prefabs included.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            List<T> result = new List<T>();
+            foreach (GameObject go in GameObject.s_SceneObjects)
+            {
+                if (go is T g) result.Add(g);
+                foreach (Component c in go.m_Components)
+                    if (!c.m_Destroyed && c is T t) result.Add(t);
+            }
+            return result.ToArray();
         }
 
         internal static void ResetState()

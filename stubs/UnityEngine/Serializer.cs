@@ -187,6 +187,8 @@ namespace UnityEngine
             GameObject copy = new GameObject(source.name, source.transform is RectTransform, true);
             copy.m_ActiveSelf = source.m_ActiveSelf;
             copy.isStatic = source.isStatic;
+            copy.tag = source.tag;
+            copy.layer = source.layer;
             map[source] = copy;
 
             Transform s = source.transform, t = copy.transform;

@@ -11,6 +11,9 @@ namespace UnityEngine
 
     public class TextGenerator
     {
+        /// <summary>Characters in the text's last mesh (set when a Text builds its mesh).</summary>
+        public int characterCountVisible { get; internal set; }
+
         public float GetPreferredWidth(string str, TextGenerationSettings settings)
         {
             float width = 0f;

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Transform: parent/children with sibling order, local and world position,
 // rotation and scale (the world pose is composed through the parents), SetParent / the parent setter
 // keeping the world pose, TransformPoint / InverseTransformPoint, localToWorldMatrix, Find and enumeration
-// over the children.
+// over the children; forward, up and right.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,6 +63,10 @@ namespace UnityEngine
             get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
             set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
+
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 lossyScale
         {

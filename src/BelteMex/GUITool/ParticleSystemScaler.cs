@@ -122,9 +122,7 @@ namespace BelteMex.GUITool
         {
             ParticleSystem particle = item.Particle;
 
-            // The new scale is read from the particle's own transform, while item.scale was first
-            // taken from ParticleScale.
-            float scale = particle.transform.lossyScale.magnitude;
+            float scale = item.ParticleScale.lossyScale.magnitude;
 
             particle.startSize = item.startSize * scale;
             particle.startSpeed = item.startSpeed * scale;

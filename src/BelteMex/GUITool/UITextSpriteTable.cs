@@ -18,18 +18,18 @@ namespace BelteMex.GUITool
     public class UITextSpriteTable : MonoBehaviour
     {
         bool showFolder;
-        [ObjectField("CharacterSprites", "showFolder")]
+        [ObjectField("CharacterSprites", new[] { "showFolder" })]
         [SerializeField]
         public UITextSprite[] Sprites;
 
         bool showFolder2;
         [SerializeField]
-        [ObjectField("SuperscriptSprites", "showFolder2")]
+        [ObjectField("SuperscriptSprites", new[] { "showFolder2" })]
         public UITextSprite[] SuperscriptSprites;
 
         bool showFolder3;
         [SerializeField]
-        [ObjectField("SubscriptSprites", "showFolder3")]
+        [ObjectField("SubscriptSprites", new[] { "showFolder3" })]
         public UITextSprite[] SubscriptSprites;
 
         [ObjectField("Parent")]

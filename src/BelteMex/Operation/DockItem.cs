@@ -1,6 +1,7 @@
 using UnityEngine;
 using BelteMex.Tween;
 using BelteMex.ProgramTool;
+using BelteMex.PropertyDrawerLib;
 using SLua;
 
 namespace BelteMex.Operation

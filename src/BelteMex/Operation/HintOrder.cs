@@ -1,6 +1,5 @@
 using UnityEngine;
 using SLua;
-using SLua.TypeWrapPublish;
 
 namespace BelteMex.Operation
 {

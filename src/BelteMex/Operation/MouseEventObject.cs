@@ -3,7 +3,6 @@ using BelteMex.ProgramTool;
 using BelteMex.PropertyDrawerLib;
 using UnityEngine.Events;
 using SLua;
-using SLua.TypeWrapPublish;
 
 namespace BelteMex.Operation
 {

@@ -5,7 +5,6 @@ using BelteMex.Tween;
 using BelteMex.PropertyDrawerLib;
 using UnityEngine.Events;
 using SLua;
-using SLua.TypeWrapPublish;
 
 namespace BelteMex.Operation
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using BelteMex.UnityUI;
 using SLua;
-using SLua.TypeWrapPublish;
 
 namespace BelteMex.Operation
 {

@@ -4,6 +4,18 @@ using System;
 namespace BelteMex.Physic
 {
     /// <summary>
+    /// State of a body moving under an acceleration: MotionSimulation advances Position and
+    /// Velocity by one step of length t.
+    /// </summary>
+    public interface IMotionParam<T>
+    {
+        T Acceleration { get; set; }
+        T Velocity { get; set; }
+        T Position { get; set; }
+        void MotionSimulation(double t, int iterationCount, Func<T, T> AccelerationFunction);
+    }
+
+    /// <summary>
     /// Plain double version of the motion integrator; MotionParam1D, MotionParam2D and
     /// MotionParam3D repeat the same scheme in float, Vector2 and Vector3.
     /// </summary>

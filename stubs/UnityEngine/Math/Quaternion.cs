@@ -45,6 +45,35 @@ namespace UnityEngine
             return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
         }
 
+        // The rotation turning +z to forward and +y as near to upwards as it can be.
+        public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+        {
+            Vector3 z = forward.normalized;
+            if (z.sqrMagnitude < Mathf.Epsilon) return identity;
+            Vector3 x = Vector3.Cross(upwards, z).normalized;
+            if (x.sqrMagnitude < 0.5f) x = Vector3.Cross(Mathf.Abs(z.y) < 0.9f ? Vector3.up : Vector3.right, z).normalized;
+            Vector3 y = Vector3.Cross(z, x);
+            // Columns x, y, z of the rotation matrix to a quaternion.
+            float tr = x.x + y.y + z.z;
+            if (tr > 0f)
+            {
+                float s = (float)Math.Sqrt(tr + 1f) * 2f;
+                return Normalize(new Quaternion((y.z - z.y) / s, (z.x - x.z) / s, (x.y - y.x) / s, 0.25f * s));
+            }
+            if (x.x > y.y && x.x > z.z)
+            {
+                float s = (float)Math.Sqrt(1f + x.x - y.y - z.z) * 2f;
+                return Normalize(new Quaternion(0.25f * s, (y.x + x.y) / s, (z.x + x.z) / s, (y.z - z.y) / s));
+            }
+            if (y.y > z.z)
+            {
+                float s = (float)Math.Sqrt(1f + y.y - x.x - z.z) * 2f;
+                return Normalize(new Quaternion((y.x + x.y) / s, 0.25f * s, (z.y + y.z) / s, (z.x - x.z) / s));
+            }
+            float s2 = (float)Math.Sqrt(1f + z.z - x.x - y.y) * 2f;
+            return Normalize(new Quaternion((z.x + x.z) / s2, (z.y + y.z) / s2, 0.25f * s2, (x.y - y.x) / s2));
+        }
+
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
         // Angles in [0, 360), x taken from the pitch in [-90, 90]; at +-90 pitch the roll (z) is 0.
