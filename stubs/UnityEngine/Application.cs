@@ -60,10 +60,34 @@ namespace UnityEngine
         }
     }
 
+    public struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+    }
+
+    // The player's window: SetResolution takes effect at once. resolutions (settable, stand-in only)
+    // are the display's modes; currentResolution is the window's size.
     public static class Screen
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
+        public static bool fullScreen { get; set; } = true;
+        public static Resolution[] resolutions { get; set; } = { new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
+        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+
+        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
+        {
+            SetResolution(width, height, fullscreen);
+        }
     }
 
     public enum RuntimePlatform
@@ -72,6 +96,7 @@ namespace UnityEngine
         OSXPlayer = 1,
         WindowsPlayer = 2,
         WindowsEditor = 7,
+        WindowsWebPlayer = 10,
         IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,

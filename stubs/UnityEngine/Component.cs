@@ -132,6 +132,8 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
 
+        public void StopAllCoroutines() { Coroutine.StopAll(this); }
+
         public void StopCoroutine(IEnumerator routine)
         {
             if (routine == null) return;

@@ -131,6 +131,16 @@ namespace UnityEngine
             return default(T);
         }
 
+        // The first component whose type has this name.
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in m_Components)
+                if (c.GetType().Name == type && !c.m_Destroyed) return c;
+            return null;
+        }
+
+        public UnityEngine.SceneManagement.Scene scene { get { return new UnityEngine.SceneManagement.Scene(m_SceneHandle); } }
+
         public Component GetComponent(Type type)
         {
             foreach (Component c in m_Components)

@@ -36,6 +36,8 @@ namespace UnityEngine
         }
 
         /// <summary>Every live object of the type: scene objects, inactive ones and prefabs included.</summary>
+        public static Object Load(string path) { return Load<Object>(path); }
+
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
         {
             List<T> result = new List<T>();
@@ -46,6 +48,15 @@ namespace UnityEngine
                     if (!c.m_Destroyed && c is T t) result.Add(t);
             }
             return result.ToArray();
+        }
+
+        // The assets registered under the folder (or the asset) at the path, of the asked type.
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            List<T> found = new List<T>();
+            foreach (KeyValuePair<string, Object> asset in s_Assets)
+                if ((asset.Key == path || asset.Key.StartsWith(path + "/")) && asset.Value is T t) found.Add(t);
+            return found.ToArray();
         }
 
         internal static void ResetState()

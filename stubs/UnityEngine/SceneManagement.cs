@@ -25,6 +25,12 @@ namespace UnityEngine.SceneManagement
         internal SceneManager.SceneData Data { get { return SceneManager.Find(m_Handle); } }
         public int buildIndex { get { return Data != null ? Data.buildIndex : -1; } }
         public string name { get { return Data != null ? Data.name : null; } }
+
+        public GameObject[] GetRootGameObjects()
+        {
+            int handle = m_Handle;
+            return GameObject.s_SceneObjects.FindAll(go => go.InScene && go.m_SceneHandle == handle && go.transform.parent == null).ToArray();
+        }
     }
 
     public static class SceneManager

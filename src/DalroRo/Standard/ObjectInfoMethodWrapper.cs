@@ -29,8 +29,9 @@ namespace DalroRo.Standard
 			Actiono_Up.Invoke ();
 		}
 
-		public void OnCheck(ObjectInfo obj) {
+		public bool OnCheck(ObjectInfo obj) {
 			Action_OnCheck.Invoke ();
+			return true;
 		}
 	}
 }

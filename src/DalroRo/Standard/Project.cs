@@ -2,7 +2,6 @@ using BelteMex.ProgramTool;
 using BelteMex.UnityUI;
 using SLua;
 using System.Collections.Generic;
-using DalroRo.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -72,6 +72,8 @@ namespace UnityEngine.UI
         public bool resizeTextForBestFit { get; set; }
         public bool supportRichText { get; set; } = true;
 
+        public float preferredWidth { get { return cachedTextGenerator.GetPreferredWidth(m_Text, GetGenerationSettings(Vector2.zero)); } }
+
         TextGenerator m_Generator;
         public TextGenerator cachedTextGenerator { get { return m_Generator ?? (m_Generator = new TextGenerator()); } }
 
@@ -104,6 +106,12 @@ namespace UnityEngine.UI
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public float fillAmount { get; set; } = 1f;
+
+        // Sizes the rect to the sprite's pixels.
+        public void SetNativeSize()
+        {
+            if (m_Sprite != null) rectTransform.sizeDelta = m_Sprite.rect.size;
+        }
     }
 
     // Clips its children's drawing to its rect; nothing is drawn here.

@@ -24,6 +24,7 @@ namespace UnityEngine.UI
         [SerializeField] ColorBlock m_Colors;
 
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
+        public Image image { get { return GetComponent<Image>(); } }
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
@@ -58,5 +59,14 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable()) return;
             m_OnClick.Invoke();
         }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    // A drop-down's chosen option index; nothing is drawn.
+    public class Dropdown : Selectable
+    {
+        public int value { get; set; }
     }
 }
