@@ -51,7 +51,7 @@ namespace TarotAR.Tests
         {
             var rt = Rect(name, parent, width, height, x, y);
             rt.gameObject.AddComponent<Image>();
-            return rt.gameObject.AddComponent<T>();
+            return rt.gameObject.GetComponent<T>() ?? rt.gameObject.AddComponent<T>();
         }
 
         /// <summary>The screen point of a canvas position (the canvas is centred on the screen).</summary>
