@@ -4,8 +4,14 @@
 // player loop advances the enabled states after Update's coroutines by deltaTime * speed. A state
 // that runs past its end (or below 0 when played backwards) stops and rewinds to 0, as with the default
 // wrap mode. The Animator keeps the state it was told to play and its speed.
+// A clip may also hold curves (SetCurve: a float field of a component, or one axis of a vector field, on the
+// Animation's object or a child by path) and events (AddEvent): each frame an enabled state writes its curves'
+// values at its time and sends OnDidApplyAnimationProperties to the scripts it wrote to; then the events whose
+// time the state passed this frame call their function by SendMessage on the Animation's object.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -13,6 +19,25 @@ namespace UnityEngine
     {
         /// <summary>Seconds; set by whoever makes the clip (there are no curves to measure).</summary>
         public float length { get; set; }
+
+        internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
+        internal readonly List<(string path, Type type, string property, AnimationCurve curve)> m_Curves = new List<(string, Type, string, AnimationCurve)>();
+
+        public AnimationEvent[] events { get { return m_Events.ToArray(); } }
+
+        public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
+
+        public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+        {
+            m_Curves.RemoveAll(c => c.path == relativePath && c.type == type && c.property == propertyName);
+            if (curve != null) m_Curves.Add((relativePath, type, propertyName, curve));
+        }
+    }
+
+    public class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
     }
 
     public class AnimationState
@@ -31,7 +56,7 @@ namespace UnityEngine
         }
     }
 
-    public class Animation : Behaviour
+    public class Animation : Behaviour, IEnumerable
     {
         [SerializeField] AnimationClip m_Animation;
         [SerializeField] AnimationClip[] m_Animations;
@@ -46,6 +71,14 @@ namespace UnityEngine
         }
 
         public bool isPlaying { get { return States().Exists(s => s.enabled); } }
+
+        /// <summary>Plays the default clip.</summary>
+        public bool Play()
+        {
+            return m_Animation != null && Play(m_Animation.name);
+        }
+
+        public IEnumerator GetEnumerator() { return States().GetEnumerator(); }
 
         /// <summary>Plays the named clip from where its state stands, stopping the others.</summary>
         public bool Play(string animation)
@@ -94,11 +127,45 @@ namespace UnityEngine
 
         void Advance(float deltaTime)
         {
+            var animated = new List<Component>();
+            var due = new List<AnimationEvent>();
             foreach (AnimationState s in m_States)
             {
                 if (!s.enabled) continue;
+                float from = s.time;
                 s.time += deltaTime * s.speed;
-                if ((s.speed > 0f && s.time >= s.length) || (s.speed < 0f && s.time <= 0f)) Rewind(s);
+                Sample(s.clip, Mathf.Clamp(s.time, 0f, s.length), animated);
+                bool ended = (s.speed > 0f && s.time >= s.length) || (s.speed < 0f && s.time <= 0f);
+                float lo = Math.Min(from, s.time), hi = Math.Max(from, s.time);
+                foreach (AnimationEvent e in s.clip.m_Events)
+                    if (e.time >= lo && (e.time < hi || ended && e.time <= s.length) && s.time != from) due.Add(e);
+                if (ended) Rewind(s);
+            }
+            foreach (Component c in animated) PlayerLoop.CallMessage(c, "OnDidApplyAnimationProperties");
+            foreach (AnimationEvent e in due) gameObject.SendMessage(e.functionName, SendMessageOptions.RequireReceiver);
+        }
+
+        // Writes each curve's value at this time into its field ("Value" or "Vector.x") on the object at its path.
+        void Sample(AnimationClip clip, float time, List<Component> animated)
+        {
+            foreach (var c in clip.m_Curves)
+            {
+                Transform t = c.path == "" ? transform : transform.Find(c.path);
+                Component target = t == null ? null : t.gameObject.GetComponent(c.type);
+                if (target == null) continue;
+                string[] names = c.property.Split('.');
+                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+                FieldInfo f = c.type.GetField(names[0], flags);
+                if (f == null) continue;
+                float v = c.curve.Evaluate(time);
+                if (names.Length == 1) f.SetValue(target, v);
+                else
+                {
+                    object boxed = f.GetValue(target);
+                    boxed.GetType().GetField(names[1]).SetValue(boxed, v);
+                    f.SetValue(target, boxed);
+                }
+                if (!animated.Contains(target)) animated.Add(target);
             }
         }
     }

@@ -2,7 +2,7 @@
 // NetworkReachability and SystemLanguage enums. The settings are plain statics that the example and
 // the tests set: platform (default Android, as the app's users run it), dataPath / persistentDataPath
 // (default under the working folder), internetReachability, systemLanguage (default from the current
-// culture). Quit sets QuitRequested; OpenURL records and prints the address.
+// culture). isEditor is false (a player). Quit sets QuitRequested; OpenURL records and prints the address.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,6 +21,7 @@ namespace UnityEngine
         public static string identifier { get; set; } = "com.example.tarotar";
 
         public static bool isPlaying { get { return true; } }
+        public static bool isEditor { get { return false; } }
         public static bool isWebPlayer { get { return false; } }
         public static int targetFrameRate { get; set; } = -1;
 

@@ -115,6 +115,8 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
+        public void SetParent(Transform parent) { SetParent(parent, true); }
+
         public void SetParent(Transform parent, bool worldPositionStays)
         {
             for (Transform t = parent; t != null; t = t.m_Parent)

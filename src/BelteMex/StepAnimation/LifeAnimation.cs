@@ -3,7 +3,6 @@
  * destroying the object after the last. MakeClone copies the object, reports the copy through
  * OnCloneObject, then starts its first step.
  */
-using BelteMex.TheoryMan;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
