@@ -3,6 +3,8 @@
 // animation helpers and CommandAnimationBehaviour on the legacy Animation with clip curves and events.
 using System.Collections.Generic;
 using BelteMex.Operation;
+using BelteMex.ProgramTool;
+using BelteMex.PropertyDrawerLib;
 using BelteMex.StepAnimation;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -202,6 +204,109 @@ namespace TarotAR.Tests
             c.SendSignal();
             PlayerLoop.RunFor(0.1f);
             Assert.Equal(1, manager.StepIndex);
+        }
+
+        [Fact]
+        public void AnimationSubStepEndsWithItsClipAndDragSubStepWithTheDrop()
+        {
+            var camera = MouseEventSystemTests.MainCamera();
+            new GameObject("system").AddComponent<MouseEventSystem>();
+            var actor = ClickScriptsTests.Actor("actor", "wave");
+            actor.clip.AddEvent(new AnimationEvent { functionName = "Next", time = 1f });
+            var effect = actor.gameObject.AddComponent<AnimationEffect>();
+            (effect.Anime, effect.Manager) = (actor, manager);
+            var space = new GameObject("space").AddComponent<DockSpace>();
+            space.transform.position = new Vector3(3, 0, 0);
+            DockItem item = null;
+            item = MouseEventSystemTests.Cube("piece", new Vector3(-2, 0, 0), MouseEventObject.MouseEventType.Drag, go =>
+            {
+                item = go.AddComponent<DockItem>();
+                item.DockTargets = new DockSpaceBase[1];
+                var mouse = go.GetComponent<MouseEventObject>();
+                mouse.OnMouseDown.AddPersistentListener(item.OnMouseDownEvent);
+                mouse.OnMouseUp.AddPersistentListener(item.OnMouseUpEvent);
+                mouse.enabled = false;
+                item.Actions[0].FinalAction.AddPersistentListener(e => manager.Next(item));
+            }).GetComponent<DockItem>();
+            var wave = Sub(SubStep.StepType.Animation, s => (s.AnimationObject, s.AnimationClip) = (actor, "wave"));
+            var drag = Sub(SubStep.StepType.DragAndDrop, s => (s.DragObject, s.TargetSpace) = (item.gameObject, space));
+            Wake(Step("play", Pipe("P", Node(new StepPipeline[0]), wave, drag)));
+            Assert.True(actor["wave"].enabled);
+            Assert.False(item.GetComponent<MouseEventObject>().enabled);
+
+            PlayerLoop.RunFor(1.05f);
+            Assert.True(item.GetComponent<MouseEventObject>().enabled);
+            Assert.Same(space, item.DockTargets[0]);
+            Vector2 to = camera.WorldToScreenPoint(space.transform.position);
+            UIPointer.Down(camera.WorldToScreenPoint(item.transform.position));
+            PlayerLoop.Step();
+            UIPointer.Move(to);
+            PlayerLoop.Step();
+            UIPointer.Up(to);
+            PlayerLoop.RunFor(0.5f);
+            Assert.Same(space, item.CurrentDockSpace);
+            Assert.True(manager.Finished);
+            Assert.False(item.GetComponent<MouseEventObject>().enabled);
+        }
+
+        [Fact]
+        public void AnimationEffectLoopAnimationAndLifeAnimationPlayLoopAndEndTheirClips()
+        {
+            var log = new List<string>();
+            var paused = ClickScriptsTests.Actor("paused", "walk");
+            var effect = paused.gameObject.AddComponent<AnimationEffect>();
+            effect.Anime = paused;
+            effect.Play();
+            PlayerLoop.RunFor(0.5f);
+            effect.Stop();
+            PlayerLoop.RunFor(0.5f);
+            Assert.False(paused.isPlaying);
+            effect.Play();
+            Assert.Equal(0.5f, paused["walk"].normalizedTime, 1);
+
+            var looped = ClickScriptsTests.Actor("looped", "spin");
+            looped.clip.AddEvent(new AnimationEvent { functionName = "DoAction", time = 0.5f });
+            looped.clip.AddEvent(new AnimationEvent { functionName = "Play", time = 1f });
+            var loop = looped.gameObject.AddComponent<LoopAnimation>();
+            loop.OnDoAction.AddPersistentListener(() => log.Add("action"));
+            loop.Play();
+            PlayerLoop.RunFor(2.2f);
+            loop.Stop();
+            Assert.False(looped.isPlaying);
+            Assert.Equal(2, log.Count);
+
+            var life = ClickScriptsTests.Actor("life", "born", "live");
+            foreach (AnimationState state in life) state.clip.AddEvent(new AnimationEvent { functionName = "NextAnimation", time = 1f });
+            life.gameObject.SetActive(false);
+            var template = life.gameObject.AddComponent<LifeAnimation>();
+            template.OnStartPlay.AddPersistentListener(i => log.Add("clip " + i));
+            template.OnCloneObject.AddListener((o, c) => log.Add("clone"));
+            template.OnDestroyObject.AddPersistentListener(() => log.Add("end"));
+            var place = new GameObject("place").transform;
+            template.MakeClone(place);
+            var copy = place.GetChild(0).GetComponent<Animation>();
+            Assert.True(copy["born"].enabled);
+            PlayerLoop.RunFor(2.1f);
+            Assert.Equal(new[] { "clone", "clip 0", "clip 1", "end" }, log.GetRange(2, 4));
+            Assert.True(copy == null && template != null);
+        }
+
+        [Fact]
+        public void CommandAnimationBehaviourRunsItsCommandWithTheAnimatedValues()
+        {
+            var actor = ClickScriptsTests.Actor("actor", "count");
+            actor.clip.SetCurve("", typeof(CommandAnimationBehaviour), "Value_3", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 10)));
+            var behaviour = actor.gameObject.AddComponent<CommandAnimationBehaviour>();
+            var prefab = GameObject.CreatePrefab("command");
+            var command = prefab.AddComponent<ExecuteCommand>();
+            var read = new MethodCommand { CurrentComponent = behaviour, TargetMethod = "GetValue", MethodInfo = "Single GetValue(Int32)" };
+            read.Arguments = new[] { new MethodCommandArgument { Type = ArgType.Integer, Value = 3 } };
+            command.Commands = new[] { new ExecuteCommand.Statement { Type = ExecuteCommand.StatementType.Function, VariableToSave = "v", MainAction = read } };
+            command = behaviour.Command = Object.Instantiate(prefab).GetComponent<ExecuteCommand>();
+            actor.Play();
+            PlayerLoop.RunFor(0.5f);
+            Assert.Equal(5f, command.GetF("v"), 0);
+            Assert.Equal(behaviour.GetValue(3), command.GetF("v"));
         }
     }
 }
