@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Animation (the legacy animation component), AnimationState, AnimationClip and
-// Animator. No curves are sampled: a clip is its name and length. The Animation holds a state for each
-// of its clips (the default clip and its list, as the scene file holds them), named by the clip; the
+// Animator. A clip is its name and length, with the curves and events set on it (below). The Animation
+// holds a state for each of its clips (the default clip and its list, as the scene file holds them), named by the clip; the
 // player loop advances the enabled states after Update's coroutines by deltaTime * speed. A state
 // that runs past its end (or below 0 when played backwards) stops and rewinds to 0, as with the default
 // wrap mode. The Animator keeps the state it was told to play and its speed.
@@ -22,8 +22,6 @@ namespace UnityEngine
 
         internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
         internal readonly List<(string path, Type type, string property, AnimationCurve curve)> m_Curves = new List<(string, Type, string, AnimationCurve)>();
-
-        public AnimationEvent[] events { get { return m_Events.ToArray(); } }
 
         public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
 

@@ -16,7 +16,7 @@ namespace TarotAR.Tests
 {
     public class StepAnimationTests
     {
-        readonly GameObject root = new GameObject("steps");
+        readonly GameObject root;
         readonly StepManager manager;
 
         public StepAnimationTests()
