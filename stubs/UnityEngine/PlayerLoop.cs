@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop (stand-in only; the example and the tests drive it). One Step() is
 // one frame: BeforeFrame, Time advances, pending scene loads, Start of new scripts, FixedUpdate(s) with
-// their WaitForFixedUpdate coroutines, Update, async scene loads, coroutines, legacy Animations, LateUpdate, OnGUI,
+// their WaitForFixedUpdate coroutines, OnMouseDown on the collider under a new press, Update, async scene loads, coroutines, legacy Animations, LateUpdate, OnGUI,
 // WaitForEndOfFrame coroutines, then pending Destroy. Messages are found by name, public or private.
 using System;
 using System.Collections;
@@ -63,6 +63,7 @@ namespace UnityEngine
                 Time.EndFixedStep();
             }
 
+            SendMouseEvents();
             CallAll("Update");
             SceneManager.UpdateAsync();
             Coroutine.ResumeUpdate();
@@ -71,6 +72,16 @@ namespace UnityEngine
             CallAll("OnGUI");
             Coroutine.ResumeEndOfFrame();
             RunDestroys();
+        }
+
+        // Unity's mouse events on colliders: in the frame the button goes down, OnMouseDown goes to the
+        // scripts of the object whose collider the main camera's ray through the mouse hits first.
+        static void SendMouseEvents()
+        {
+            Camera camera = Input.GetMouseButtonDown(0) ? Camera.main : null;
+            RaycastHit hit;
+            if (camera != null && Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit))
+                hit.collider.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
         }
 
         /// <summary>Runs frames until the given seconds of (unscaled) game time have passed.</summary>

@@ -151,5 +151,29 @@ namespace TarotAR.Tests
             UIPointer.Tap(custom);
             Assert.Contains("SeldadorCustomClickObj Custom", logs);
         }
+
+        [Fact]
+        public void APressOnItsColliderPlaysTheAnimatorState()
+        {
+            var camera = new GameObject("Camera");
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.transform.position = new Vector3(0, 0, -10);
+            var target = new GameObject("Model").AddComponent<Animator>();
+            var button = new GameObject("Cube");
+            button.AddComponent<BoxCollider>();
+            var click = button.AddComponent<ClickPlayAnimator>();
+            (click.target, click.AnimStateName, click.Speed) = (target.gameObject, "Spin", 2f);
+
+            UIPointer.Down(new Vector2(Screen.width / 2f + 300, Screen.height / 2f));
+            PlayerLoop.Step();
+            UIPointer.Up();
+            PlayerLoop.Step();
+            Assert.Null(target.playingState);
+            UIPointer.Down(new Vector2(Screen.width / 2f, Screen.height / 2f));
+            PlayerLoop.Step();
+            Assert.Equal(("Spin", 2f), (target.playingState, target.speed));
+            Assert.Contains("ClickPlayAnimator", logs);
+        }
     }
 }
