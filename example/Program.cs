@@ -15,7 +15,7 @@ using Vuforia;
 
 public static class Program
 {
-    const string Usage = "usage: example [server url] [--platform Android] [--data folder] [--network wifi|carrier|none] [--no-camera] [--language English|ChineseTraditional|...]";
+    const string Usage = "usage: example [server url] [--platform Android] [--data folder] [--network wifi|carrier|none] [--no-camera] [--language English|ChineseTraditional|...] | example --library";
 
     public static int Main(string[] args)
     {
@@ -30,6 +30,7 @@ public static class Program
                 case "--network": Application.internetReachability = Network(args[++i]); break;
                 case "--no-camera": WebCamTexture.CameraAvailable = false; break;
                 case "--language": SetLanguage(Enum.Parse<SystemLanguage>(args[++i])); break;
+                case "--library": return Library.Run();
                 default:
                     if (args[i].StartsWith("-")) { Console.Error.WriteLine(Usage); return 2; }
                     url = args[i];
