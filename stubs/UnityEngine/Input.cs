@@ -82,6 +82,14 @@ namespace UnityEngine
             s_TouchHeld = false;
         }
 
+        // No finger, no key (PlayerLoop.Reset).
+        internal static void ResetState()
+        {
+            s_TouchHeld = s_FrameTouch = false;
+            s_TouchCount = 0;
+            s_Keys.Clear();
+        }
+
         static void Hook()
         {
             if (s_Hooked) return;

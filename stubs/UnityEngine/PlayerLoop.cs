@@ -104,7 +104,7 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>Destroys every object and clears the scene, time and coroutine state.</summary>
+        /// <summary>Destroys every object and clears the scene, time, input and coroutine state.</summary>
         public static void Reset()
         {
             foreach (GameObject go in GameObject.s_SceneObjects.ToArray())
@@ -115,6 +115,8 @@ namespace UnityEngine
             Coroutine.Clear();
             SceneManager.ResetState();
             Resources.ResetState();
+            Input.ResetState();
+            EventSystems.UIPointer.ResetState();
             Time.ResetState();
             s_LastFrame = -1;
             s_FixedAccumulator = 0f;

@@ -172,6 +172,7 @@ namespace TarotAR.Tests
             Assert.Null(target.playingState);
             UIPointer.Down(new Vector2(Screen.width / 2f, Screen.height / 2f));
             PlayerLoop.Step();
+            UIPointer.Up();
             Assert.Equal(("Spin", 2f), (target.playingState, target.speed));
             Assert.Contains("ClickPlayAnimator", logs);
         }

@@ -21,6 +21,8 @@ namespace UnityEngine.EventSystems
 
         static PointerEventData s_Press;
 
+        internal static void ResetState() { s_Press = null; }
+
         /// <summary>A press and a release at the centre of the object, each followed by a frame. Returns the object hit.</summary>
         public static GameObject Tap(GameObject target)
         {
