@@ -51,23 +51,7 @@ namespace TarotAR
 		/// </summary>
 		public void WindowsAction()
 		{
-			MainCanvas.blocksRaycasts = false;
-			Center.StopDownload();
-			Vector3 oSize = RetryWindows.localScale;
-			for (int i = 0; i < ButtonGroup.Length; i++)
-			{
-				ButtonGroup[i].SetActive(false);
-			}
-			ButtonGroup[0].SetActive(true);
-
-			tween = TweenParameter.NewTween(this, string.Empty, 0.5f, (object o, float t, RunState s) =>
-			{
-				RetryWindows.localScale = Vector3.LerpUnclamped(oSize, Vector3.one, t);
-			}, TweenFunctionType.easeOutBack, 0, LoopType.None, 0, 0, 1, null, null, (TweenParameterBase o) =>
-			{
-
-			}, 1, false, false, 0.2f).
-			RunTween();
+			tween = CheckWifi.PopUp(this, MainCanvas, Center, RetryWindows, ButtonGroup);
 		}
 	}
 }

@@ -48,6 +48,14 @@ namespace TarotAR
 		/// </summary>
 		public void WindowsAction()
 		{			
+			tween = PopUp(this, MainCanvas, Center, RetryWindows, ButtonGroup);
+		}
+
+		/// <summary>
+		/// The pop-up of WindowsAction, which CameraDetection's warning dialog shares.
+		/// </summary>
+		internal static TweenParameter PopUp(MonoBehaviour host, CanvasGroup MainCanvas, DownloadCenter Center, Transform RetryWindows, GameObject[] ButtonGroup)
+		{
 			MainCanvas.blocksRaycasts = false;
 			Center.StopDownload();
 			Vector3 oSize = RetryWindows.localScale;
@@ -57,7 +65,7 @@ namespace TarotAR
 			}
 			ButtonGroup[0].SetActive(true);
 
-			tween = TweenParameter.NewTween(this, string.Empty, 0.5f, (object o, float t, RunState s) =>
+			return TweenParameter.NewTween(host, string.Empty, 0.5f, (object o, float t, RunState s) =>
 			{
 				RetryWindows.localScale = Vector3.LerpUnclamped(oSize, Vector3.one, t);
 			}, TweenFunctionType.easeOutBack, 0, LoopType.None, 0, 0, 1, null, null, (TweenParameterBase o) =>
@@ -65,7 +73,6 @@ namespace TarotAR
 
 			}, 1, false, false, 0.2f).
 			RunTween();
-
 		}
 
 		/// <summary>
