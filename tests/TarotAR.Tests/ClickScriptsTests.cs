@@ -155,10 +155,7 @@ namespace TarotAR.Tests
         [Fact]
         public void APressOnItsColliderPlaysTheAnimatorState()
         {
-            var camera = new GameObject("Camera");
-            camera.tag = "MainCamera";
-            camera.AddComponent<Camera>();
-            camera.transform.position = new Vector3(0, 0, -10);
+            MouseEventSystemTests.MainCamera();
             var target = new GameObject("Model").AddComponent<Animator>();
             var button = new GameObject("Cube");
             button.AddComponent<BoxCollider>();
