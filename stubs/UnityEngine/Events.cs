@@ -61,6 +61,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
         public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
+        public void AddPersistentListener(UnityAction<T0, T1> call) { AddPersistentCall(call); }
 
         public void Invoke(T0 arg0, T1 arg1)
         {

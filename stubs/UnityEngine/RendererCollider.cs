@@ -35,7 +35,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        Vector3[] m_Positions = new Vector3[0];
+        Vector3[] m_Positions = { Vector3.zero, new Vector3(0, 0, 1) };
 
         public int positionCount
         {

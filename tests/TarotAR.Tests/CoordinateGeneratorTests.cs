@@ -69,6 +69,7 @@ namespace TarotAR.Tests
             Assert.Equal(new Vector3(20, 0, 0), X(1).transform.localPosition);
             Assert.Equal(0.03f, X(1).GridLine.startWidth);
             Assert.Equal(-9, X(5).GridLine.sortingOrder);
+            Assert.Equal(new Vector3(20, -1000, 0), X(1).GridLine.GetPosition(1));
 
             // Zoom in to the top of the handle: 2 ^ (512 / 128) = 16, so the grid is 10 times finer.
             view.ButtonScaleClick();
@@ -91,6 +92,9 @@ namespace TarotAR.Tests
             generator.OnChangeScale();
             Assert.Equal("-30", X(1).TextData.text);
             Assert.Equal(-60f, X(1).transform.localPosition.x, 3);
+            generator.ValueScale = 0.3;
+            generator.OnChangeScale();
+            Assert.Equal("-0.9", X(1).TextData.text);
 
             generator.SwitchShowGridLine();
             Assert.False(X(1).GridLine.enabled);

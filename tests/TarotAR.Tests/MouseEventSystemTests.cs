@@ -64,6 +64,7 @@ namespace TarotAR.Tests
             MainCamera();
             var system = new GameObject("system").AddComponent<MouseEventSystem>();
             int downs = 0, destroyed = 0;
+            GameObject cloned = null;
             system.OnMouseDown.AddPersistentListener(() => downs++);
             var card = Cube("card", Vector3.zero, MouseEventObject.MouseEventType.Drag, go =>
             {
@@ -72,6 +73,7 @@ namespace TarotAR.Tests
                 effect.OnMouseUpAnimation = MouseEventObjectEffect.OnMouseUpAnimationStyle.Back;
                 effect.OnMouseUpAnimationTime = 0.2f;
                 effect.OnDestroy.AddPersistentListener(() => destroyed++);
+                effect.OnCloneObject.AddPersistentListener((source, copy) => cloned = copy);
                 var obj = go.GetComponent<MouseEventObject>();
                 obj.OnMouseDown.AddPersistentListener(effect.OnDragDown);
                 obj.OnMouseUp.AddPersistentListener(effect.OnDragUp);
@@ -80,6 +82,7 @@ namespace TarotAR.Tests
             Drag(new Vector2(400, 300), new Vector2(500, 300));
             var clone = GameObject.Find("card(Clone)");
             Assert.Equal(1, downs);
+            Assert.Same(clone, cloned);
             Assert.Equal(Vector3.zero, card.transform.position);
             // The ray through x = 500 meets the plane of the hit point (z -0.5) at x = 9.5 * tan 30 * 4/3 / 4.
             Assert.Equal(1.828f, clone.transform.position.x, 2);

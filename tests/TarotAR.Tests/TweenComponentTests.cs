@@ -82,7 +82,7 @@ namespace TarotAR.Tests
         {
             var tween = Make(t =>
             {
-                Field(t, "_TweenType", (TweenFunctionType)(-1));
+                Field(t, "_TweenType", TweenFunctionType.custom);
                 Field(t, "_EndT", 2f);
                 Field(t, "OnUpdate", new Tween.TweenEvent { CurrentComponent = sink, TargetMethod = "Step" });
                 Field(Field(t, "Details"), "CustomTweenFunction", new Tween.TweenFuncEvent { CurrentComponent = sink, TargetMethod = "Square" });

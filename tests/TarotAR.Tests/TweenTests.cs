@@ -172,6 +172,7 @@ namespace TarotAR.Tests
             foreach (TweenFunctionType type in Enum.GetValues(typeof(TweenFunctionType)))
             {
                 TweenDelegate f = TweenFunction.GetEasingFunction(type);
+                if (type == TweenFunctionType.custom) { Assert.Null(f); continue; }
                 Assert.Equal(2f, f(2f, 6f, 0f), 3);
                 Assert.Equal(6f, f(2f, 6f, 1f), 3);
                 Assert.Equal(f(2f, 6f, 0.3f), TweenParameter.Ease(type, 0.3f, 2f, 6f));

@@ -52,6 +52,19 @@ namespace TarotAR.Tests
                 Assert.Equal("webglfont", shown.font.name);
                 Assert.Same(shown.font, hidden.font);
                 Assert.Same(other, kept.font);
+
+                // A second load, from another URL over HTTP, loads again and swaps the font once more.
+                using var server = new ContentServer();
+                loader.URL = server.Put("second.bundle", "Font webglfont\n");
+                var later = Label("later", arial, true);
+                loader.StartLoad();
+                for (int i = 0; i < 400 && !loader.IsDone; i++)
+                {
+                    PlayerLoop.Step();
+                    System.Threading.Thread.Sleep(5);
+                }
+                Assert.Equal("webglfont", later.font.name);
+                Assert.NotSame(shown.font, later.font);
             }
             finally
             {

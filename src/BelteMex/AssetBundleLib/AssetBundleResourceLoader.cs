@@ -16,16 +16,17 @@ namespace BelteMex.AssetBundleLib
         public UnityEvent OnFinishLoad;
 
         Dictionary<string, Object> assets = new Dictionary<string, Object>();
-        Coroutine loading;
+        bool loading;
 
         public bool IsDone { get; private set; }
 
         public void StartLoad()
         {
-            if (loading != null)
+            if (loading)
                 return;
             IsDone = false;
-            loading = StartCoroutine(LoadCo());
+            loading = true;
+            StartCoroutine(LoadCo());
         }
 
         public Object GetAsset(string name)
@@ -49,7 +50,7 @@ namespace BelteMex.AssetBundleLib
             {
                 Debug.LogError("AssetBundleResourceLoader: cannot load " + URL + " " + www.error);
             }
-            loading = null;
+            loading = false;
             IsDone = true;
             OnFinishLoad.Invoke();
         }

@@ -112,7 +112,7 @@ namespace BelteMex.Coordinate
 			}
 
 			double ValuePerUnit = ValueScale / powScale;
-			text.TextData.text = (value* ValuePerUnit).ToString();
+			text.TextData.text = (value* ValuePerUnit).ToString("G15");
 			// The zero label on the X axis is blanked, so the origin is labelled only once, by the
 			// Y axis.
 			if (value == 0 && text.Type == CoordinateTextType.X) 

@@ -56,7 +56,9 @@ namespace BelteMex.Tween {
 		easeInOutBack,
 		easeInElastic,
 		easeOutElastic,
-		easeInOutElastic
+		easeInOutElastic,
+		// Left out of GetEasingFunction, so a tween of this type runs its own CustomTweenFunction.
+		custom
 	}
 
 	/// <summary>
