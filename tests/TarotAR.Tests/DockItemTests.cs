@@ -1,7 +1,6 @@
 // Docking: a dragged DockItem (3D, through MouseEventSystem) or UIDockItem (UI, through UIDrag) docks on
 // release into the in-range DockSpace of highest priority, moves out the item already there, and plays
 // its reaction for each event; DockEffect docks a MouseEventObjectEffect's object the older way.
-using System;
 using BelteMex.Operation;
 using BelteMex.UnityUI;
 using UnityEngine;
@@ -12,25 +11,8 @@ using static BelteMex.Operation.DockItemBase;
 
 namespace TarotAR.Tests
 {
-    public class DockItemTests : IDisposable
+    public class DockItemTests : ScreenScene
     {
-        readonly int screenW = Screen.width, screenH = Screen.height;
-
-        public DockItemTests()
-        {
-            PlayerLoop.Reset();
-            PlayerLoop.FixedDeltaTime = 1 / 60f;
-            PlayerLoop.RealTimePacing = false;
-            Screen.width = 800;
-            Screen.height = 600;
-        }
-
-        public void Dispose()
-        {
-            Screen.width = screenW;
-            Screen.height = screenH;
-        }
-
         static void DragAndDrop(Vector2 from, Vector2 to)
         {
             UIPointer.Down(from);

@@ -9,25 +9,8 @@ using Xunit;
 
 namespace TarotAR.Tests
 {
-    public class MouseEventSystemTests : IDisposable
+    public class MouseEventSystemTests : ScreenScene
     {
-        readonly int screenW = Screen.width, screenH = Screen.height;
-
-        public MouseEventSystemTests()
-        {
-            PlayerLoop.Reset();
-            PlayerLoop.FixedDeltaTime = 1 / 60f;
-            PlayerLoop.RealTimePacing = false;
-            Screen.width = 800;
-            Screen.height = 600;
-        }
-
-        public void Dispose()
-        {
-            Screen.width = screenW;
-            Screen.height = screenH;
-        }
-
         /// <summary>A 60-degree main camera at z -10 looking along +z, so the screen centre (400, 300) sees the origin.</summary>
         internal static Camera MainCamera()
         {

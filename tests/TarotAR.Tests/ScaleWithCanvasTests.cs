@@ -1,32 +1,19 @@
 // Screen-size tools: ScaleWithCanvas rescales its target (with ScaleToMenu beside it) or letterboxes a
 // camera as the view camera's pixel size changes; CameraSizeScaler with CameraSize and
 // FieldOfViewModifier adapt a camera; ParticleSystemScaler follows its particles' scale.
-using System;
 using BelteMex.GUITool;
 using UnityEngine;
 using Xunit;
 
 namespace TarotAR.Tests
 {
-    public class ScaleWithCanvasTests : IDisposable
+    public class ScaleWithCanvasTests : ScreenScene
     {
-        readonly int screenW = Screen.width, screenH = Screen.height;
         readonly Camera camera;
 
         public ScaleWithCanvasTests()
         {
-            PlayerLoop.Reset();
-            PlayerLoop.FixedDeltaTime = 1 / 60f;
-            PlayerLoop.RealTimePacing = false;
-            Screen.width = 800;
-            Screen.height = 600;
             camera = MouseEventSystemTests.MainCamera();
-        }
-
-        public void Dispose()
-        {
-            Screen.width = screenW;
-            Screen.height = screenH;
         }
 
         static void Resize(int w, int h)

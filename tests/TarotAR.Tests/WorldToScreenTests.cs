@@ -1,6 +1,5 @@
 // WorldToScreen keeps a UI object over the screen point of a world object; ScreenToWorld puts a world
 // object on its plane under the screen point of a UI object. Both map through the canvas's UIDrag.
-using System;
 using BelteMex.Operation;
 using BelteMex.UnityUI;
 using UnityEngine;
@@ -9,19 +8,13 @@ using Xunit;
 
 namespace TarotAR.Tests
 {
-    public class WorldToScreenTests : IDisposable
+    public class WorldToScreenTests : ScreenScene
     {
-        readonly int screenW = Screen.width, screenH = Screen.height;
         readonly Camera camera;
         readonly GameObject canvas, marker, ball;
 
         public WorldToScreenTests()
         {
-            PlayerLoop.Reset();
-            PlayerLoop.FixedDeltaTime = 1 / 60f;
-            PlayerLoop.RealTimePacing = false;
-            Screen.width = 800;
-            Screen.height = 600;
             camera = MouseEventSystemTests.MainCamera();
             canvas = new GameObject("canvas", typeof(RectTransform));
             canvas.SetActive(false);
@@ -32,12 +25,6 @@ namespace TarotAR.Tests
             marker.transform.SetParent(canvas.transform, false);
             ball = new GameObject("ball");
             ball.transform.position = new Vector3(2, 1, 0);
-        }
-
-        public void Dispose()
-        {
-            Screen.width = screenW;
-            Screen.height = screenH;
         }
 
         static Vector2 XY(Vector3 v) { return new Vector2(v.x, v.y); }
