@@ -41,13 +41,16 @@ namespace TarotAR.Tests
                 var fonts = go2.AddComponent<WebGLFontLoader>();
                 fonts.Arial = arial;
                 loader.OnFinishLoad.AddPersistentListener(fonts.Final);
-                go2.SetActive(true);
-
-                for (int i = 0; i < 400 && !loader.IsDone; i++)
+                void WaitForLoad()
                 {
-                    PlayerLoop.Step();
-                    System.Threading.Thread.Sleep(5);
+                    for (int i = 0; i < 400 && !loader.IsDone; i++)
+                    {
+                        PlayerLoop.Step();
+                        System.Threading.Thread.Sleep(5);
+                    }
                 }
+                go2.SetActive(true);
+                WaitForLoad();
                 Assert.True(loader.IsDone);
                 Assert.Equal("webglfont", shown.font.name);
                 Assert.Same(shown.font, hidden.font);
@@ -58,11 +61,7 @@ namespace TarotAR.Tests
                 loader.URL = server.Put("second.bundle", "Font webglfont\n");
                 var later = Label("later", arial, true);
                 loader.StartLoad();
-                for (int i = 0; i < 400 && !loader.IsDone; i++)
-                {
-                    PlayerLoop.Step();
-                    System.Threading.Thread.Sleep(5);
-                }
+                WaitForLoad();
                 Assert.Equal("webglfont", later.font.name);
                 Assert.NotSame(shown.font, later.font);
             }
