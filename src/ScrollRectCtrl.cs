@@ -309,6 +309,7 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
                     dotPoint = Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition);
                 }
             }
+            lastPointID = (int)dotPointPl;
             for (int i = 0; i < Dot.Length; i++)
             {
                 if (UseSpr)

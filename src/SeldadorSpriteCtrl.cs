@@ -57,11 +57,8 @@ public class SeldadorSpriteCtrl : MonoBehaviour
         if (cam != null)
         {
             // r is negative for any positive FOV, for example 0.5*(0-60) = -30. The axes flagged
-            // to scale become +30, and the others stay at -30.
+            // to scale become +30, and the others keep their own scale.
             r = this.scaleRate * (0 - this.cam.fieldOfView);
-            scaleX1 = r;
-            scaleY1 = r;
-            scaleZ1 = r;
             if (this.scaleX)
                 scaleX1 = -r;
             if (this.scaleY)

@@ -52,22 +52,26 @@ namespace LanguagePackage
 		}
 
 		/// <summary>
-		/// Steps through the IDs in list order, across all languages, and bumps the candidate only
-		/// when it equals the current ID. The result is unused only when IDs appear in ascending
-		/// order, e.g. 0,1,2 gives 3.
+		/// Steps through the IDs in list order, across all languages, and bumps the candidate
+		/// when it equals the current ID, passing again until a pass bumps nothing. The result is
+		/// the lowest unused ID, e.g. 0,1,2 gives 3 and 0,2,1 gives 3.
 		/// </summary>
 		public int GenNewID()
 		{
 			int id = 0;
-			foreach (KeyValuePair<string, LanguageData> pair in data) 
+			for (int last = -1; last != id; )
 			{
-				
-				LanguageData languageData = pair.Value;
-				for (int i = 0; i < languageData.List.Count; i++)
+				last = id;
+				foreach (KeyValuePair<string, LanguageData> pair in data) 
 				{
-					if (languageData.List[i].ID == id)
+					
+					LanguageData languageData = pair.Value;
+					for (int i = 0; i < languageData.List.Count; i++)
 					{
-						id++;
+						if (languageData.List[i].ID == id)
+						{
+							id++;
+						}
 					}
 				}
 			}
@@ -256,7 +260,11 @@ namespace LanguagePackage
 		
 		public string QuickGet(string language, int id)
 		{
-			LanguageData lanData = LanguageXmlData.Singleton.Package[language];
+			LanguageXmlData xmlData = LanguageXmlData.Singleton;
+			if (xmlData == null || xmlData.Package == null)
+				return string.Empty;
+			
+			LanguageData lanData = xmlData.Package[language];
 			if (lanData == null)
 				return string.Empty;
 			
@@ -329,9 +337,8 @@ namespace LanguagePackage
 		{
 			LanguagePackage pack = new LanguagePackage();
 			
-			// Only element children are walked; the as-cast ends the loop at the first sibling
-			// that is not an element.
-			for(XmlElement child = node.FirstChild as XmlElement; child != null; child = child.NextSibling as XmlElement)
+			// Only element children are walked; comments and other nodes between them are skipped.
+			foreach(XmlElement child in node.SelectNodes("*"))
 			{
 				LanguageData data = LoadLanguageData(child);
 				pack.AddNewLanguage(data.Language, data);
@@ -343,7 +350,7 @@ namespace LanguagePackage
 		private LanguageData LoadLanguageData(XmlElement node)
 		{
 			LanguageData data = new LanguageData (node.Attributes["Language"].Value);
-			for(XmlElement child = node.FirstChild as XmlElement; child != null; child = child.NextSibling as XmlElement)
+			foreach(XmlElement child in node.SelectNodes("*"))
 			{
 				data.List.Add(LoadLanguageTextData(child));
 			}

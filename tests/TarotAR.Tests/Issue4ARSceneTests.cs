@@ -178,6 +178,14 @@ namespace TarotAR.Tests
 
             Tap("GuidePanel/Window/Dots/Dot0");
             Assert.Equal((0f, "o..", false), (scroll.horizontalNormalizedPosition, dots(), Ui<Button>("GuidePanel/Window/Back").interactable));
+
+            // A drag from the middle page to the end: the last page is the current one for Next and Back too.
+            Tap("GuidePanel/Window/Dots/Dot1");
+            UIPointer.Drag(GameObject.Find("ARCanvas/GuidePanel/Window/Scroll"), new Vector2(-3000, 0), 5);
+            Assert.Equal((1f, "..o", false), (scroll.horizontalNormalizedPosition, dots(), Ui<Button>("GuidePanel/Window/Next").interactable));
+            Tap("GuidePanel/Window/Back");
+            PlayerLoop.RunFor(3f);
+            Assert.Equal(0.5f, scroll.horizontalNormalizedPosition, 3);
         }
 
         [Fact]

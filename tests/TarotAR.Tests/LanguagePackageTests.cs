@@ -25,6 +25,9 @@ namespace TarotAR.Tests
                 File.WriteAllText(Path.Combine(folder, "Lang.xml"),
                     "<LanguagePackage><LanguageData Language=\"ChineseTraditional\"><Text ID=\"2\" Value=\"你好\" /></LanguageData>" +
                     "<LanguageData Language=\"English\"><Text ID=\"1\" Value=\"Bye\" /><Text ID=\"2\" Value=\"Hello\" /></LanguageData></LanguagePackage>");
+                // With no package name set there is no package: a lookup gives empty.
+                LanguageXmlData.SetProjectLanguagePackageName("");
+                Assert.Equal("", new LanguageXmlData().QuickGet("English", 2));
                 var settingsObject = new GameObject("Settings");
                 settingsObject.SetActive(false);
                 var settings = settingsObject.AddComponent<CustomSetting>();
@@ -50,6 +53,18 @@ namespace TarotAR.Tests
                 Directory.Delete(Application.dataPath, true);
                 Application.dataPath = data;
             }
+        }
+
+        [Fact]
+        public void GenNewIDGivesAnUnusedIDForEachAddAfterADelete()
+        {
+            var pack = new LanguagePackage.LanguagePackage();
+            var english = new LanguageData("English");
+            pack.AddNewLanguage("English", english);
+            for (int id = 0; id < 3; id++) english.Update(id, "text " + id);
+            pack.DeleteID(1);
+            english.Update(pack.GenNewID(), "new one");
+            Assert.Equal(3, pack.GenNewID());
         }
     }
 }

@@ -93,6 +93,19 @@ namespace TarotAR.Tests
         }
 
         [Fact]
+        public void SeldadorSpriteCtrlSizesOnlyTheFlaggedAxesByTheCamera()
+        {
+            var go = new GameObject("hint");
+            go.AddComponent<SpriteRenderer>();
+            var ctrl = go.AddComponent<SeldadorSpriteCtrl>();
+            ctrl.spr = new[] { new Sprite { name = "s0" }, new Sprite { name = "s1" } };
+            ctrl.cam = new GameObject("cam").AddComponent<Camera>();
+            ctrl.scaleZ = false;
+            PlayerLoop.RunFor(0.1f);
+            Assert.Equal(new Vector3(30, 30, 1), go.transform.localScale);
+        }
+
+        [Fact]
         public void SmoothLookAtTurnsTowardItsTargetOrPointsItsBackAtIt()
         {
             var target = new GameObject("target");

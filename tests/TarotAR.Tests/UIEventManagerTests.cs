@@ -46,6 +46,15 @@ namespace TarotAR.Tests
             events.PushStringParam("lit");
             events.Call("Fade");
             Assert.Equal(new[] { "dim", "lit" }, target.Calls);
+
+            // A call that throws drops its arguments too, so the next call gets only its own.
+            events.PushStringParam("stale");
+            Assert.ThrowsAny<System.Exception>(() => events.Call("Missing"));
+            events.PushComponent("Image");
+            events.PushFloatParam(0.5f);
+            events.PushStringParam("dim again");
+            events.Call("Fade");
+            Assert.Equal("dim again", target.Calls[2]);
         }
     }
 }

@@ -203,7 +203,7 @@ namespace Common.Cryptography
                         {
                             if (config.RandomIV)
                             {
-                                cryptoStream.Read(new byte[keySize], 0, keySize);
+                                cryptoStream.Read(new byte[symmetricKey.IV.Length], 0, symmetricKey.IV.Length);
                             }
                             var decryptedByteCount = cryptoStream.ReadAtLeast(plainTextBytes, plainTextBytes.Length, false);
                             return decryptedByteCount;

@@ -63,17 +63,21 @@ public class UIEventManager : MonoBehaviour {
     }
 
     public void Call(string method) {
-        // If taskName is unknown, task is set to null, so nothing is invoked.
-        dic.TryGetValue(taskName, out task);
-        if (task != null && task.Target != null && !string.IsNullOrEmpty(method)) {
-            System.Type type = task.Target.GetType();
-            // Only public instance methods declared on the component's own type can be called, not
-            // inherited ones. The pushed parameters must match that method's signature.
-            type.InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public, null, task.Target, paramList.ToArray());
+        try {
+            // If taskName is unknown, task is set to null, so nothing is invoked.
+            dic.TryGetValue(taskName, out task);
+            if (task != null && task.Target != null && !string.IsNullOrEmpty(method)) {
+                System.Type type = task.Target.GetType();
+                // Only public instance methods declared on the component's own type can be called, not
+                // inherited ones. The pushed parameters must match that method's signature.
+                type.InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public, null, task.Target, paramList.ToArray());
+            }
         }
-        // Parameters are cleared even when nothing was invoked, so stale arguments never carry
-        // over to the next call.
-        paramList.Clear();
+        finally {
+            // Parameters are cleared even when nothing was invoked or the call threw, so stale
+            // arguments never carry over to the next call.
+            paramList.Clear();
+        }
     }
 
 }
