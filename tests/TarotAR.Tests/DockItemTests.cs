@@ -32,6 +32,28 @@ namespace TarotAR.Tests
             return space;
         }
 
+        /// <summary>A DockEffect cube under parent that goes back to its last space when dropped in none.</summary>
+        static DockEffect DockPiece(MouseEventSystem system, string name, Vector3 at, DockSpace[] targets, Transform parent = null)
+        {
+            return MouseEventSystemTests.Cube(name, at, MouseEventObject.MouseEventType.Drag, go =>
+            {
+                go.transform.parent = parent;
+                var effect = go.AddComponent<MouseEventObjectEffect>();
+                effect.DragSystem = system;
+                effect.IsClone = true;
+                effect.OnMouseUpAnimationTime = 0.2f;
+                var dock = go.AddComponent<DockEffect>();
+                dock.DragEffect = effect;
+                dock.DockTargets = targets;
+                dock.BackToLastDock = true;
+                var obj = go.GetComponent<MouseEventObject>();
+                obj.OnMouseDown.AddPersistentListener(effect.OnDragDown);
+                obj.OnMouseDown.AddPersistentListener(dock.OnMouseDownModify);
+                obj.OnMouseUp.AddPersistentListener(dock.OnMouseUpModify);
+                obj.OnMouseUp.AddPersistentListener(effect.OnDragUp);
+            }).GetComponent<DockEffect>();
+        }
+
         [Fact]
         public void DroppedItemDocksIntoTheBestSpaceAndMovesOutTheOneThere()
         {
@@ -143,6 +165,71 @@ namespace TarotAR.Tests
             Assert.Equal(space.transform.position, piece.transform.position);
             Assert.False(space.enabled);
             Assert.True(piece.GetComponent<Collider>().enabled);
+        }
+
+        [Fact]
+        public void DockEffectGoesBackToTheSpaceItLeftWithItsHintOffAndWinsTies()
+        {
+            var camera = MouseEventSystemTests.MainCamera();
+            var system = new GameObject("system").AddComponent<MouseEventSystem>();
+            var left = Space("left", new Vector3(-3, 2, 0), 0);
+            var hint = new GameObject("hint");
+            left.Hint = hint;
+            hint.SetActive(false);
+            var near = Space("near", new Vector3(2.5f, 2, 0), 0);
+            var far = Space("far", new Vector3(3.5f, 2, 0), 0);
+            var piece = DockPiece(system, "piece", new Vector3(0, -2, 0), new[] { near, left, far });
+            Vector2 Screen(Vector3 p) => camera.WorldToScreenPoint(p);
+
+            DragAndDrop(Screen(piece.transform.position), Screen(left.transform.position));
+            Assert.Same(piece, left.DockedObject);
+            // Dropped in no space, it goes back, and the hint shown on the press goes off.
+            UIPointer.Down(Screen(piece.transform.position));
+            PlayerLoop.Step();
+            Assert.True(hint.activeSelf);
+            DragAndDrop(Screen(piece.transform.position), Screen(Vector3.zero));
+            Assert.Same(piece, left.DockedObject);
+            Assert.False(hint.activeSelf);
+
+            // Without the range check the space left wins over in-range spaces of its priority.
+            piece.SetCheckDockedRange(false);
+            DragAndDrop(Screen(piece.transform.position), Screen(new Vector3(3, 2, 0)));
+            Assert.Same(left, piece.CurrentDockSpace);
+            Assert.Null(far.DockedObject);
+        }
+
+        [Fact]
+        public void DockEffectKickedOutGoesToItsOwnParentAndHasNoSpaceToGoBackTo()
+        {
+            var camera = MouseEventSystemTests.MainCamera();
+            var system = new GameObject("system").AddComponent<MouseEventSystem>();
+            var one = Space("one", new Vector3(-3, 2, 0), 0);
+            var two = Space("two", new Vector3(3, 2, 0), 0);
+            var targets = new[] { one, two };
+            DockEffect Piece(string name, float x)
+            {
+                var piece = DockPiece(system, name, new Vector3(x, -2, 0), targets, new GameObject(name + " shelf").transform);
+                piece.ChangeSpaceEnabled = false;
+                return piece;
+            }
+            var a = Piece("a", -3);
+            var b = Piece("b", 0);
+            var c = Piece("c", 3);
+            a.OnKickedOut.AddPersistentListener(() => a.transform.position = new Vector3(-3, -2, 0));
+            Vector2 Screen(Vector3 p) => camera.WorldToScreenPoint(p);
+
+            DragAndDrop(Screen(a.transform.position), Screen(one.transform.position));
+            DragAndDrop(Screen(a.transform.position), Screen(two.transform.position));
+            DragAndDrop(Screen(b.transform.position), Screen(one.transform.position));
+            DragAndDrop(Screen(c.transform.position), Screen(two.transform.position));
+            Assert.Same(c, two.DockedObject);
+            Assert.Null(a.CurrentDockSpace);
+            Assert.Equal("a shelf", a.transform.parent.name);
+
+            DragAndDrop(Screen(a.transform.position), Screen(Vector3.zero));
+            Assert.Null(a.CurrentDockSpace);
+            Assert.Same(b, one.DockedObject);
+            Assert.Equal(new Vector3(-3, -2, 0), a.transform.position);
         }
     }
 }

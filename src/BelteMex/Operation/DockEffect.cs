@@ -58,6 +58,8 @@ namespace BelteMex.Operation
                 CurrentDockSpace.DockedObject = null;
                 CurrentDockSpace = null;
             }
+            else
+                LastDockSpace = null;
             foreach (DockSpace dsp in DockTargets)
             {
                 if (dsp == null)
@@ -80,7 +82,7 @@ namespace BelteMex.Operation
                 // without a range check.
                 if (dsp == LastDockSpace)
                 {
-                    if (end == null || end.DockPriority < dsp.DockPriority)
+                    if (end == null || end.DockPriority <= dsp.DockPriority)
                     {
                         if (!CheckDockedRange || dsp.OnCheckRange(transform))
                         {
@@ -90,8 +92,9 @@ namespace BelteMex.Operation
                         continue;
                     }
                 }
-                // Using <= lets a later space of equal priority replace an earlier one.
-                if (end == null || end.DockPriority <= dsp.DockPriority)
+                // A later space of equal priority replaces an earlier one, unless that is the space
+                // just left.
+                if (end == null || end.DockPriority < dsp.DockPriority || (end != LastDockSpace && end.DockPriority == dsp.DockPriority))
                 {
                     if (dsp.OnCheckRange(transform))
                     {
@@ -125,8 +128,8 @@ namespace BelteMex.Operation
                 {
                     end.DockedObject.OnKickedOut.Invoke();
                     end.DockedObject.CurrentDockSpace = null;
-                    if (ChangeParentOnDock)
-                        end.DockedObject.transform.parent = OriginalParent;
+                    if (end.DockedObject.ChangeParentOnDock)
+                        end.DockedObject.transform.parent = end.DockedObject.OriginalParent;
                 }
                 end.DockedObject = this;
                 CurrentDockSpace = end;
@@ -165,12 +168,12 @@ namespace BelteMex.Operation
             // After the first release, a failed drop uses the Scale animation instead of Back.
             FirstClone = false;
             // Hints are hidden before the chosen space is disabled, so its hint is switched off
-            // too.
+            // too; the space returned to with BackToLastDock is already disabled, so it is named.
             foreach (DockSpace dsp in DockTargets)
             {
                 if (dsp == null)
                     continue;
-                if (dsp.enabled && dsp.Hint != null)
+                if ((dsp.enabled || dsp == CurrentDockSpace) && dsp.Hint != null)
                     dsp.Hint.SetActive(false);
             }
             if (realDock && ChangeSpaceEnabled)
