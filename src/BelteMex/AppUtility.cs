@@ -474,7 +474,9 @@ namespace BelteMex
             process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             process.Start();
             string result = process.StandardOutput.ReadLine();
+            process.StandardOutput.ReadToEnd();
             process.WaitForExit();
+            process.Dispose();
             return result;
         }
 

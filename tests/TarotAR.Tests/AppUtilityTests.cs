@@ -150,6 +150,10 @@ namespace TarotAR.Tests
         public void ExecuteProcessReturnsTheFirstLineOfTheOutput()
         {
             Assert.Equal("hello world", AppUtility.ExecuteProcess("echo", AppUtility.PackProcessArg("hello world")));
+            // Output beyond the pipe's buffer does not keep the program from ending.
+            var run = System.Threading.Tasks.Task.Run(() => AppUtility.ExecuteProcess("seq", "1 100000"));
+            Assert.True(run.Wait(20000));
+            Assert.Equal("1", run.Result);
         }
 
         [Fact]
