@@ -56,6 +56,20 @@ namespace TarotAR.Tests
         }
 
         [Fact]
+        public void DigitsShareOneWidthWhenSomeDigitsHaveNoImage()
+        {
+            var images = new GameObject("images").AddComponent<TypesettingTextImages>();
+            images.Chars = new[]
+            {
+                new TypesettingTextImages.CharInfo { CharID = "1", Normal = Glyph(10) },
+                new TypesettingTextImages.CharInfo { CharID = "2", Normal = Glyph(20) },
+            };
+            images.InitData();
+            Assert.Equal(20f, images.CharTable['1'].NormalWidth);
+            Assert.Null(images.CharTable['3']);
+        }
+
+        [Fact]
         public void GenerateTextMakesOneCentredImagePerCharacter()
         {
             var go = new GameObject("formula", typeof(RectTransform));

@@ -143,9 +143,11 @@ namespace BelteMex.GUITool
             if (NumberSameWidth)
             {
                 // Overwrites the widths of every entry from '0' to '9' with the maxima found
-                // above.
+                // above; a digit with no entry stays empty.
                 for (int i = (int)'0'; i <= (int)'9'; i++)
                 {
+                    if (mCharTable[i] == null)
+                        continue;
                     mCharTable[i].NormalWidth = normw;
                     mCharTable[i].SuperWidth = superw;
                     mCharTable[i].SubWidth = subw;
