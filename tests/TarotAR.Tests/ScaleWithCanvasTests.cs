@@ -66,6 +66,10 @@ namespace TarotAR.Tests
 
             Assert.Equal(new Rect(0, 0.125f, 1, 0.75f), target.rect);
             Assert.Equal(5f, target.orthographicSize);
+            // The viewport counts y from the bottom, so a bottom margin of 144 of 1440 raises the rect.
+            scaler.Bottom = 144;
+            scaler.OnCalculateRate();
+            Assert.Equal(new Rect(0, 0.225f, 1, 0.65f), target.rect);
         }
 
         [Fact]

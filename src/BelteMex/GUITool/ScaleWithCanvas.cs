@@ -159,7 +159,7 @@ namespace BelteMex.GUITool
                     // example above with zero margins, r.y = 180/1440 = 0.125 and r.height =
                     // 1080/1440 = 0.75.
                     float dw = Left + padWidth;
-                    float dh = Top + padHeight;
+                    float dh = Bottom + padHeight;
                     float rw = realRes.x - Right - Left - 2f * padWidth;
                     float rh = realRes.y - Bottom - Top - 2f * padHeight;
 
