@@ -117,6 +117,7 @@ namespace TarotAR.Tests
             Assert.Equal((3, 5), (goodTex[1].width, goodTex[1].height));
             Assert.Equal(2, goodRes.Count);
             Assert.IsType<Texture2D>(goodRes[1]);
+            Assert.Same(goodTex[1], goodRes[1]);  // one texture made per download
             Assert.Equal("timeout", late.Result);
             Assert.Equal("", late.Error);  // a timeout leaves Error as it was
             Assert.Equal(new[] { loading, error }, lateTex);
@@ -161,6 +162,22 @@ namespace TarotAR.Tests
             loader.StartLoad();
             Assert.True(loader.IsDone);
             Assert.False(loader.Result);
+        }
+
+        [Fact]
+        public void FileLoaderLoadsAgainAfterItsObjectWasDeactivatedMidLoad()
+        {
+            var loader = new GameObject("files").AddComponent<WWWFileLoader>();
+            loader.URL = SilentUrl;
+            loader.StartLoad();
+            PlayerLoop.RunFor(0.1f);
+            loader.gameObject.SetActive(false);
+            loader.gameObject.SetActive(true);
+
+            loader.URL = server.Put("again.txt", "again");
+            loader.StartLoad();
+            Assert.True(PlayerLoop.RunUntil(() => loader.IsDone, 20f));
+            Assert.Equal("again", loader.GetLoadedData(WWWFileLoader.ResourceType.Text));
         }
     }
 }

@@ -2,9 +2,10 @@
  * Loads a URL through WWW in a coroutine on a component and exposes its state to Lua through
  * properties that are polled: IsStarted, IsDone, Result, Progress, ErrorInfo and GetLoadedData.
  * StartLoad runs at most one load at a time, tracked by ico, which the coroutine clears when it
- * ends so StartLoad can be called again. Optional UnityEvents fire before and after each pass when
- * DoUnityEvent is set. The static helpers work on the persistent data folder with the app's bundle
- * identifier swapped for another one.
+ * ends, and OnDisable when deactivating the object stops it, so StartLoad can be called again.
+ * Optional UnityEvents fire before and after each pass when DoUnityEvent is set. The static
+ * helpers work on the persistent data folder with the app's bundle identifier swapped for another
+ * one.
  */
 using System.IO;
 using System.Collections;
@@ -178,6 +179,12 @@ namespace BelteMex.Extension {
             IsDone = false;
             Result = false;
         }
+        private void OnDisable() {
+            // Deactivating the object stops its coroutines, so the run is over.
+            if (!gameObject.activeInHierarchy) {
+                ico = null;
+            }
+        }
         /// <summary>
         /// 開始讀取URL,for lua
         /// </summary>
@@ -227,6 +234,7 @@ namespace BelteMex.Extension {
                     ErrorInfo = wwwFile.error;
                 } else {
                     Result = true;
+                    ErrorInfo = string.Empty;
                 }
                 if (DoUnityEvent) {
                     OnFinishLoadFile.Invoke();

@@ -61,6 +61,8 @@ namespace BelteMex.Extension {
                 Result = "timeout";
                 OnError();
             }
+            // Released once its outcome is handed on; after a timeout this stops the transfer.
+            www.Dispose();
             // Runs after every outcome, so the object is destroyed whether the load succeeded,
             // failed or timed out.
             if (AutoDestroyGameObject) {

@@ -35,8 +35,10 @@ namespace BelteMex.Extension {
             OnApplyResource.Invoke(ErrorData);
         }
         protected override void OnSuccess(WWW result) {
-            OnApplyTexture.Invoke(result.texture);
-            OnApplyResource.Invoke(result.texture);
+            // Each read of result.texture makes a new texture, so it is read once for both events.
+            Texture2D texture = result.texture;
+            OnApplyTexture.Invoke(texture);
+            OnApplyResource.Invoke(texture);
 
         }
     }
