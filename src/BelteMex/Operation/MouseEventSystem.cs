@@ -250,6 +250,8 @@ namespace BelteMex.Operation
 					}
 					break;
 				case MouseEventObject.MouseEventType.RotateAxis:	// 圓周以 object 作垂直此面
+					if( ObjectOnHandle.OperationTarget == null )
+						break;
 					// Keeps the point on a circle in OperationTarget's forward plane, always at
 					// radius3 from the pivot.
 					var pivotPoint3 = ObjectOnHandle.OperationTarget.position + ObjectOnHandle.HitOffset;
