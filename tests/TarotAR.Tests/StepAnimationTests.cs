@@ -207,6 +207,66 @@ namespace TarotAR.Tests
         }
 
         [Fact]
+        public void AnEndActionThatLerpsKeepsTheStepItBeginsIn()
+        {
+            var cube = new GameObject("cube").transform;
+            var step0 = SignalStep("first", out var signal0);
+            var step1 = SignalStep("second", out _);
+            var slide = Action(Kind.Position, cube);
+            slide.Position = new Vector3(1, 0, 0);
+            step0.EndActionList = new[] { slide };
+            step1.BeginActionList = new[] { slide };
+            Wake(step0, step1);
+            signal0.SendSignal();
+            PlayerLoop.RunFor(0.5f);
+            Assert.Equal((1, step1, step0), (manager.StepIndex, slide.BeginMainStep, slide.EndMainStep));
+        }
+
+        [Fact]
+        public void AStartPipelineThatEndsWhileEnteringLetsTheOthersEnterOnce()
+        {
+            int entered = 0;
+            var c = Sub(SubStep.StepType.Signal, s => s.Actions.OnEnter.AddListener(() => entered++));
+            var pc = Pipe("C", Node(new StepPipeline[0]), c);
+            var pa = Pipe("A", Node(new StepPipeline[0], pc), Sub(SubStep.StepType.Lua, s => s.Actions.OnEnter.AddListener(() => manager.Next("A"))));
+            var b = Sub(SubStep.StepType.Signal);
+            var step = Step("quick", pa, Pipe("B", Node(new StepPipeline[0]), b));
+            step.Pipelines = new[] { pa, b.Pipeline, pc };
+            Wake(step, SignalStep("after", out _));
+            Assert.Equal((true, 1), (b.SignalFlag, entered));
+        }
+
+        [Fact]
+        public void AnInterruptedSignalWaitEndsOnceAndDoesNotAdvance()
+        {
+            var step0 = SignalStep("a", out var a);
+            var step1 = SignalStep("b", out var b);
+            int ends = 0;
+            a.OnEndWaitSignal.AddListener(() => ends++);
+            Wake(step0, step1);
+            manager.Goto(1);
+            Assert.Equal(1, ends);
+            b.OnInterruptStep();
+            PlayerLoop.RunFor(0.1f);
+            Assert.Equal((1, false), (manager.StepIndex, manager.Finished));
+        }
+
+        [Fact]
+        public void AnActionOfCombinedTypesClonesOntoAndDestroysTheCopy()
+        {
+            var cube = new GameObject("cube");
+            var copy = new GameObject("copy");
+            var grow = Action(Kind.Position | Kind.Scale, cube.transform);
+            grow.DestroyIt = true;
+            var clone = grow.MakeClone(cube, copy);
+            Assert.Same(copy.transform, clone.TargetTransform);
+            clone.OnStart();
+            clone.Invoke(1f);
+            PlayerLoop.Step();
+            Assert.True(copy == null && cube != null);
+        }
+
+        [Fact]
         public void AnimationSubStepEndsWithItsClipAndDragSubStepWithTheDrop()
         {
             var camera = MouseEventSystemTests.MainCamera();

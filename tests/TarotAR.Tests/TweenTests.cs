@@ -91,6 +91,34 @@ namespace TarotAR.Tests
         }
 
         [Fact]
+        public void RestartingAChainStopsItsRunningLinkAndStopTweenThenStopsTheHead()
+        {
+            var host = new GameObject("host").AddComponent<Host>();
+            var head = TweenParameter.NewTween(host, "a", 0.1f, Record);
+            var endless = head.NextTween("b", 0.2f, Record, loop: LoopType.PingPong);
+            head.RunTween();
+            PlayerLoop.RunFor(0.5f);
+            endless.StartTween();
+            Assert.Equal((true, false), (head.IsPlaying, endless.IsPlaying));
+            head.StopTween();
+            Assert.False(head.IsPlaying);
+            int n = log.Count;
+            PlayerLoop.RunFor(0.5f);
+            Assert.Equal(n, log.Count);
+        }
+
+        [Fact]
+        public void WaitTimeUpdatesRunFasterWithTheTimeScale()
+        {
+            var host = new GameObject("host").AddComponent<Host>();
+            TweenParameter.NewTween(host, "w", 0.8f, Record, timeScale: 2f, waitTimeUpdate: true, waitTime: 0.2f).RunTween();
+            PlayerLoop.RunFor(1f);
+            var w = Of("w");
+            Assert.Equal((RunState.End, 3), (w[^1].state, w.Count));
+            Assert.InRange(w[^1].time, 0.4f - 1e-3f, 0.45f);
+        }
+
+        [Fact]
         public void ExtensionsMoveRotateAndScaleTheTransform()
         {
             var host = new GameObject("mover").AddComponent<Host>();

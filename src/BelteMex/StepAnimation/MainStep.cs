@@ -96,7 +96,7 @@ namespace BelteMex.StepAnimation
             {
                 if ((act.Flag & StepStartAction.StartActionFlag.DoLerp) != 0)
                 {
-                    act.BeginMainStep = this;
+                    act.EndMainStep = this;
                     act.Invoke(value);
                 }
             }
@@ -124,9 +124,11 @@ namespace BelteMex.StepAnimation
             {
                 HasNext = true;
 
-                for (int i = 0; i < m_RunnigPipelines.Count; i++)
+                // Walks the start node's own list, as a pipeline that ends while entering leaves
+                // the running list and appends the pipelines after it, which it enters itself.
+                for (int i = 0; i < StartNode.Next.Length; i++)
                 {
-                    m_RunnigPipelines[i].OnEnterStep();
+                    StartNode.Next[i].OnEnterStep();
                 }
             }
             else

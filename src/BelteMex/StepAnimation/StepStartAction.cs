@@ -201,17 +201,13 @@ namespace BelteMex.StepAnimation {
 			if(time == 1.0f) {
 				Actions.OnFinal.Invoke();
 				if(DestroyIt) {
-					// Matches single flags only; a combined Type such as Position plus Scale
-					// destroys no object.
-					switch(Type) {
-					case ActionType.Animation:
+					// Type is a set of flags; a combined Type such as Position plus Scale destroys
+					// the target too.
+					if((Type & ActionType.Animation) != 0) {
 						Destroy(Anime.gameObject);
-						break;
-					case ActionType.Position:
-					case ActionType.EulerAngles:
-					case ActionType.Scale:
+					}
+					if((Type & (ActionType.Position | ActionType.EulerAngles | ActionType.Scale)) != 0) {
 						Destroy(TargetTransform.gameObject);
-						break;
 					}
 					if(DestroyInBegin) {
 						if(BeginMainStep) {
@@ -241,13 +237,11 @@ namespace BelteMex.StepAnimation {
 			GameObject ngo = Instantiate<GameObject>(gameObject);
 			ngo.transform.parent = gameObject.transform.parent;
 			StepStartAction ssa = ngo.GetComponent<StepStartAction>();
-			switch (Type) {
-			case ActionType.Animation:
+			// Type is a set of flags, so each flag that is set points its part at the copy.
+			if ((Type & ActionType.Animation) != 0) {
 				ssa.Anime = targetObj.GetComponent<Animation>();
-				break;
-			case ActionType.Position:
-			case ActionType.EulerAngles:
-			case ActionType.Scale:
+			}
+			if ((Type & (ActionType.Position | ActionType.EulerAngles | ActionType.Scale)) != 0) {
 				ssa.TargetTransform = targetObj.transform;
 				MouseEventObjectEffect meoe = targetObj.GetComponent<MouseEventObjectEffect>();
 				if(meoe != null) {
@@ -259,7 +253,6 @@ namespace BelteMex.StepAnimation {
 				if(la != null) {
 					la.OnDestroyObject.AddListener(ssa.OnDestroyObject);
 				}
-				break;
 			}
 			return ssa;
 		}

@@ -144,6 +144,12 @@ namespace BelteMex.StepAnimation {
 			Actions.OnInterrupt.Invoke();
 			switch(Type) {
 			case StepType.Signal:
+				// The wait is stopped first, or it would see the cleared flag and advance the
+				// pipeline.
+				if(co_OnWaitSignal != null) {
+					StopCoroutine(co_OnWaitSignal);
+					co_OnWaitSignal = null;
+				}
 				OnEndWaitSignal.Invoke();
 				SetHint(false);
 				SignalFlag = false;

@@ -177,11 +177,17 @@ public class TweenParameter : TweenParameterBase {
 				// replaces it, so two runs never drive the same callback.
 				_script.StopCoroutine (Coroutine);
 			}
+			// On a chain head, a later link still playing from the last run is stopped too, and
+			// the head is the running link again.
+			if (currentTween != null) {
+				currentTween.stopTween ();
+				currentTween = null;
+			}
 			Coroutine = tweenCo ();
-			script.StartCoroutine (Coroutine);
-			// The script is remembered only after the coroutine has started, so that a later stop
-			// or restart goes to the script now hosting it.
+			// The script is remembered before the coroutine starts, so that a stop or restart,
+			// even one from StartAction, goes to the script now hosting it.
 			this._script = script;
+			script.StartCoroutine (Coroutine);
 			return this;
 		}
 		
@@ -493,12 +499,15 @@ public class TweenParameter : TweenParameterBase {
 
 			for (; ; ) {
 				IEnumerator it;
-				// Without an update callback the coroutine ends here without FinalAction and
-				// without clearing Coroutine, so IsPlaying stays true.
+				// Without an update callback the coroutine ends here without FinalAction, and
+				// clears Coroutine as a finished run does.
 				if (OnOpdate != null) {
 					it = Run (this, start, end, twFunc, OnOpdate);
 				} else {
 					// 動くツイーン関数が必須
+					if (ClearCoroutine) {
+						Coroutine = null;
+					}
 					yield break;
 				}
 				while (it.MoveNext ()) {

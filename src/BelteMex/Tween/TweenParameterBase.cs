@@ -88,10 +88,9 @@ namespace BelteMex.Tween
 			}
 			else if (sender.WaitTimeUpdate)
 			{
-				// The wait is WaitTime times TimeScale, yet each step adds WaitTime times
-				// TimeScale over Time. With WaitTime 0.2, TimeScale 2 and Time 0.8, steps come
-				// every 0.4 s and add 0.5.
-				yield return new WaitForSeconds(sender.WaitTime * sender.TimeScale);
+				// The wait is WaitTime, and each step adds WaitTime times TimeScale over Time.
+				// With WaitTime 0.2, TimeScale 2 and Time 0.8, steps come every 0.2 s and add 0.5.
+				yield return new WaitForSeconds(sender.WaitTime);
 				while (true)
 				{
 					if (!sender.Paused)
@@ -102,7 +101,7 @@ namespace BelteMex.Tween
 						onUpdate(sender, tweenFunc(start, end, t), RunState.Running);
 						t = sender.TimeProgress;
 					}
-					yield return new WaitForSeconds(sender.WaitTime * sender.TimeScale);
+					yield return new WaitForSeconds(sender.WaitTime);
 				}
 			}
 			else

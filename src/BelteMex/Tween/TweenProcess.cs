@@ -110,8 +110,8 @@ namespace BelteMex.Tween
 				_script.StopCoroutine (Coroutine);
 			}
 			Coroutine = tweenCo ();
-			script.StartCoroutine (Coroutine);
 			this._script = script;
+			script.StartCoroutine (Coroutine);
 		}
 
 		/// <summary>
@@ -149,11 +149,14 @@ namespace BelteMex.Tween
 				
 				IEnumerator it;
 				// An item without an update callback aborts the whole list. FinalAction is skipped
-				// and Coroutine stays set.
+				// and Coroutine is cleared as at the end of a run.
 				if (item.OnOpdate != null) {
 					it = Run (this, start, end, twFunc, item.OnOpdate);
 				} else {
 					// 動くツイーン関数が必須
+					if (ClearCoroutine) {
+						Coroutine = null;
+					}
 					yield break;
 				}
 				while (it.MoveNext ()) {
