@@ -99,5 +99,27 @@ namespace TarotAR.Tests
             PlayerLoop.RunFor(0.5f);
             Assert.Equal(6, target.Calls.Count);
         }
+
+        [Fact]
+        public void BothRunsBranchOnEqualVectorsAndOrderedRowsAlike()
+        {
+            MethodCommand Pair(int n, string s) => Cmd(target, "Pair", "Void Pair(Int32, System.String)", n, s);
+            var command = Place(self => new[]
+            {
+                new Row { Type = RowType.IfEqual, IfValue1 = Cmd(self, "GetV3", "UnityEngine.Vector3 GetV3(System.String)", "a"),
+                    IfValue2 = Cmd(self, "GetV3", "UnityEngine.Vector3 GetV3(System.String)", "b"), MainAction = Pair(1, "equal"), SecondAction = Pair(1, "differ") },
+                new Row { Type = RowType.IfSmaller, IfValue1 = Cmd(self, "Float", "Single Float(Single)", 4f),
+                    IfValue2 = Cmd(self, "Float", "Single Float(Single)", 5f), MainAction = Pair(2, "smaller"), SecondAction = Pair(2, "not smaller") },
+            });
+            command.Set("a", new Vector3(1, 2, 3));
+            command.Set("b", new Vector3(1, 2, 3));
+
+            command.Invoke();
+            Assert.Equal(new[] { "1equal", "2smaller" }, target.Calls);
+            target.Calls.Clear();
+            command.InvokeAnimation();
+            PlayerLoop.RunFor(0.2f);
+            Assert.Equal(new[] { "1equal", "2smaller" }, target.Calls);
+        }
     }
 }

@@ -251,5 +251,77 @@ namespace TarotAR.Tests
             p.SetNumber("value", 2.9);
             Assert.Equal(2.9f, p.GetFloat("value"));
         }
+
+        [Fact]
+        public void ListParametersAndRenamedVariablesValidateAfresh()
+        {
+            var go = new GameObject("program");
+            go.SetActive(false);
+            var p = go.AddComponent<ObjectCommand>();
+            p.Variables = new Dictionary<string, DataNode>();
+            p.AddVariable("word", DataType.String);
+            p.AddVariable("n", DataType.Integer);
+            var concat = Call(p, Lit(p, DataType.Type, typeof(string)), "System.String Concat(System.Collections.Generic.IEnumerable`1[System.String])", null);
+            ((DataNode)concat.Parameters[0]).List.AddRange(new CommandNode[] { Lit(p, DataType.String, "a"), Lit(p, DataType.String, "b") });
+            p.Root = Do(p, Set(p, "word", concat));
+            go.SetActive(true);
+            Assert.True(p.Root.IsValid);
+            p.Invoke();
+            Assert.Equal("ab", p.GetString("word"));
+
+            // An int set node renamed to the string variable no longer validates.
+            var set = Set(p, "n", Int(p, 1));
+            set.Validate();
+            Assert.True(set.IsValid);
+            set.Name = "word";
+            set.Validate();
+            Assert.False(set.IsValid);
+        }
+
+        [Fact]
+        public void ListItemsAndSwitchCopiesTakeTheirOwnValues()
+        {
+            var go = new GameObject("program");
+            go.SetActive(false);
+            var p = go.AddComponent<ObjectCommand>();
+            p.Variables = new Dictionary<string, DataNode>();
+            p.AddVariable("list", DataType.IList);
+            p.AddVariable("s", DataType.String);
+            p.AddVariable("word", DataType.String);
+            p.SetVariable("list", new List<object> { new Version(1, 0) });
+            p.SetIndexOfArray("list", 0, new Version(2, 0));
+            Assert.Equal(new Version(2, 0), p.GetIndexOfArray("list", 0));
+
+            var choose = new OperationNode(p).Default(OperationType.Switch);
+            choose.Condition = Get(p, "s");
+            choose.SwitchItems["default"] = Do(p, Set(p, "word", Lit(p, DataType.String, "A")));
+            var copy = (OperationNode)choose.Clone();
+            ((ActionNode)copy.SwitchItems["default"]).Action = Set(p, "word", Lit(p, DataType.String, "B"));
+            p.Root = choose;
+            go.SetActive(true);
+            p.Invoke();
+            Assert.Equal("A", p.GetString("word"));
+        }
+
+        [Fact]
+        public void VectorsSavedUnderACommaCultureRestoreTheirFractions()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var prefab = GameObject.CreatePrefab("program");
+                var original = prefab.AddComponent<ObjectCommand>();
+                original.Variables = new Dictionary<string, DataNode>();
+                original.AddVariable("v", DataType.Vector2);
+                original.SetVariable("v", new Vector2(1.5f, 2f));
+                var p = UnityEngine.Object.Instantiate(prefab).GetComponent<ObjectCommand>();
+                Assert.Equal(new Vector2(1.5f, 2f), p.GetVector2("v"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
     }
 }

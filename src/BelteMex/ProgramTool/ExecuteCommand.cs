@@ -404,13 +404,22 @@ namespace BelteMex.ProgramTool
                         }
                         break;
                     case StatementType.IfEqual:
+                    case StatementType.IfBigger:
+                    case StatementType.IfSmaller:
+                    case StatementType.IfBiggerEqual:
+                    case StatementType.IfSmallerEqual:
                         {
                             var v1 = st.IfValue1.Invoke();
                             var v2 = st.IfValue2.Invoke();
                             var c = v1 as IComparable;
-                            if (c != null)
+                            // As in Invoke, an ordered comparison needs both values to be IComparable.
+                            if (c != null && v2 is IComparable)
                             {
-                                if (c.CompareTo(v2) == 0)
+                                var compareResult = c.CompareTo(v2);
+                                if (st.Type == StatementType.IfEqual ? compareResult == 0 :
+                                    st.Type == StatementType.IfBigger ? compareResult > 0 :
+                                    st.Type == StatementType.IfBiggerEqual ? compareResult >= 0 :
+                                    st.Type == StatementType.IfSmaller ? compareResult < 0 : compareResult <= 0)
                                 {
                                     st.MainAction.Invoke();
                                 }
@@ -419,9 +428,10 @@ namespace BelteMex.ProgramTool
                                     st.SecondAction.Invoke();
                                 }
                             }
-                            else
+                            else if (st.Type == StatementType.IfEqual)
                             {
-                                if (v1 == v2)
+                                // Equals compares boxed values such as vectors and colours by value.
+                                if (object.Equals(v1, v2))
                                 {
                                     st.MainAction.Invoke();
                                 }
@@ -533,7 +543,8 @@ namespace BelteMex.ProgramTool
                             }
                             else if (st.Type == StatementType.IfEqual)
                             {
-                                if (v1 == v2)
+                                // Equals compares boxed values such as vectors and colours by value.
+                                if (object.Equals(v1, v2))
                                 {
                                     st.MainAction.Invoke();
                                 }

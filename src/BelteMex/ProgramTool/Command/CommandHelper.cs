@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace BelteMex.ProgramTool.Command
 {
@@ -314,22 +315,22 @@ namespace BelteMex.ProgramTool.Command
                     case DataType.Vector2:
                         {
                             string[] s = StrValue.Split(',');
-                            return new UnityEngine.Vector2(float.Parse(s[0]), float.Parse(s[1]));
+                            return new UnityEngine.Vector2(float.Parse(s[0], CultureInfo.InvariantCulture), float.Parse(s[1], CultureInfo.InvariantCulture));
                         }
                     case DataType.Vector3:
                         {
                             string[] s = StrValue.Split(',');
-                            return new UnityEngine.Vector3(float.Parse(s[0]), float.Parse(s[1]), float.Parse(s[2]));
+                            return new UnityEngine.Vector3(float.Parse(s[0], CultureInfo.InvariantCulture), float.Parse(s[1], CultureInfo.InvariantCulture), float.Parse(s[2], CultureInfo.InvariantCulture));
                         }
                     case DataType.Color:
                         {
                             string[] s = StrValue.Split(',');
-                            return new UnityEngine.Color(float.Parse(s[0]), float.Parse(s[1]), float.Parse(s[2]), float.Parse(s[3]));
+                            return new UnityEngine.Color(float.Parse(s[0], CultureInfo.InvariantCulture), float.Parse(s[1], CultureInfo.InvariantCulture), float.Parse(s[2], CultureInfo.InvariantCulture), float.Parse(s[3], CultureInfo.InvariantCulture));
                         }
                     case DataType.Vector4:
                         {
                             string[] s = StrValue.Split(',');
-                            return new UnityEngine.Vector4(float.Parse(s[0]), float.Parse(s[1]), float.Parse(s[2]), float.Parse(s[3]));
+                            return new UnityEngine.Vector4(float.Parse(s[0], CultureInfo.InvariantCulture), float.Parse(s[1], CultureInfo.InvariantCulture), float.Parse(s[2], CultureInfo.InvariantCulture), float.Parse(s[3], CultureInfo.InvariantCulture));
                         }
                     case DataType.Double:
                         // Double alone goes through a helper here, while the setter writes it with
@@ -348,7 +349,7 @@ namespace BelteMex.ProgramTool.Command
                     case DataType.Rect:
                         {
                             string[] s = StrValue.Split(',');
-                            return new UnityEngine.Rect(float.Parse(s[0]), float.Parse(s[1]), float.Parse(s[2]), float.Parse(s[3]));
+                            return new UnityEngine.Rect(float.Parse(s[0], CultureInfo.InvariantCulture), float.Parse(s[1], CultureInfo.InvariantCulture), float.Parse(s[2], CultureInfo.InvariantCulture), float.Parse(s[3], CultureInfo.InvariantCulture));
                         }
                     // Lists are never stored as a constant, so IList always reads back as null.
                     case DataType.IList:
@@ -382,27 +383,27 @@ namespace BelteMex.ProgramTool.Command
                     case DataType.Vector2:
                         {
                             UnityEngine.Vector2 vec = (UnityEngine.Vector2)value;
-                            // Example: (1.5, 2) is stored as "1.5,2", which assumes a culture
-                            // whose decimal mark is not a comma.
-                            StrValue = vec.x.ToString() + "," + vec.y.ToString();
+                            // Example: (1.5, 2) is stored as "1.5,2". The invariant culture keeps the
+                            // decimal mark a dot, so it never collides with the separating comma.
+                            StrValue = vec.x.ToString(CultureInfo.InvariantCulture) + "," + vec.y.ToString(CultureInfo.InvariantCulture);
                             break;
                         }
                     case DataType.Vector3:
                         {
                             UnityEngine.Vector3 vec = (UnityEngine.Vector3)value;
-                            StrValue = vec.x.ToString() + "," + vec.y.ToString() + "," + vec.z.ToString();
+                            StrValue = vec.x.ToString(CultureInfo.InvariantCulture) + "," + vec.y.ToString(CultureInfo.InvariantCulture) + "," + vec.z.ToString(CultureInfo.InvariantCulture);
                             break;
                         }
                     case DataType.Color:
                         {
                             UnityEngine.Color vec = (UnityEngine.Color)value;
-                            StrValue = vec.r.ToString() + "," + vec.g.ToString() + "," + vec.b.ToString() + "," + vec.a.ToString();
+                            StrValue = vec.r.ToString(CultureInfo.InvariantCulture) + "," + vec.g.ToString(CultureInfo.InvariantCulture) + "," + vec.b.ToString(CultureInfo.InvariantCulture) + "," + vec.a.ToString(CultureInfo.InvariantCulture);
                             break;
                         }
                     case DataType.Vector4:
                         {
                             UnityEngine.Vector4 vec = (UnityEngine.Vector4)value;
-                            StrValue = vec.x.ToString() + "," + vec.y.ToString() + "," + vec.z.ToString() + "," + vec.w.ToString();
+                            StrValue = vec.x.ToString(CultureInfo.InvariantCulture) + "," + vec.y.ToString(CultureInfo.InvariantCulture) + "," + vec.z.ToString(CultureInfo.InvariantCulture) + "," + vec.w.ToString(CultureInfo.InvariantCulture);
                             break;
                         }
                     case DataType.Double:
@@ -423,7 +424,7 @@ namespace BelteMex.ProgramTool.Command
                             UnityEngine.Rect vec = (UnityEngine.Rect)value;
                             // Stored in x, y, width, height order, which is the order the Rect
                             // constructor reads back.
-                            StrValue = vec.x + "," + vec.y + "," + vec.width + "," + vec.height;
+                            StrValue = vec.x.ToString(CultureInfo.InvariantCulture) + "," + vec.y.ToString(CultureInfo.InvariantCulture) + "," + vec.width.ToString(CultureInfo.InvariantCulture) + "," + vec.height.ToString(CultureInfo.InvariantCulture);
                             break;
                         }
                     case DataType.Type:

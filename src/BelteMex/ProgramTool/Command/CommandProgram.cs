@@ -766,7 +766,7 @@ namespace BelteMex.ProgramTool.Command
         {
             Stack stack;
 
-            if (LocalVariables.TryGetValue(name, out stack))
+            if (LocalVariables.TryGetValue(name, out stack) && stack.Count > 0)
             {
                 return stack.Peek();
             }

@@ -75,6 +75,7 @@ namespace BelteMex.ProgramTool.Command
             // maps it to a ListType.
             ReturnType = listType;
             list = new List<CommandNode>();
+            Construct();
             return this;
         }
 
@@ -90,7 +91,7 @@ namespace BelteMex.ProgramTool.Command
         public DataNode DefaultSystemObject(object obj)
         {
             dataType = DataType.SystemObject;
-            // Writes _value directly, because the Value setter has no SystemObject case.
+            // Writes _value directly; the Value setter would leave ReturnType, which is set below.
             _value = obj;
             if (obj != null)
                 ReturnType = obj.GetType();
@@ -317,6 +318,10 @@ namespace BelteMex.ProgramTool.Command
                         case DataType.Rect:
                             _value = (Rect)value;
                             ReturnType = typeof(Rect);
+                            break;
+                        case DataType.SystemObject:
+                            // Keeps the ReturnType the node was made with.
+                            _value = value;
                             break;
                         case DataType.IList:
                             throw new InvalidOperationException("DataType.IList");

@@ -120,9 +120,9 @@ namespace BelteMex.ProgramTool.Command
                     }
                 case OperationType.WhileLoop:
                     {
-                        // The flag is tested after the condition, so the condition runs one more
-                        // time after a break or leave before the loop exits.
-                        while ((bool)Condition.Invoke() && !program.LeavingOrBreaking)
+                        // The flag is tested before the condition, so a break or leave exits the
+                        // loop without running the condition again.
+                        while (!program.LeavingOrBreaking && (bool)Condition.Invoke())
                         {
                             Actions.Invoke();
                             // A continue ends only the current pass. Clearing it here stops it
@@ -144,7 +144,7 @@ namespace BelteMex.ProgramTool.Command
                             Actions.Invoke();
                             if (program.IsContinuing)
                                 program.ResumeContinue();
-                        } while ((bool)Condition.Invoke() && !program.LeavingOrBreaking);
+                        } while (!program.LeavingOrBreaking && (bool)Condition.Invoke());
                         if (program.IsBreaking)
                             program.ResumeBreak();
                         break;
@@ -297,9 +297,8 @@ namespace BelteMex.ProgramTool.Command
             {
                 foreach (KeyValuePair<string, StatementNode> kv in SwitchItems)
                 {
-                    // Switch case nodes are shared with the source, not cloned, so editing a case
-                    // in one node changes it in the other.
-                    node.SwitchItems.Add(kv.Key, kv.Value);
+                    // Each case is cloned, so editing a case in one node leaves the other as it is.
+                    node.SwitchItems.Add(kv.Key, kv.Value.Clone());
                 }
             }
             if (operation == OperationType.ForEach)

@@ -39,6 +39,9 @@ namespace BelteMex.ProgramTool.Command
 					this.name = string.Empty;
 					this.ReturnType = typeof(object);
 				}
+				// Another variable may have another type, so the node is checked again.
+				this.validChecked = false;
+				this.valid = false;
 			}
 		}
 
