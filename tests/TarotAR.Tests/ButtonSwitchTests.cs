@@ -52,5 +52,15 @@ namespace TarotAR.Tests
             bySprite.DecreaseIndex();
             Assert.Equal("third", bySprite.image.sprite.name);
         }
+
+        [Fact]
+        public void AnImageWithoutAButtonTakesItsStartValue()
+        {
+            var drag = UIScene.Begin();
+            var plain = UIScene.Add<Image>("Plain", drag.transform, 80, 80).gameObject.AddComponent<ButtonSwitch>();
+            (plain.Images, plain.StartValue) = (new[] { Blank("off"), Blank("on") }, true);
+            UIScene.Wake(drag);
+            Assert.Equal("on", plain.image.sprite?.name);
+        }
     }
 }

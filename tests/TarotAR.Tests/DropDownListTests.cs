@@ -67,6 +67,12 @@ namespace TarotAR.Tests
             Assert.Equal(new Vector2(0, 200), ((RectTransform)list.UIList[0].transform).anchoredPosition);
             Assert.Equal(200f, frame.BottomFrame.rectTransform.anchoredPosition.y);
             Assert.Equal(0f, frame.CenterFrame.rectTransform.sizeDelta.y);
+
+            // Opening upwards, the centre lies between the top frame at -100 and the bottom one at 200.
+            (frame.StartPosition, frame.TargetPosition) = (-100, 200);
+            UIPointer.Tap(control.gameObject);
+            PlayerLoop.RunFor(0.6f);
+            Assert.Equal((50f, 280f), (frame.CenterFrame.rectTransform.anchoredPosition.y, frame.CenterFrame.rectTransform.sizeDelta.y));
         }
     }
 }

@@ -64,6 +64,42 @@ namespace TarotAR.Tests
             Assert.False(clip.IsPlaying);
             Assert.Equal(new[] { "lap", "lap" }, events.Heard);
             Assert.Equal(Vector2.zero, image.rectTransform.anchoredPosition);
+
+            // Stopped and pushed again before the next step, the clip plays once, at its own pace.
+            animation.Push("walk");
+            PlayerLoop.Step();
+            animation.Stop("walk");
+            animation.Push("walk");
+            PlayerLoop.Step();
+            PlayerLoop.Step();
+            Assert.Equal(new Vector2(50, 0), image.rectTransform.anchoredPosition);
+        }
+
+        [Fact]
+        public void LookRotationFacesTheWayAnEasedKeyFrameMoves()
+        {
+            var drag = UIScene.Begin();
+            var image = UIScene.Add<Image>("Arrow", drag.transform, 50, 50);
+            var animation = drag.gameObject.AddComponent<SimpleAnimation>();
+            animation.Variables = drag.gameObject.AddComponent<SimpleAnimationVariableTable>();
+            animation.Data = new[]
+            {
+                new SimpleAnimationClip
+                {
+                    Name = "fly",
+                    Data = new[]
+                    {
+                        new SimpleAnimationData { Target = image, ValueToWrite = FieldMask.Position | FieldMask.Rotation, UseCurve = FieldMask.Position,
+                            UseLookRotation = true, CurveFunctionType = BelteMex.Tween.TweenFunctionType.easeOutQuad, AnimateTime = 10 },
+                        new SimpleAnimationData { Target = image, ValueToWrite = FieldMask.Position, Position = new Vector2(100, 0), AnimateTime = 1 },
+                    }
+                }
+            };
+            UIScene.Wake(drag);
+
+            animation.Push("fly");
+            for (int i = 0; i < 3; i++) PlayerLoop.Step();
+            Assert.Equal(Quaternion.identity, image.rectTransform.localRotation);
         }
     }
 }

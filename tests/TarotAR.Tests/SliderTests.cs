@@ -63,6 +63,11 @@ namespace TarotAR.Tests
             slider.NegClick();
             Assert.Equal(70f, slider.Value);
             Assert.Equal(new Vector2(80, 0), slider.SliderControl.rectTransform.anchoredPosition);
+
+            // Track ends moved in by 10 leave 380 of track, from -190 to 190, as the input reads it.
+            (slider.MinDelta, slider.MaxDelta) = (new Vector2(10, 0), new Vector2(-10, 0));
+            slider.UpdateEnergy();
+            Assert.Equal((266f, -57f), (slider.SliderEnergy.rectTransform.sizeDelta.x, slider.SliderEnergy.rectTransform.anchoredPosition.x));
         }
 
         static void UIPointerPress(Vector2 at)

@@ -26,6 +26,14 @@ namespace TarotAR.Tests
         public void Gone(UIDragObject item) { Log.Add("destroyed " + item.name); }
     }
 
+    public class PressLog : UIParentItem
+    {
+        public readonly List<string> Log = new List<string>();
+        public override bool OnUpdateMouseDown(UnityEngine.EventSystems.RaycastResult raycastInfo) { Log.Add("down"); return true; }
+        public override void OnUpdateMouseMove() { if (!Log.Contains("move")) Log.Add("move"); }
+        public override void OnUpdateMouseUp() { Log.Add("up"); }
+    }
+
     public class UIDragTests
     {
         readonly UIDrag drag;
@@ -114,16 +122,32 @@ namespace TarotAR.Tests
         public void ElementsFollowThePointerWithTheirEvents()
         {
             var element = UIScene.Add<UIDragElement>("Element", drag.transform, 100, 100);
+            var parent = UIScene.Rect("Parent", drag.transform, 100, 100, 0, 200).gameObject.AddComponent<PressLog>();
+            UIScene.Add<UILayer>("Knob", parent.transform, 100, 100);
+            // A second UIDrag, first in order, is switched off: the scene's own UIDrag still reads the pointer.
+            var first = UIScene.Rect("First", drag.transform, 0, 0).gameObject.AddComponent<UIDrag>();
+            (first.UIRoot, first.CustomSetting, first.ExcuteOrder) = (drag.gameObject, drag.CustomSetting, 5);
             var heard = new List<string>();
             element.MouseDownEvent.AddPersistentListener(p => heard.Add("down " + p));
             element.MouseMoveEvent.AddPersistentListener(p => heard.Add("move " + p));
             element.MouseUpEvent.AddPersistentListener(p => heard.Add("up " + p));
             UIScene.Wake(drag);
+            first.gameObject.SetActive(false);
 
             UIScene.Drag(new Vector2(10, 10), new Vector2(50, 10), steps: 2);
             Assert.Equal(new Vector2(40, 0), element.rectTransform.anchoredPosition);
             // The release frame moves it once more before it lets go.
             Assert.Equal(new[] { "down (10.0, 10.0)", "move (20.0, 0.0)", "move (40.0, 0.0)", "move (40.0, 0.0)", "up (40.0, 0.0)" }, heard);
+
+            // An event cleared while the element is held: the next press, on a parent item, is the parent's alone.
+            UnityEngine.EventSystems.UIPointer.Down(UIScene.Screen(40, 0));
+            PlayerLoop.Step();
+            drag.ClearEvent();
+            UnityEngine.EventSystems.UIPointer.Up();
+            PlayerLoop.Step();
+            UIScene.Drag(new Vector2(0, 200), new Vector2(0, 250), steps: 1);
+            Assert.Equal(new Vector2(40, 0), element.rectTransform.anchoredPosition);
+            Assert.Equal(new[] { "down", "move", "up" }, parent.Log);
         }
     }
 }

@@ -225,15 +225,15 @@ namespace BelteMex.UnityUI
 		// Use this for initialization
 		void Awake () 
 		{
-			// Button is not a required component, so it may be null, and On, Start, and UseDark
-			// all dereference it.
+			// Button is not a required component, so it may be null; On with UseDark dereferences
+			// it, and Start sets its colours only when it exists.
 			this.image = GetComponent<Image>();
 			this.button = GetComponent<Button>();
 		}
 
 		void Start () {
 
-			if(!this.UseDark)
+			if(!this.UseDark && this.button != null)
 				this.button.colors= this.ButtonColorSettings.NormalColor;
 
 			if(this.UseStartValue)

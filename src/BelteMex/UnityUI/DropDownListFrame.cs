@@ -127,9 +127,9 @@ namespace BelteMex.UnityUI
                 if (w < 0)
                     w = 0;
 
-                // Centres the middle frame on the side of the top frame that faces away from
-                // positive coordinates, whatever the sign of the target.
-                float anchoredPosition = StartPosition - rectTopFrame.sizeDelta.x / 2 - w / 2;
+                // Centres the middle frame between the top and bottom frames, on the side of the
+                // top frame that faces the target.
+                float anchoredPosition = StartPosition + (TargetPosition < StartPosition ? -1 : 1) * (rectTopFrame.sizeDelta.x / 2 + w / 2);
 
                 rectCenterFrame.anchoredPosition = AppUtility.ChangeX(rectCenterFrame.anchoredPosition, anchoredPosition);
                 rectCenterFrame.sizeDelta = AppUtility.ChangeX(rectCenterFrame.sizeDelta, w);
@@ -144,7 +144,7 @@ namespace BelteMex.UnityUI
                 if (h < 0)
                     h = 0;
 
-                float anchoredPosition = StartPosition - rectTopFrame.sizeDelta.y / 2 - h / 2;
+                float anchoredPosition = StartPosition + (TargetPosition < StartPosition ? -1 : 1) * (rectTopFrame.sizeDelta.y / 2 + h / 2);
 
                 rectCenterFrame.anchoredPosition = AppUtility.ChangeY(rectCenterFrame.anchoredPosition, anchoredPosition);
                 rectCenterFrame.sizeDelta = AppUtility.ChangeY(rectCenterFrame.sizeDelta, h);

@@ -50,9 +50,9 @@ namespace BelteMex.UnityUI {
 		/// <param name="_param"></param>
 		[DoToLua]
 		public void Push(string _param) {
-			// The argument is "name restart", split on a space or a comma. A second token that is
+			// The argument is "name restart", split on spaces or commas. A second token that is
 			// not "true" or "false" makes bool.Parse throw.
-			string[] _args = _param.Split(new char[] { ' ', ',' });
+			string[] _args = _param.Split(new char[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
 			string name = _args.Length > 0 ? _args[0] : string.Empty;
 			bool restart = _args.Length > 1 ? (bool.Parse(_args[1])) : false;
 			SimpleAnimationClip clip;
@@ -67,7 +67,10 @@ namespace BelteMex.UnityUI {
 				if(!clip.IsPlaying) {
 					clip.Init();
 					clip.IsPlaying = true;
-					running.Add(clip);
+					// A clip stopped since the last FixedUpdate is still in the running list.
+					if(!running.Contains(clip)) {
+						running.Add(clip);
+					}
 				}
 			}
 		}

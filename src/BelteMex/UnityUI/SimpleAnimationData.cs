@@ -372,11 +372,11 @@ namespace BelteMex.UnityUI
 				{	
 					if(this.UseLookRotation)//若啟用朝向視角
 					{
-						// Faces the direction of travel by sampling the spline one frame ahead.
-						// This always uses the smooth path, even when Position is not
-						// smooth-curved, and it needs prev, next and nextnext to be non-null.
+						// Faces the direction of travel by sampling the spline one frame ahead,
+						// eased as u is. This always uses the smooth path, even when Position is
+						// not smooth-curved, and it needs prev, next and nextnext to be non-null.
 						Vector2 posNow =  Interp(prev.Position ,Position ,next.Position ,nextnext.Position,u);
-						Vector2 posCalc =  Interp(prev.Position ,Position ,next.Position ,nextnext.Position,(float)(counter+1)/ (float)(AnimateTime*frameScale));
+						Vector2 posCalc =  Interp(prev.Position ,Position ,next.Position ,nextnext.Position,TweenFunction.GetEasingFunction(this.CurveFunctionType)(0,1,(float)(counter+1)/ (float)(AnimateTime*frameScale)));
 
 						Vector2 Rotation = posCalc-posNow;
 

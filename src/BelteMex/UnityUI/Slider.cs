@@ -173,34 +173,34 @@ namespace BelteMex.UnityUI
 					// Energy length is the value fraction times the usable track length. Example:
 					// Value 50, Base 0, Range 100, centre height 200, MinDelta.y 10, MaxDelta.y
 					// -10 gives 0.5 * 180 = 90.
-					float y = (Value - Base) / Range * (SliderCenter.rectTransform.sizeDelta.y + MinDelta.y - MaxDelta.y);
+					float y = (Value - Base) / Range * (SliderCenter.rectTransform.sizeDelta.y - MinDelta.y + MaxDelta.y);
 					SliderEnergy.rectTransform.sizeDelta = new Vector2(x, y);
 					Vector3 position = SliderEnergy.rectTransform.anchoredPosition3D;
 					if (Opposite)
 					{
 						// Centre the bar half of the unused length away from the midpoint so that
 						// it stays flush with one end of the track; Opposite picks which end.
-						position.y = (SliderCenter.rectTransform.sizeDelta.y + MinDelta.y - MaxDelta.y - y) / 2;
+						position.y = (SliderCenter.rectTransform.sizeDelta.y - MinDelta.y + MaxDelta.y - y) / 2;
 					}
 					else
 					{
-						position.y = (y - (SliderCenter.rectTransform.sizeDelta.y + MinDelta.y - MaxDelta.y))/ 2;
+						position.y = (y - (SliderCenter.rectTransform.sizeDelta.y - MinDelta.y + MaxDelta.y))/ 2;
 					}
 					SliderEnergy.rectTransform.anchoredPosition3D = position;
 				}
 				else
 				{
-					float x = (Value - Base) / Range * (SliderCenter.rectTransform.sizeDelta.x + MinDelta.x - MaxDelta.x);
+					float x = (Value - Base) / Range * (SliderCenter.rectTransform.sizeDelta.x - MinDelta.x + MaxDelta.x);
 					float y = SliderEnergy.rectTransform.sizeDelta.y;
 					SliderEnergy.rectTransform.sizeDelta = new Vector2(x, y);
 					Vector3 position = SliderEnergy.rectTransform.anchoredPosition3D;
 					if (Opposite)
 					{
-						position.x = (SliderCenter.rectTransform.sizeDelta.x + MinDelta.x - MaxDelta.x - x) / 2;
+						position.x = (SliderCenter.rectTransform.sizeDelta.x - MinDelta.x + MaxDelta.x - x) / 2;
 					}
 					else
 					{
-						position.x = (x - (SliderCenter.rectTransform.sizeDelta.x + MinDelta.x - MaxDelta.x)) / 2;
+						position.x = (x - (SliderCenter.rectTransform.sizeDelta.x - MinDelta.x + MaxDelta.x)) / 2;
 					}
 					SliderEnergy.rectTransform.anchoredPosition3D = position;
 				}

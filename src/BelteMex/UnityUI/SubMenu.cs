@@ -147,7 +147,7 @@ namespace BelteMex.UnityUI
 			RightSlider.enabled = false;
 			State = state;
 			current = AnimationCo(isShow);
-			rectTransform.anchoredPosition = new Vector2(float.Parse(vals[0]), float.Parse(vals[1]));
+			rectTransform.anchoredPosition = new Vector2(float.Parse(vals[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(vals[1], System.Globalization.CultureInfo.InvariantCulture));
 			StartCoroutine(current);
 		}
 

@@ -152,6 +152,8 @@ namespace BelteMex.UnityUI{
             hitObj = false;
             selectObj = null;
             selectPI = null;
+            selectElement = null;
+            buttonObj = null;
         }
 
         public void UpdateCanvasListToDrag()
@@ -967,7 +969,8 @@ namespace BelteMex.UnityUI{
 
         void Update()
         {
-            if(!ManagedUpdate && excuteOrder.Count > 0 && excuteOrder[0] == this)
+            // The first one in order that gets Update drives them all.
+            if(!ManagedUpdate && excuteOrder.Count > 0 && excuteOrder.Find(d => d.isActiveAndEnabled) == this)
             {
                 for(int i = 0 ; i < excuteOrder.Count; ++i)
                 {

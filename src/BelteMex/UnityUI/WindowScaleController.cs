@@ -410,7 +410,7 @@ namespace BelteMex.UnityUI
                     {
                         // The border is divided by the panel scale so that it stays
                         // ScaleGroupBorder units on screen. During a show animation it is
-                        // multiplied by TargetScale.y instead.
+                        // divided by TargetScale.y, the scale the window ends at, instead.
                         ScaleGroup.offsetMin = new Vector2(ScaleGroupBorder, ScaleGroupBorder) * Mathf.Clamp((1 / ScaleTargetLevel2.localScale.y), 0, 8);
                         ScaleGroup.offsetMax = new Vector2(-ScaleGroupBorder, -ScaleGroupBorder - offsetY) * Mathf.Clamp((1 / ScaleTargetLevel2.localScale.y), 0, 8);
                     }
@@ -418,8 +418,8 @@ namespace BelteMex.UnityUI
                     {
                         if (isOnShow)
                         {
-                            ScaleGroup.offsetMin = new Vector2(ScaleGroupBorder, ScaleGroupBorder) * TargetScale.y;
-                            ScaleGroup.offsetMax = new Vector2(-ScaleGroupBorder, -ScaleGroupBorder - offsetY) * TargetScale.y;
+                            ScaleGroup.offsetMin = new Vector2(ScaleGroupBorder, ScaleGroupBorder) / TargetScale.y;
+                            ScaleGroup.offsetMax = new Vector2(-ScaleGroupBorder, -ScaleGroupBorder - offsetY) / TargetScale.y;
                         }
                     }
                 }
