@@ -146,7 +146,7 @@ namespace TarotAR
 
         /// <summary>
         /// Restarts loading. Any running load is stopped first so two coroutines never write Asset
-        /// and the clip at the same time.
+        /// and the clip at the same time, and WaitLoader reports false until the new load ends.
         /// </summary>
         public void AssetFile()
         {
@@ -155,6 +155,7 @@ namespace TarotAR
                 StopCoroutine(AssetIE);
                 AssetIE = null;
             }
+            AssetsComplete = false;
 
             if (AssetIE == null)
             {
@@ -186,6 +187,10 @@ namespace TarotAR
             yield return fileData.StartDownload();
             if (fileData.Result == WWWDownload.DownloadResult.Success)
             {
+                // A bundle from an earlier load is unloaded first, keeping the objects already
+                // loaded from it, so the same bundle can load again.
+                if (Asset != null)
+                    Asset.Unload(false);
                 Asset = fileData.WWW.assetBundle;
                 UnityEngine.Object[] AllAsset = Asset.LoadAllAssets();
                 for (int I = 0; I < AllAsset.Length; I++)

@@ -59,6 +59,8 @@ namespace TarotAR
         {
             if (AssetComplete == false && PointStartClip == null)
             {
+                // A load still running is stopped, so only one load plays the clip and tweens.
+                if (tempVoiceIE != null) StopCoroutine(tempVoiceIE);
                 tempVoiceIE = AssetVoiceIE();
                 StartCoroutine(tempVoiceIE);
             }

@@ -27,10 +27,10 @@ namespace TarotAR
         // Use this for initialization
         void Start()
         {
-            // The load is asynchronous, so FindText below runs before the data is filled in.
-            SetTenStartLanguage(GlobalSetting.LanguageID);
+            // The load is asynchronous, so FindText runs at its end, once the data is filled in
+            // and FontID is set.
             SetInfo.FontID = GlobalSetting.LanguageID;
-            SetInfo.FindText();
+            SetTenStartLanguage(GlobalSetting.LanguageID);
         }
 
         /// <summary>
@@ -93,6 +93,7 @@ namespace TarotAR
                             break;
                     }
                 }
+                SetInfo.FindText();
             }
 
 

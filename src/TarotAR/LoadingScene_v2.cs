@@ -109,7 +109,7 @@ namespace TarotAR {
                 {
                     TempProgress++;
                     SetEnegry(TempProgress);
-                    if (TempProgress <= 80)
+                    if (TempProgress > 80)
                     {
                         cover.CoverAlphaSET(NumChange(TempProgress, 80, 100, 0, 1));
                     }

@@ -226,6 +226,13 @@ namespace TarotAR {
                 }
             }
 
+            // Buttons of an earlier build are hidden and the list cleared, so each build starts
+            // empty.
+            for (int j = 0; j < CopyMoreCenter.MoreButtonList.Count; j++) {
+                MoreBtnList[j].gameObject.SetActive(false);
+            }
+            CopyMoreCenter.MoreButtonList.Clear();
+
             // If the read failed, ClassList is still null and no buttons are built.
             if (ListFile != null || ClassList != null) {
                 JSONClass item_01 = ClassList[STv2.ModelName].AsObject;

@@ -77,7 +77,7 @@ namespace TarotAR
             audioBtn.enabled = true;
             audioIcon.sprite = audioSp[0];
             // A loader whose voice is not loaded leaves the clip null; nothing plays and isPlay
-            // stays false.
+            // stays false. Once playing, the next press stops.
             if (ModelAudio.clip == null)
             {
                 isPlay = false;
@@ -86,6 +86,7 @@ namespace TarotAR
             {
                 ModelAudio.Play();
                 isPlay = true;
+                Op = false;
             }
         }
 

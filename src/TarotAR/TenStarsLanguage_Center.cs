@@ -127,7 +127,7 @@ namespace TarotAR
                 }
             }
 
-            if (ListFile != null || ClassList != null)
+            if (ListFile != null && ClassList != null)
             {
                 // Entries map by position, so the file may hold at most as many entries as
                 // TenStarList.

@@ -102,7 +102,8 @@ namespace TarotAR
             {
                 // The tween interpolates from these snapshots, not from fixed states, so a
                 // reversal part-way through continues from the current pose. They are read back by
-                // element index i, so each entry needs the transform that its OnRect flag selects.
+                // element index i, so each entry needs the transform that its OnRect flag selects;
+                // both position lists get an entry for every element, the unused one a zero.
                 List<Vector3> TempScale = new List<Vector3>();
                 List<Vector3> TempMov = new List<Vector3>();
                 List<Vector2> TempMov2D = new List<Vector2>();
@@ -115,10 +116,12 @@ namespace TarotAR
                     {
                         TempScale.Add(EffectObj[i].Obj.localScale);
                         TempMov.Add(EffectObj[i].Obj.localPosition);
+                        TempMov2D.Add(Vector2.zero);
                     }
                     if (EffectObj[i].RectObj != null && EffectObj[i].OnRect)
                     {
                         TempScale.Add(EffectObj[i].RectObj.localScale);
+                        TempMov.Add(Vector3.zero);
                         TempMov2D.Add(EffectObj[i].RectObj.anchoredPosition);
                     }
                 }

@@ -112,6 +112,21 @@ namespace TarotAR.Tests
         }
 
         [Fact]
+        public void LoadingALoaderAgainReportsTheNewLoadAndUnloadsTheOldBundle()
+        {
+            StartScene();
+            ShowAndLoad("TP01");
+            AssetTool loader = Loader("TP01");
+            AssetBundle old = loader.Asset;
+            File.Delete(Path.Combine(SceneOne.Cache, "Audio", "TP01_VoiceEN.mp3"));
+            loader.AssetFile();
+            PlayerLoop.RunFor(0.5f);
+            Assert.False(loader.WaitLoader());
+            Assert.True(old == null && loader.Asset != null);
+            Assert.Equal("TP01", loader.ModelAsset.name);
+        }
+
+        [Fact]
         public void CardTextsComeFromCharacterLanguageInTheCurrentLanguage()
         {
             StartScene(language: 1);
@@ -148,6 +163,36 @@ namespace TarotAR.Tests
             PlayerLoop.RunFor(0.6f);
             Assert.False(source.isPlaying);
             Assert.Equal("Icon_Play", Ui<Image>("CardPanel/Info/Narration/Icon").sprite.name);
+        }
+
+        [Fact]
+        public void NarrationStartedByAutoPlayStopsOnTheNextPress()
+        {
+            StartScene();
+            ShowAndLoad("TP01");
+            var source = Ui<AudioSource>("CardPanel/Info/Narration");
+            Ui<SetAuido>("CardPanel/Info/Narration").AutoPlayAudio();
+            Tap("CardPanel/Info/Narration");
+            PlayerLoop.RunFor(0.6f);
+            Assert.False(source.isPlaying);
+        }
+
+        [Fact]
+        public void TransitionsMoveMixedRectAndPlainObjectsToTheirOwnPositions()
+        {
+            var plain = new GameObject("Plain").transform;
+            var rect = new GameObject("Rect").AddComponent<RectTransform>();
+            var transitions = new GameObject("Panel").AddComponent<UITransitions>();
+            transitions.TweenTime = 0.2f;
+            transitions.EffectObj = new[]
+            {
+                new UITransitions.ObjEffectInfo { OnMov = true, Obj = plain, MovRange = new[] { Vector3.zero, new Vector3(0, 100, 0) } },
+                new UITransitions.ObjEffectInfo { OnMov = true, OnRect = true, RectObj = rect, MovRange2D = new[] { new Vector2(0, -50), new Vector2(0, 50) } },
+            };
+            PlayerLoop.Step();
+            transitions.SetUIBool(true);
+            PlayerLoop.RunFor(0.5f);
+            Assert.Equal((new Vector3(0, 100, 0), new Vector2(0, 50)), (plain.localPosition, rect.anchoredPosition));
         }
 
         [Fact]

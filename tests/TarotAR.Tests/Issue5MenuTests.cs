@@ -180,6 +180,19 @@ namespace TarotAR.Tests
         }
 
         [Fact]
+        public void AModeTappedTwiceBuildsItsButtonsOnce()
+        {
+            StartScene();
+            var more = UnityEngine.Object.FindObjectOfType<MoreScript>();
+            ShowCard("TP01");
+            Tap("MainUI/CombinationMenu/Block/Tab", 0.6f);
+            Tap("MainUI/CombinationMenu/Block/MainGodCombin", 0.3f);
+            Tap("MainUI/CombinationMenu/Block/MainGodCombin", 1f);
+            Assert.Equal(2, more.CopyMoreCenter.MoreButtonList.Count);
+            Assert.Null(Find("CombinationView/CombinGroup/Next"));
+        }
+
+        [Fact]
         public void HeldArrowsPageTheButtonRowAndShowOnlyWhereTheyCanMove()
         {
             string items = string.Join(",", Enumerable.Range(1, 5).Select(n =>
