@@ -84,6 +84,11 @@ namespace TarotAR
 
             WWW WebData = new WWW(WebDataPath);
             yield return WebData;
+            if (Error(WebData))
+            {
+                Hint = "Internet is diconnected";
+                yield break;
+            }
             // The fetched list is kept in a temporary file and replaces the cached list only after
             // every file succeeds, so a failed run is checked again next time.
             File.WriteAllBytes(TempDataPath, WebData.bytes);
@@ -147,13 +152,13 @@ namespace TarotAR
                         // Base64 and not as hex.
                         if (localMD5[i] != CheckMD5(localfilePath))
                         {
-                            CheckIndex.Add(localID[i]);
+                            CheckIndex.Add(i);
                             FileOK = false;
                         }
                     }
                     else
                     {
-                        CheckIndex.Add(localID[i]);
+                        CheckIndex.Add(i);
                         FileOK = false;
                     }
                     if (i > 0)
@@ -211,15 +216,15 @@ namespace TarotAR
                 File.WriteAllBytes(localAudioData.url, PathList[i].bytes);
             }
 
-            for (int i = 0; i < localFname.Count; i++)
+            for (int i = 0; isLink && i < localFname.Count; i++)
             {
                 FileOK = true;
-                // Every listed file is loaded back from disk after downloading, including files
-                // that were not downloaded.
+                // Every listed file is loaded back from disk after the downloads succeed, including
+                // files that were not downloaded.
                 WWW localAudioData = new WWW(string.Format("file://{0}", DownloadCachePath + "/Audio/" + localFname[i])); 
                 yield return localAudioData;
 
-                if (!localAudioData.isDone)
+                if (Error(localAudioData))
                 {
                     Debug.Log("ERROR");
                     Hint = "Audio Data ERROR ";
@@ -265,7 +270,7 @@ namespace TarotAR
             Debug.Log("localAudioData : " + localAudioData.url);
             yield return localAudioData;
 
-            if (!localAudioData.isDone)
+            if (Error(localAudioData))
             {
                 Debug.Log("ERROR");
             }

@@ -714,8 +714,8 @@ namespace TarotAR
 		public string CheckMD5(string Path)
 		{
 			using (FileStream fs = File.OpenRead(Path))
+			using (MD5 md5 = MD5.Create())
 			{
-				MD5 md5 = MD5.Create();
 				return Convert.ToBase64String(md5.ComputeHash(fs));
 			}
 		}

@@ -227,14 +227,14 @@ namespace TarotAR
                 {
                     if (localMD5[i] != CheckMD5(localfilePath))
                     {
-                        CheckIndex.Add(localID[i]);
+                        CheckIndex.Add(i);
                         Hint = "Download：" + CheckIndex.Count;
                         Debug.Log(Hint);
                     }
                 }
                 else
                 {
-                    CheckIndex.Add(localID[i]);
+                    CheckIndex.Add(i);
                     Hint = "Download：" + CheckIndex.Count;
                     Debug.Log(Hint);
                 }
@@ -256,9 +256,10 @@ namespace TarotAR
                 WWWDownload WebDownload = PathList[i];
                 string localPath = AsFolder(localFolderSubPath[CheckIndex[i]]) + localFname[CheckIndex[i]].ToLower();
                 if (CheckIndex.Count > 0)
-                    ShowHint(CheckIndex[i], localFname[CheckIndex[i]], WebDownload, i, CheckIndex.Count);
+                    ShowHint(localID[CheckIndex[i]], localFname[CheckIndex[i]], WebDownload, i, CheckIndex.Count);
                 yield return WebDownload.StartDownload();
-                File.WriteAllBytes(localPath, WebDownload.WWW.bytes);
+                if (WebDownload.Result == WWWDownload.DownloadResult.Success)
+                    File.WriteAllBytes(localPath, WebDownload.WWW.bytes);
                 yield return new WaitUntil(DownloadCheck);
             }
             #endregion
@@ -466,6 +467,12 @@ namespace TarotAR
                     localFname.Add(obj["Name"].Value);
                 }
                 int _index = localFname.IndexOf(PackageName);
+                if (_index < 0)
+                {
+                    Hint = PackageName + " Lost";
+                    FileLost = true;
+                    yield break;
+                }
                 string url = AsFolder(DownloadCachePath_Model) + AsFolder(localFname[_index]) + AsFolder(localFname[_index] + "_" +
                     GetPlatformFolderForAssetBundles(Application.platform)) + localFname[_index].ToLower();
                 WWWDownload fileData = new WWWDownload() { URL = "file://" + url };
@@ -476,7 +483,7 @@ namespace TarotAR
                 Debug.Log("fileData.WWW : " + fileData.WWW.url);
                 Debug.Log(url);
 
-                if (fileData.Result == WWWDownload.DownloadResult.Success)
+                if (fileData.Result == WWWDownload.DownloadResult.Success && fileData.WWW.assetBundle != null)
                 {
                     var bundleRes = fileData.WWW.assetBundle;
                     loadedBundleRes = bundleRes;

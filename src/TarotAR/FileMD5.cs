@@ -18,7 +18,7 @@ namespace TarotAR
         }
         public String getMd5Hash(String input)
         {
-            MD5CryptoServiceProvider md5Hasher = new MD5CryptoServiceProvider();
+            using MD5CryptoServiceProvider md5Hasher = new MD5CryptoServiceProvider();
             byte[] data = md5Hasher.ComputeHash(System.Text.Encoding.Default.GetBytes(input));
             System.Text.StringBuilder sBuilder = new System.Text.StringBuilder();
             for (int i = 0; i < data.Length; i++)

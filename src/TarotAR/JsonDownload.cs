@@ -335,6 +335,8 @@ namespace TarotAR
                 nowIndex = i;
                 WebDownload.OnPrgress = Show;
                 yield return WebDownload.StartDownload();
+                if (WebDownload.Result != WWWDownload.DownloadResult.Success)
+                    yield break;
                 File.WriteAllBytes(localList[i].URL, WebDownload.WWW.bytes);
                 Debug.Log("下載完成： " + localList[i].URL);
             }
@@ -343,6 +345,8 @@ namespace TarotAR
             {
                 WWWDownload JsonSavePath = new WWWDownload { URL = AsWindowsPath(DelDataPath[i]) };
                 yield return JsonSavePath.StartDownload();
+                if (JsonSavePath.Result != WWWDownload.DownloadResult.Success)
+                    continue;
                 File.WriteAllBytes(SaveJsonPath[i], JsonSavePath.WWW.bytes);
                 File.Delete(DelDataPath[i]);
             }

@@ -104,6 +104,32 @@ namespace TarotAR.Tests
             Assert.Contains("\"Version\": \"2\"", File.ReadAllText(EditorCache("AudioList.json")));
         }
 
+        [Fact]
+        public void JsonDownloadKeepsTheCachedListAndFileWhenTheirDownloadFails()
+        {
+            StartJsonDownload();
+            Assert.True(PlayerLoop.RunUntil(JsonDownloadDone, 20f));
+            string list = File.ReadAllText(Served("Tarot_AR/Audio/AudioList.json"));
+            byte[] voice = File.ReadAllBytes(Served("Tarot_AR/Audio/TP02_VoiceTW.mp3"));
+
+            // The audio list is missing on the server: the saved list stays.
+            File.Delete(Served("Tarot_AR/Audio/AudioList.json"));
+            logs.Clear();
+            StartJsonDownload();
+            Assert.True(PlayerLoop.RunUntil(() => logs.Count(l => l.StartsWith("nowVersion")) == 2 && JsonDownloadDone(), 20f));
+            Assert.Equal(list, File.ReadAllText(EditorCache("AudioList.json")));
+
+            // A new list whose changed voice fails to download: the cached voice and list stay.
+            File.WriteAllText(Served("Tarot_AR/Audio/AudioList.json"), list.Replace("\"Version\": \"1\"", "\"Version\": \"2\"").Replace("v9jWOjVeNNolBWAPurKUhQ==", "changed"));
+            File.Delete(Served("Tarot_AR/Audio/TP02_VoiceTW.mp3"));
+            logs.Clear();
+            StartJsonDownload();
+            Assert.True(PlayerLoop.RunUntil(() => logs.Count(l => l.StartsWith("nowVersion")) == 2, 20f));
+            PlayerLoop.RunFor(1f);
+            Assert.Equal(voice, File.ReadAllBytes(EditorCache("Audio/TP02_VoiceTW.mp3")));
+            Assert.Equal(list, File.ReadAllText(EditorCache("AudioList.json")));
+        }
+
         DownloadAudio StartDownloadAudio(Action final)
         {
             var audio = new GameObject("audio").AddComponent<DownloadAudio>();
@@ -158,6 +184,39 @@ namespace TarotAR.Tests
             Assert.True(PlayerLoop.RunUntil(() => finals == 1, 20f));
             Assert.True(File.Exists(Cache("Audio/TP02_VoiceEN.mp3")));
             Assert.True(File.Exists(Cache("MusicList.json")));
+        }
+
+        [Fact]
+        public void DownloadAudioReportsAFailedListTakesIDsThatAreNotPositionsAndFindsALostCachedFile()
+        {
+            // No list on the server: no connection is reported.
+            File.Move(Served("Tarot_AR_test/Audio/MusicList.json"), Served("Tarot_AR_test/Audio/MusicList.old"));
+            int finals = 0;
+            DownloadAudio audio = StartDownloadAudio(() => finals++);
+            audio.waitDownload = true;
+            Assert.True(PlayerLoop.RunUntil(() => audio.Hint == "Internet is diconnected", 5f));
+            Assert.False(File.Exists(Cache("MusicTempList.json")));
+
+            // List IDs counted from 1: every file is fetched.
+            string list = File.ReadAllText(Served("Tarot_AR_test/Audio/MusicList.old"));
+            for (int id = 5; id >= 0; id--)
+                list = list.Replace("\"ID\": " + id + ",", "\"ID\": " + (id + 1) + ",");
+            File.WriteAllText(Served("Tarot_AR_test/Audio/MusicList.json"), list);
+            StartDownloadAudio(() => finals++).waitDownload = true;
+            Assert.True(PlayerLoop.RunUntil(() => finals == 1, 20f));
+            foreach (string v in Voices)
+                Assert.Equal(File.ReadAllBytes(Served("Tarot_AR_test/Audio/" + v + ".mp3")), File.ReadAllBytes(Cache("Audio/" + v + ".mp3")));
+
+            // A cached file lost since: the check fails and the voice does not load.
+            File.Delete(Cache("Audio/TP01_VoiceEN.mp3"));
+            audio = StartDownloadAudio(() => finals++);
+            audio.waitDownload = true;
+            Assert.True(PlayerLoop.RunUntil(() => audio.Hint == "Audio Data ERROR " || finals == 2, 20f));
+            Assert.Equal(1, finals);
+            audio.PackageName = "TP01_VoiceEN";
+            audio.StartlocalDownload();
+            PlayerLoop.RunFor(0.2f);
+            Assert.False(audio.AssetsComplete);
         }
 
         DownloadModel StartDownloadModel(Action final)
@@ -232,6 +291,7 @@ namespace TarotAR.Tests
             Assert.True(model.Retry);
             Assert.Equal(new[] { "2:Server File TM01 Link Error" }, model.ErrorList.Select(e => e.ID + ":" + e.ErrorHint));
             Assert.DoesNotContain("\"Version\": \"2\"", File.ReadAllText(Cache("Android_ModelList.json")));
+            Assert.False(File.Exists(Cache("Model/" + Bundle("TM01", "Android"))));
 
             // Loading a model whose cached bundle is lost.
             File.Delete(Cache("Model/" + Bundle("TP02", "Android")));
@@ -243,6 +303,29 @@ namespace TarotAR.Tests
             Assert.True(PlayerLoop.RunUntil(() => local.FileLost, 5f));
             Assert.Equal("TP02 Lost", local.Hint);
             Assert.False(local.AssetsComplete);
+        }
+
+        [Fact]
+        public void DownloadModelTakesIDsThatAreNotPositionsAndFlagsAnUnreadableCachedBundle()
+        {
+            string list = Served("Tarot_AR_test/AssetBunldes/Android_ModelList.json");
+            File.WriteAllText(list, File.ReadAllText(list).Replace("\"ID\": 2,", "\"ID\": 3,").Replace("\"ID\": 1,", "\"ID\": 2,").Replace("\"ID\": 0,", "\"ID\": 1,"));
+            int finals = 0;
+            DownloadModel model = StartDownloadModel(() => finals++);
+            model.waitDownload = true;
+            Assert.True(PlayerLoop.RunUntil(() => finals == 1, 20f));
+            Assert.Equal(new[] { "1:TP01", "2:TP02", "3:TM01" }, model.SuccessList.Select(s => s.ID + ":" + s.FileName));
+            foreach (string m in Models)
+                Assert.Equal(File.ReadAllBytes(Served("Tarot_AR_test/AssetBunldes/" + Bundle(m, "Android"))), File.ReadAllBytes(Cache("Model/" + Bundle(m, "Android"))));
+
+            File.WriteAllText(Cache("Model/" + Bundle("TP02", "Android")), "not a bundle");
+            var local = new GameObject("local").AddComponent<DownloadModel>();
+            local.DownloadSubFolder = "Model";
+            local.localLoad = true;
+            local.PackageName = "TP02";
+            local.StartDownload();
+            Assert.True(PlayerLoop.RunUntil(() => local.FileLost, 5f));
+            Assert.Equal("TP02 Lost", local.Hint);
         }
 
         [Fact]
