@@ -235,6 +235,8 @@ namespace TarotAR.Tests
         {
             int finals = 0;
             DownloadModel model = StartDownloadModel(() => finals++);
+            // The first fetch of a run may take longer than a fixed wait, so the list check is awaited.
+            Assert.True(PlayerLoop.RunUntil(() => model.Hint == "Download：3", 10f));
             PlayerLoop.RunFor(0.5f);
             Assert.Equal(0, finals);
             Assert.Equal("Download：3", model.Hint);
@@ -249,11 +251,7 @@ namespace TarotAR.Tests
             Assert.Equal("Update Completion", model.Hint);
             Assert.Equal(File.ReadAllText(Served("Tarot_AR_test/AssetBunldes/Android_ModelList.json")), File.ReadAllText(Cache("Android_ModelList.json")));
 
-            var local = new GameObject("local").AddComponent<DownloadModel>();
-            local.DownloadSubFolder = "Model";
-            local.localLoad = true;
-            local.PackageName = "TP02";
-            local.StartDownload();
+            DownloadModel local = StartLocalModel("TP02");
             Assert.True(PlayerLoop.RunUntil(() => local.AssetsComplete, 5f));
             var loaded = Assert.IsType<GameObject>(local.Assets);
             Assert.Equal("TP02", loaded.name);
@@ -295,14 +293,20 @@ namespace TarotAR.Tests
 
             // Loading a model whose cached bundle is lost.
             File.Delete(Cache("Model/" + Bundle("TP02", "Android")));
-            var local = new GameObject("local").AddComponent<DownloadModel>();
-            local.DownloadSubFolder = "Model";
-            local.localLoad = true;
-            local.PackageName = "TP02";
-            local.StartDownload();
+            DownloadModel local = StartLocalModel("TP02");
             Assert.True(PlayerLoop.RunUntil(() => local.FileLost, 5f));
             Assert.Equal("TP02 Lost", local.Hint);
             Assert.False(local.AssetsComplete);
+        }
+
+        static DownloadModel StartLocalModel(string packageName)
+        {
+            var local = new GameObject("local").AddComponent<DownloadModel>();
+            local.DownloadSubFolder = "Model";
+            local.localLoad = true;
+            local.PackageName = packageName;
+            local.StartDownload();
+            return local;
         }
 
         [Fact]
@@ -319,11 +323,7 @@ namespace TarotAR.Tests
                 Assert.Equal(File.ReadAllBytes(Served("Tarot_AR_test/AssetBunldes/" + Bundle(m, "Android"))), File.ReadAllBytes(Cache("Model/" + Bundle(m, "Android"))));
 
             File.WriteAllText(Cache("Model/" + Bundle("TP02", "Android")), "not a bundle");
-            var local = new GameObject("local").AddComponent<DownloadModel>();
-            local.DownloadSubFolder = "Model";
-            local.localLoad = true;
-            local.PackageName = "TP02";
-            local.StartDownload();
+            DownloadModel local = StartLocalModel("TP02");
             Assert.True(PlayerLoop.RunUntil(() => local.FileLost, 5f));
             Assert.Equal("TP02 Lost", local.Hint);
         }
