@@ -41,7 +41,7 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
         }
         // Page step in normalized position; for example, 5 dots give 0.25 per page. A single dot
         // divides by zero and makes the step infinite.
-        pageVal = (float)(1 / (float)(Dot.Length - 1));
+        pageVal = 1 / (float)(Dot.Length - 1);
         DataUpdate();
     }
 
@@ -58,25 +58,25 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
     public void DataUpdate()
     {
         //記錄自己的位置
-        float dotPoint = 1;
-        float dotPointPl = 0;
+        float nearestDistance = 1;
+        float nearestPage = 0;
 
         //讓資料與位置符合
         for (int i = 0; i < Dot.Length; i++)
         {
             // Finds the nearest page; a distance of 1 can never win, so a page is always found
             // when positions are in 0..1.
-            if (Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition) < dotPoint)
+            if (Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition) < nearestDistance)
             {
-                dotPointPl = i;
-                dotPoint = Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition);
+                nearestPage = i;
+                nearestDistance = Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition);
             }
         }
         for (int i = 0; i < Dot.Length; i++)
         {
             if (UseSpr)
             {
-                if (i == dotPointPl)
+                if (i == nearestPage)
                 {
                     Dot[i].sprite = ChangeSpr[1];
                 }
@@ -87,7 +87,7 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
             }
             else
             {
-                if (i == dotPointPl)
+                if (i == nearestPage)
                 {
                     Dot[i].color = Color.white;
                 }
@@ -161,16 +161,16 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
     public void OnBeginDrag(PointerEventData data)
     {
         iTween.Stop(gameObject);
-        float dotPoint = 1;
+        float nearestDistance = 1;
 
         //讓資料與位置符合
         for (int i = 0; i < Dot.Length; i++)
         {
-            if (Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition) < dotPoint)
+            if (Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition) < nearestDistance)
             {
                 lastPointID = i;
                 lastPoint = pageVal * i;
-                dotPoint = Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition);
+                nearestDistance = Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition);
             }
         }
 
@@ -189,8 +189,8 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
     //捲動到"某一個定點位置"
     private void ClickPage()
     {
-        float Temp = 0;
-        Temp = (float)(lastPointID * pageVal);
+        float targetPoint = 0;
+        targetPoint = lastPointID * pageVal;
 
         for (int i = 0; i < Dot.Length; i++)
         {
@@ -221,7 +221,7 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
         // "onstart" also runs tweencomplete, so the buttons update as soon as the slide starts.
         iTween.ValueTo(gameObject, iTween.Hash(
                                 "from", SR.horizontalNormalizedPosition,
-                                "to", Temp,
+                                "to", targetPoint,
                                 "speed", 0.25f,
                                 "easetype", iTween.EaseType.easeOutQuad,
                                 "onupdate", "tweenvalue",
@@ -239,7 +239,7 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
         {
             //記錄自己應該停留的位置
             //距離>0.02f
-            float Temp = 0;
+            float targetPoint = 0;
             // A drag longer than 0.02 from the starting page moves one page in the drag direction,
             // however far the drag went.
             if (Mathf.Abs(lastPoint - SR.horizontalNormalizedPosition) > 0.02f)
@@ -254,7 +254,7 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
                 }
             }
 
-            Temp = (float)(lastPointID * pageVal);
+            targetPoint = lastPointID * pageVal;
 
             for (int i = 0; i < Dot.Length; i++)
             {
@@ -285,7 +285,7 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
 
             iTween.ValueTo(gameObject, iTween.Hash(
                                     "from", SR.horizontalNormalizedPosition,
-                                    "to", Temp,
+                                    "to", targetPoint,
                                     "speed", 0.25f,
                                     "easetype", iTween.EaseType.easeOutQuad,
                                     "onupdate", "tweenvalue",
@@ -297,24 +297,24 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
         {
 
             //記錄自己的位置
-            float dotPoint = 1;
-            float dotPointPl = 0;
+            float nearestDistance = 1;
+            float nearestPage = 0;
 
             //讓資料與位置符合
             for (int i = 0; i < Dot.Length; i++)
             {
-                if (Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition) < dotPoint)
+                if (Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition) < nearestDistance)
                 {
-                    dotPointPl = i;
-                    dotPoint = Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition);
+                    nearestPage = i;
+                    nearestDistance = Mathf.Abs(i * pageVal - SR.horizontalNormalizedPosition);
                 }
             }
-            lastPointID = (int)dotPointPl;
+            lastPointID = (int)nearestPage;
             for (int i = 0; i < Dot.Length; i++)
             {
                 if (UseSpr)
                 {
-                    if (i == dotPointPl)
+                    if (i == nearestPage)
                     {
                         Dot[i].sprite = ChangeSpr[1];
                     }
@@ -325,7 +325,7 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
                 }
                 else
                 {
-                    if (i == dotPointPl)
+                    if (i == nearestPage)
                     {
                         Dot[i].color = Color.white;
                     }
@@ -352,7 +352,7 @@ public class ScrollRectCtrl : MonoBehaviour,IBeginDragHandler, IEndDragHandler
     {
         // Keeps lastPoint in step with lastPointID, so the next drag compares against the right
         // page.
-        lastPoint = (float)(lastPointID * pageVal);
+        lastPoint = lastPointID * pageVal;
         if (lastPointID == 0)
         {
             BackBtn.interactable = false;
