@@ -16,21 +16,18 @@ namespace DalroRo.Standard
 			RectTransform rt = obj.GetComponent<RectTransform>();
 			rt.SetSiblingIndex(rt.parent.childCount - 1);
 
-			SortingUILayerControl control = obj.GetComponent<SortingUILayerControl>();
 
 
 
-			int count = UILayerData.Length;
-
-			foreach (SortingUILayerControl i in UILayerData)
+			foreach (SortingUILayerControl layerGroup in UILayerData)
 			{
-				int index = i.transform.GetSiblingIndex();
+				int index = layerGroup.transform.GetSiblingIndex();
 
-				i.TopUI.Depth = index * 1f;
+				layerGroup.TopUI.Depth = index;
 
-				foreach (UILayer j in i.SliderUI)
+				foreach (UILayer slider in layerGroup.SliderUI)
 				{
-					j.Depth = index * 1f + 0.5f;
+					slider.Depth = index + 0.5f;
 				}
 			}
 
