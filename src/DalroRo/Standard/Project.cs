@@ -201,9 +201,9 @@ namespace DalroRo.Standard
                 {
                     if (Hint[i].activeInHierarchy)
                     {
-                        SeldadorSpriteCtrl ksc = Hint[i].GetComponentInChildren<SeldadorSpriteCtrl>();
-                        ksc.StopAnim();
-                        ksc.ReSet();
+                        SeldadorSpriteCtrl spriteCtrl = Hint[i].GetComponentInChildren<SeldadorSpriteCtrl>();
+                        spriteCtrl.StopAnim();
+                        spriteCtrl.ReSet();
                         Hint[i].SetActive(false);
                     }
                 }
@@ -349,7 +349,6 @@ namespace DalroRo.Standard
 				 return false;
 			}
 
-			RectTransform rt = obj.GetComponent<RectTransform>();
 			ObjectInfo info = obj.GetComponent<ObjectInfo>();
 
 			if (info == null || info.IsLocked)
@@ -371,8 +370,6 @@ namespace DalroRo.Standard
         /// </summary>
         public void ObjectModifier(GameObject clone, GameObject orig)
         {
-            RectTransform rt = clone.GetComponent<RectTransform>();
-            Image img = clone.GetComponent<Image>();
             ObjectInfo info = clone.GetComponent<ObjectInfo>();
 
             onFirstDrag = true;
@@ -383,7 +380,6 @@ namespace DalroRo.Standard
 			onDragStart(clone);
 
 			if (area != null && area.Length > 0) {
-                List<Vector2> pos = new List<Vector2>();
 				foreach (var a in area) {
 					DockPanel dockPanel = a.GetComponent<DockPanel>();
 					// Stops at the first area without a DockPanel, so later areas get no hint.
@@ -400,8 +396,8 @@ namespace DalroRo.Standard
                     {
                         hint.SetActive(true);
 
-                        SeldadorSpriteCtrl ksc = hint.GetComponentInChildren<SeldadorSpriteCtrl>();
-                        ksc.PlayAnim();
+                        SeldadorSpriteCtrl spriteCtrl = hint.GetComponentInChildren<SeldadorSpriteCtrl>();
+                        spriteCtrl.PlayAnim();
 
                         // Counted so that DoDestroyObject knows hints are showing and must be
                         // cleared.
