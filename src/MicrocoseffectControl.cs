@@ -8,11 +8,11 @@ public class MicrocoseffectControl : MonoBehaviour {
 	public GameObject MicroCircle;
 	public float Mtime;
 	/// <summary>
-	/// OP doubles as a "tween finished" flag. A new tween stops the old one only while it is still
+	/// True once the last tween has finished. A new tween stops the old one only while it is still
 	/// unfinished.
 	/// </summary>
-	private bool OP = new bool();
-	private int number=0;
+	private bool animationCompleted = false;
+	private int clickCount=0;
 	private Vector3 oldpos;
 	private Vector3 oldsca;
     public bool DemoMode = false;
@@ -20,7 +20,7 @@ public class MicrocoseffectControl : MonoBehaviour {
     public bool State = false;
 	// Use this for initialization
 	void Start () {
-		OP = false;
+		animationCompleted = false;
         // State is the inverse of Close, so switchmicrosee opens a circle that starts closed.
         State = !Close;
 		// The placed pose is recorded before being collapsed, and it is the open target.
@@ -28,16 +28,16 @@ public class MicrocoseffectControl : MonoBehaviour {
 		oldsca=MicroCircle.transform.localScale;
         if (Close)
         {
-            number = 0;
+            clickCount = 0;
             MicroCircle.transform.localPosition = new Vector3(0, 0, 0);
             MicroCircle.transform.localScale = new Vector3(0, 0, 0);
         }
 		// Set true at the end so that the first show or close has nothing to stop.
-		OP = true;
+		animationCompleted = true;
 	}
     public bool AnimationCompleted {
         get {
-            return OP;
+            return animationCompleted;
         }
     }
 
@@ -48,9 +48,9 @@ public class MicrocoseffectControl : MonoBehaviour {
         {
             if (Input.GetMouseButtonDown(0))
             {
-                number++;
+                clickCount++;
 
-                if (number % 2 == 1)
+                if (clickCount % 2 == 1)
                 {
                     showmicrosee();
                 }
@@ -74,9 +74,9 @@ public class MicrocoseffectControl : MonoBehaviour {
 
     public void tween_oncomplete()
     {
-        // Both the move and the scale tweens call this, so OP turns true when the first of them
+        // Both the move and the scale tweens call this, so animationCompleted turns true when the first of them
         // finishes.
-        OP = true;
+        animationCompleted = true;
     }
 
     public void switchmicrosee() {
@@ -91,10 +91,10 @@ public class MicrocoseffectControl : MonoBehaviour {
 	public void showmicrosee(){
         this.State = true;
 
-        if (!OP)
+        if (!animationCompleted)
             iTween.Stop(MicroCircle);
 
-        OP = false;
+        animationCompleted = false;
 
 
         // The start point is captured now, so an interrupted close opens from where it stopped.
@@ -116,10 +116,10 @@ public class MicrocoseffectControl : MonoBehaviour {
 
         this.State = false;
 
-        if (!OP)
+        if (!animationCompleted)
             iTween.Stop(MicroCircle);
 
-        OP = false;
+        animationCompleted = false;
 
 
         tween_from = this.MicroCircle.transform.localPosition;
