@@ -14,11 +14,11 @@ public class ClickReloadLevel : MonoBehaviour {
 	/// </summary>
 	public void DoReloadLevel() 
 	{
-		BelteMex.AssetBundleLib.AssetBundleEncryptedData CheckIfLoadedFromWeb = GameObject.FindObjectOfType<BelteMex.AssetBundleLib.AssetBundleEncryptedData>() ;
+		BelteMex.AssetBundleLib.AssetBundleEncryptedData encryptedData = GameObject.FindObjectOfType<BelteMex.AssetBundleLib.AssetBundleEncryptedData>() ;
 
-		if (CheckIfLoadedFromWeb != null)
+		if (encryptedData != null)
 		{
-			SceneManager.LoadScene(CheckIfLoadedFromWeb.SceneName) ;
+			SceneManager.LoadScene(encryptedData.SceneName) ;
 		}
 		else {
 			SceneManager.LoadScene(SceneManager.GetActiveScene().name);

@@ -14,9 +14,9 @@ public class PlayCtrl : MonoBehaviour {
 		if (nextObj!=null){
 			// nextObj must carry PlayCtrl when Ctrl is set, otherwise GetComponent returns null
 			// and the assignment throws.
-			GameObject temp =Instantiate (nextObj,nextObj.transform.position,Quaternion.identity) as GameObject;
+			GameObject clone =Instantiate (nextObj,nextObj.transform.position,Quaternion.identity) as GameObject;
 			if (Ctrl !=null){
-				temp.GetComponent<PlayCtrl>().Ctrl = this.Ctrl;	
+				clone.GetComponent<PlayCtrl>().Ctrl = this.Ctrl;	
 			}
 		}
 	}
@@ -35,14 +35,14 @@ public class PlayCtrl : MonoBehaviour {
 
 	public void CloneSelf() {
 		if (prefab != null) {
-			GameObject temp =Instantiate (prefab,prefab.transform.position,Quaternion.identity) as GameObject;
+			GameObject clone =Instantiate (prefab,prefab.transform.position,Quaternion.identity) as GameObject;
 			// parent must be set whenever prefab is set.
-			temp.transform.parent = parent.transform;
+			clone.transform.parent = parent.transform;
 			
 			if (Ctrl !=null){
-				PlayCtrl temp2 = null;
-				if ((temp2 = temp.GetComponent<PlayCtrl>())!=null){
-					temp2.Ctrl = this.Ctrl;	
+				PlayCtrl cloneCtrl = null;
+				if ((cloneCtrl = clone.GetComponent<PlayCtrl>())!=null){
+					cloneCtrl.Ctrl = this.Ctrl;	
 				}
 				
 			}
@@ -63,13 +63,13 @@ public class PlayCtrl : MonoBehaviour {
 	void Update () {
 		// The renderer follows Ctrl's own active flag, not whether it is active in the hierarchy.
 		if (Ctrl != null) {
-			MeshRenderer temp = null;
-			if ((temp = this.gameObject.GetComponent<MeshRenderer>())!=null){
+			MeshRenderer meshRenderer = null;
+			if ((meshRenderer = this.gameObject.GetComponent<MeshRenderer>())!=null){
 				if (!Ctrl.activeSelf){
-					temp.enabled = false;
+					meshRenderer.enabled = false;
 				}
 				else {
-					temp.enabled = true;
+					meshRenderer.enabled = true;
 				}
 			}
 		}

@@ -147,8 +147,7 @@ public class UISettings : MonoBehaviour {
                 // Throws if there is no object named Collapse_2D. Listeners are added each time
                 // this runs, so calling it again adds duplicate handlers.
                 GameObject go = GameObject.Find("Collapse_2D");
-                Button[] tempButtons = go.GetComponentsInChildren<Button>();
-                foreach (Button button in tempButtons) {
+                foreach (Button button in go.GetComponentsInChildren<Button>()) {
                     if (button.gameObject.name == "Button_Move") {
                         button.onClick.AddListener(() => {
                             // The task name is set inside each click, because other callers may
