@@ -97,7 +97,7 @@ public class SeldadorSpriteCtrl : MonoBehaviour
 
 
             // Play Scale
-            float rr = 0;
+            float progress = 0;
             {
                 if (Playback)
                 {
@@ -120,18 +120,18 @@ public class SeldadorSpriteCtrl : MonoBehaviour
 
                 // Progress is clamped to MinScale..MaxScale and then subtracted from the base
                 // scale. For example, runtime 0.3 with time 1 gives 0.5, the minimum.
-                rr = runtime / time;
-                if (rr < MinScale)
-                    rr = MinScale;
-                else if (rr > MaxScale)
-                    rr = MaxScale;
+                progress = runtime / time;
+                if (progress < MinScale)
+                    progress = MinScale;
+                else if (progress > MaxScale)
+                    progress = MaxScale;
 
                 if (this.scaleX)
-                    scaleX1 -= rr;
+                    scaleX1 -= progress;
                 if (this.scaleY)
-                    scaleY1 -= rr;
+                    scaleY1 -= progress;
                 if (this.scaleZ)
-                    scaleZ1 -= rr;
+                    scaleZ1 -= progress;
 
                 this.transform.localScale = new Vector3(scaleX1, scaleY1, scaleZ1);
             }
