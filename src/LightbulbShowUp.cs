@@ -38,7 +38,7 @@ public class LightbulbShowUp : MonoBehaviour {
 			// Light2 reuses the position and scale captured from light, so it only lines up when
 			// both share a placement.
 			if(lightOP){
-				Light2.SetActive(!true);
+				Light2.SetActive(false);
 			}
 			light.SetActive(false);
 			

@@ -47,7 +47,7 @@ public class SmoothLookAt : MonoBehaviour
 			else
 			{
 				// The object's back axis (-forward) is pointed at the target.
-				_myTransform.rotation = Quaternion.FromToRotation(-Vector3.forward, (new Vector3 (target.position.x, target.position.y, target.position.z) - _myTransform.position).normalized);
+				_myTransform.rotation = Quaternion.FromToRotation(-Vector3.forward, (target.position - _myTransform.position).normalized);
 
 				float distance = Vector3.Distance(target.position, _myTransform.position);
 				// alpha eases toward 0 inside minDistance and back toward 1 outside it, at a rate

@@ -9,6 +9,6 @@ public class passiveScaleRotate : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		transform.rotation = Quaternion.Euler(0,0, -transform.parent.transform.rotation.eulerAngles.z);
+		transform.rotation = Quaternion.Euler(0,0, -transform.parent.rotation.eulerAngles.z);
 	}
 }

@@ -83,7 +83,6 @@ namespace LanguagePackage
 		/// </summary>
 		public void DeleteID(int id)
 		{
-			int ind = 0;
 			foreach (KeyValuePair<string, LanguageData> pair in data) 
 			{
 				LanguageData languageData = pair.Value;
@@ -360,8 +359,7 @@ namespace LanguagePackage
 		private LanguageTextData LoadLanguageTextData(XmlElement node)
 		{
 			// A missing ID or Value attribute throws, and int.Parse throws on a non-numeric ID.
-			LanguageTextData data = new LanguageTextData(node.Attributes["Value"].Value, int.Parse(node.Attributes["ID"].Value));
-			return data;
+			return new LanguageTextData(node.Attributes["Value"].Value, int.Parse(node.Attributes["ID"].Value));
 		}
 		
 		/// <summary>

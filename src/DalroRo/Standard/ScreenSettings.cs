@@ -134,8 +134,7 @@ namespace DalroRo.Standard {
 				FullS_step = 0;
 			}
 			else if (Application.platform == RuntimePlatform.WindowsWebPlayer) {
-				bool full = Screen.fullScreen;
-				if (full) {
+				if (Screen.fullScreen) {
 					// Toggles between a fixed 1280x720 window and full screen at native size.
 					Screen.SetResolution(1280, 720, false, PreferredRefreshRate);
 				}
@@ -181,7 +180,7 @@ namespace DalroRo.Standard {
 				int  maxResIndex = -1;
 				for (int i = 0; i < _resolutions.Length; i++)
 				{
-					long newPixels = (long)_resolutions[i].width * (long)_resolutions[i].height;
+					long newPixels = (long)_resolutions[i].width * _resolutions[i].height;
 					if (maxPixels < newPixels)
 					{
 						maxPixels = newPixels;

@@ -46,8 +46,7 @@ namespace DalroRo.Standard
                 // it stopped; Step 0.1 takes about ten fixed updates.
                 for (float t = Target.alpha; t < 1f; t += Step)
                 {
-                    float tt = func.Invoke(0f, 1f, t);
-                    Target.alpha = tt;
+                    Target.alpha = func.Invoke(0f, 1f, t);
                     yield return new WaitForFixedUpdate();
                 }
                 // The loop can stop short of 1, so the final value is set exactly.
@@ -57,8 +56,7 @@ namespace DalroRo.Standard
             {
                 for (float t = Target.alpha; t > 0f; t -= Step)
                 {
-                    float tt = func.Invoke(0f, 1f, t);
-                    Target.alpha = tt;
+                    Target.alpha = func.Invoke(0f, 1f, t);
                     yield return new WaitForFixedUpdate();
                 }
                 Target.alpha = 0f;
