@@ -101,20 +101,16 @@ namespace DalroRo.Standard
 			base.Awake ();
 			// These arrays must be non-null before Awake, or the loops throw.
 			foreach (var _di in this.OnDragStartInfo) {
-				var _dm = _di.DelegateMethod<System.Action<ObjectInfo>> ();
-				this.OnDragStart += _dm;
+				this.OnDragStart += _di.DelegateMethod<System.Action<ObjectInfo>> ();
 			}
 			foreach (var _di in this.OnDragInfo) {
-				var _dm = _di.DelegateMethod<System.Action<ObjectInfo>> ();
-				this.OnDrag += _dm;
+				this.OnDrag += _di.DelegateMethod<System.Action<ObjectInfo>> ();
 			}
 			foreach (var _di in this.OnDragEndInfo) {
-				var _dm = _di.DelegateMethod<System.Action<ObjectInfo, bool, DockPanel>> ();
-				this.OnDragEnd += _dm;
+				this.OnDragEnd += _di.DelegateMethod<System.Action<ObjectInfo, bool, DockPanel>> ();
 			}
 			foreach (var _di in this.OnCheckInfo) {
-				var _dm = _di.DelegateMethod<System.Func<ObjectInfo, bool>> ();
-				this.OnCheck += _dm;
+				this.OnCheck += _di.DelegateMethod<System.Func<ObjectInfo, bool>> ();
 			}
 		}
 		[SLua.DoNotToLua]
