@@ -16,9 +16,6 @@ namespace DalroRo.Standard
 			RectTransform rt = obj.GetComponent<RectTransform>();
 			rt.SetSiblingIndex(rt.parent.childCount - 1);
 
-
-
-
 			foreach (SortingUILayerControl layerGroup in UILayerData)
 			{
 				int index = layerGroup.transform.GetSiblingIndex();
