@@ -66,7 +66,7 @@ namespace BelteMex.ProgramTool
         /// Index of a requested jump; -1 means no jump. It is set by Line during a statement and
         /// read after it.
         /// </summary>
-        private int exe_line = 0;
+        private int jumpLine = 0;
         private Dictionary<string, object> dic = new Dictionary<string, object>();
 		/// <summary>
 		/// Every statement must have all five entries non-null, even those its Type does not use,
@@ -324,12 +324,12 @@ namespace BelteMex.ProgramTool
                 {
                     // The runner sets i to this index and then its loop increments it, so
                     // execution continues with the statement after the labelled one.
-                    exe_line = i;
+                    jumpLine = i;
                     return;
                 }
             }
             //not found
-            exe_line = Commands.Length;
+            jumpLine = Commands.Length;
         }
         /// <summary>
         /// Takes a raw index. As with labels, execution resumes at line + 1, and a negative value
@@ -337,23 +337,23 @@ namespace BelteMex.ProgramTool
         /// </summary>
         public void Line(int line)
         {
-            exe_line = line;
+            jumpLine = line;
         }
 
         /// <summary>
         /// Holds the running coroutine; it is non-null only while an animated run is active.
         /// </summary>
-        IEnumerator ico;
+        IEnumerator animationRoutine;
         [DoToLua]
-        public bool IsAnimating { get { return ico != null; } }
+        public bool IsAnimating { get { return animationRoutine != null; } }
 
         [DoToLua]
         public void StopAnimation()
         {
-            if (ico != null)
+            if (animationRoutine != null)
             {
-                StopCoroutine(ico);
-                ico = null;
+                StopCoroutine(animationRoutine);
+                animationRoutine = null;
             }
         }
 
@@ -364,16 +364,16 @@ namespace BelteMex.ProgramTool
             // beginning. Otherwise calls made during a run are ignored.
             if (StopPreviousAnimation)
             {
-                if (ico != null) StopCoroutine(ico);
-                ico = InvokeAnimationCo();
-                StartCoroutine(ico);
+                if (animationRoutine != null) StopCoroutine(animationRoutine);
+                animationRoutine = InvokeAnimationCo();
+                StartCoroutine(animationRoutine);
             }
             else
             {
-                if (ico == null)
+                if (animationRoutine == null)
                 {
-                    ico = InvokeAnimationCo();
-                    StartCoroutine(ico);
+                    animationRoutine = InvokeAnimationCo();
+                    StartCoroutine(animationRoutine);
                 }
             }
         }
@@ -381,7 +381,7 @@ namespace BelteMex.ProgramTool
         IEnumerator InvokeAnimationCo()
         {
             // Clear any jump left over from an earlier run before starting.
-            exe_line = -1;
+            jumpLine = -1;
             for (var i = 0; i < Commands.Length; i++)
             {
                 var st = Commands[i];
@@ -455,14 +455,14 @@ namespace BelteMex.ProgramTool
                 }
                 // Apply a jump requested by the statement just run, then clear it so it is used
                 // only once.
-                if (exe_line >= 0) i = exe_line;
-                exe_line = -1;
+                if (jumpLine >= 0) i = jumpLine;
+                jumpLine = -1;
                 // Waits after every statement, including the last, so IsAnimating stays true for
                 // one more interval.
                 yield return new WaitForSeconds(LoopWaitTime * Time.timeScale);
             }
             // Reached only when the sequence finishes. StopAnimation clears it itself.
-            ico = null;
+            animationRoutine = null;
         }
 
         [DoToLua]
@@ -475,7 +475,7 @@ namespace BelteMex.ProgramTool
         [DoToLua]
         public void Invoke()
         {
-            exe_line = -1;
+            jumpLine = -1;
             for (var i = 0; i < Commands.Length; i++)
             {
                 var st = Commands[i];
@@ -512,27 +512,27 @@ namespace BelteMex.ProgramTool
                             if (c1 != null && c2 != null)
                             {
                                 var compareResult = c1.CompareTo(v2);
-                                var IfResult = false;
+                                var ifResult = false;
                                 switch (st.Type)
                                 {
                                     case StatementType.IfEqual:
-                                        IfResult = compareResult == 0;
+                                        ifResult = compareResult == 0;
                                         break;
                                     case StatementType.IfBigger:
-                                        IfResult = compareResult > 0;
+                                        ifResult = compareResult > 0;
                                         break;
                                     case StatementType.IfBiggerEqual:
-                                        IfResult = compareResult >= 0;
+                                        ifResult = compareResult >= 0;
                                         break;
                                     case StatementType.IfSmaller:
-                                        IfResult = compareResult < 0;
+                                        ifResult = compareResult < 0;
                                         break;
                                     case StatementType.IfSmallerEqual:
-                                        IfResult = compareResult <= 0;
+                                        ifResult = compareResult <= 0;
                                         break;
                                 }
 
-                                if (IfResult)
+                                if (ifResult)
                                 {
                                     st.MainAction.Invoke();
                                 }
@@ -563,8 +563,8 @@ namespace BelteMex.ProgramTool
                         }
                         break;
                 }
-                if (exe_line >= 0) i = exe_line;
-                exe_line = -1;
+                if (jumpLine >= 0) i = jumpLine;
+                jumpLine = -1;
             }
         }
 

@@ -58,19 +58,19 @@ namespace BelteMex.ProgramTool.Command
         {
             if (constructed)
             {
-                var flag = false;
+                var hasInvalidChild = false;
                 foreach (var i in Children)
                 {
                     if (i != null)
                     {
                         i.Validate();
                         if (!i.IsValid)
-                            flag = true;
+                            hasInvalidChild = true;
                     }
                     else
-                        flag = true;
+                        hasInvalidChild = true;
                 }
-                if (flag)
+                if (hasInvalidChild)
                 {
                     valid = false;
                     validChecked = true;

@@ -1068,7 +1068,7 @@ namespace BelteMex.ProgramTool.Command
             // This untyped variant returns "value" whatever its kind.
             if (Variables.TryGetValue("value", out data))
             {
-                return (object)data.Value;
+                return data.Value;
             }
 
             return null;
@@ -1168,7 +1168,7 @@ namespace BelteMex.ProgramTool.Command
                     return data.Invoke();
                 }
 
-                return (object)data.Value;
+                return data.Value;
             }
 
             return null;
@@ -1389,9 +1389,9 @@ namespace BelteMex.ProgramTool.Command
         [DoToLua]
         public string[] GetAllVariables()
         {
-            var varible = Variables.Keys;
-            string[] strings = new string[varible.Count];
-            varible.CopyTo(strings, 0);
+            var names = Variables.Keys;
+            string[] strings = new string[names.Count];
+            names.CopyTo(strings, 0);
             return strings;
         }
 

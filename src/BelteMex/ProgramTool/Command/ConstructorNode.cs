@@ -128,10 +128,10 @@ namespace BelteMex.ProgramTool.Command
 				}
 			}
 			try{	
-				var _toPlace = this.Type.MakeGenericType (this.GenericTypes.ToArray ());
-				if (_toPlace != null) {
-					this.Type = _toPlace;
-					this.ReturnType = _toPlace;
+				var _closedType = this.Type.MakeGenericType (this.GenericTypes.ToArray ());
+				if (_closedType != null) {
+					this.Type = _closedType;
+					this.ReturnType = _closedType;
 					return true;
 				} else {
 					return false;

@@ -378,47 +378,47 @@ namespace BelteMex.ProgramTool.Command
         {
             if (dataType == DataType.IList)
             {
-                System.Collections.IList _value;
+                System.Collections.IList result;
                 switch (listType)
                 {
                     case ListType.Array:
                         // Builds a new collection on every call, so changes to the returned list
                         // never come back into the nodes.
-                        _value = System.Array.CreateInstance(ReturnType.GetElementType(), list.Count);
+                        result = System.Array.CreateInstance(ReturnType.GetElementType(), list.Count);
                         for (int i = 0; i < list.Count; i++)
                         {
-                            _value[i] = list[i].Invoke();
+                            result[i] = list[i].Invoke();
                         }
                         break;
                     case ListType.List:
                         // Needs a public parameterless constructor, which List<T> has.
-                        _value = ReturnType.GetConstructor(new Type[0]).Invoke(null) as System.Collections.IList;
+                        result = ReturnType.GetConstructor(new Type[0]).Invoke(null) as System.Collections.IList;
                         for (int i = 0; i < list.Count; i++)
                         {
-                            _value.Add(list[i].Invoke());
+                            result.Add(list[i].Invoke());
                         }
                         break;
                     case ListType.IEnumerable_T:	// because cannot create
                         // IEnumerable<T> is an interface and cannot be instantiated, so a T[]
                         // stands in for it.
-                        _value = System.Array.CreateInstance(ReturnType.GetGenericArguments()[0], list.Count);
+                        result = System.Array.CreateInstance(ReturnType.GetGenericArguments()[0], list.Count);
                         for (int i = 0; i < list.Count; i++)
                         {
-                            _value[i] = list[i].Invoke();
+                            result[i] = list[i].Invoke();
                         }
                         break;
                     case ListType.IEnumerable:	// cannot be null, use object[]
-                        _value = new object[list.Count];
+                        result = new object[list.Count];
                         for (int i = 0; i < list.Count; i++)
                         {
-                            _value[i] = list[i].Invoke();
+                            result[i] = list[i].Invoke();
                         }
                         break;
                     default:
-                        _value = null;
+                        result = null;
                         break;
                 }
-                return _value;
+                return result;
             }
             else if (dataType == DataType.TypeObject)
             {

@@ -134,8 +134,7 @@ namespace BelteMex.ProgramTool.Command
 				this.program.SetVariable (this.name, _value);
 				return _value;
 			} else {
-				var _value = this.program.GetVariable (this.name);
-				return _value;
+				return this.program.GetVariable (this.name);
 			}
 		}
 
