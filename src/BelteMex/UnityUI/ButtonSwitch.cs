@@ -63,7 +63,7 @@ namespace BelteMex.UnityUI
 		[Range(0.01f,10)]
 		public float FrameDuriation = 0.1f;
 		public Image FrameImage;
-		System.Collections.IEnumerator ico;
+		System.Collections.IEnumerator fadeRoutine;
 
 		IEnumerator FrameTween(bool bON)
 		{
@@ -107,7 +107,7 @@ namespace BelteMex.UnityUI
 				c2.a = 0;
 				FrameImage.color = c2;
 			}
-			ico = null;
+			fadeRoutine = null;
 		}
 		private bool on;
 		public bool On
@@ -139,13 +139,13 @@ namespace BelteMex.UnityUI
 					// instead.
 					if(gameObject.activeInHierarchy)
 					{
-						if(ico!=null)
+						if(fadeRoutine!=null)
 						{
 							// Stops any running fade so that two fades never fight over the alpha.
-							StopCoroutine(ico);
+							StopCoroutine(fadeRoutine);
 						}
-						ico = FrameTween(on);
-						StartCoroutine(ico);
+						fadeRoutine = FrameTween(on);
+						StartCoroutine(fadeRoutine);
 					}
 					else
 					{

@@ -135,12 +135,12 @@ namespace BelteMex.UnityUI
                 // Without children, the inspector value CollapseViewOriginalSize is the open size.
                 if (ChildItem != null && ChildItem.Length > 0)
                 {
-                    float tS = 0;
+                    float totalSize = 0;
                     foreach (var it in ChildItem)
                     {
-                        tS += it.Size;
+                        totalSize += it.Size;
                     }
-                    return tS;
+                    return totalSize;
                 }
                 else return CollapseViewOriginalSize;
             }

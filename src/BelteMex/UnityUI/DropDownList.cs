@@ -189,13 +189,13 @@ namespace BelteMex.UnityUI
                 if (Input.GetMouseButtonDown(0))
                 {
                     Vector2 PtrPos = Input.mousePosition;
-                    bool LockStyleFlag = false;
+                    bool sceneLocked = false;
                     if (SceneLock != null)
                     {
                         // A true lock result makes clicks on ControlUI do nothing.
-                        LockStyleFlag = SceneLock();
+                        sceneLocked = SceneLock();
                     }
-                    if(LockStyleFlag == false && UnityUIUtility.GetPointerOverUIObject(UIRootCanvas, PtrPos, ControlUI))
+                    if(sceneLocked == false && UnityUIUtility.GetPointerOverUIObject(UIRootCanvas, PtrPos, ControlUI))
                             Switch();
                 }
             }

@@ -163,7 +163,7 @@ public class MultiModeUI : MonoBehaviour
                     "easetype",
                     ModeStyles[mode].iTween_EaseType,
                     "onupdate", 
-                    (Action<float>)OoUpdate, 
+                    (Action<float>)OnTweenUpdate, 
                     "oncomplete", 
                     (Action<float>)OnComplete
                 )
@@ -173,10 +173,10 @@ public class MultiModeUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Raises the o update event.
+    /// Raises the tween update event.
     /// </summary>
     /// <param name="v">V.</param>
-    void OoUpdate( float v )
+    void OnTweenUpdate( float v )
     {
         // Updates go to the current mode's callback, so switching mode during a tween sends the
         // rest of the values to the new mode.

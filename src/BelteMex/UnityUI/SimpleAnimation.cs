@@ -41,7 +41,7 @@ namespace BelteMex.UnityUI {
 
 		List<SimpleAnimationClip> running;
 		List<SimpleAnimationClip> runningSwap;
-		Dictionary<string, SimpleAnimationClip> dic;
+		Dictionary<string, SimpleAnimationClip> clipsByName;
 
 
 		/// <summary>
@@ -56,7 +56,7 @@ namespace BelteMex.UnityUI {
 			string name = _args.Length > 0 ? _args[0] : string.Empty;
 			bool restart = _args.Length > 1 ? (bool.Parse(_args[1])) : false;
 			SimpleAnimationClip clip;
-			if(dic.TryGetValue(name, out clip)) {
+			if(clipsByName.TryGetValue(name, out clip)) {
 				// A restart of a playing clip only resets it, since the clip is already in the
 				// running list and must not be added twice.
 				if(restart && clip.IsPlaying) {
@@ -84,7 +84,7 @@ namespace BelteMex.UnityUI {
 			// Stop only resets the clip and clears IsPlaying. FixedUpdate drops the clip from the
 			// running list on its next pass.
 			SimpleAnimationClip clip;
-			if(dic.TryGetValue(name, out clip)) {
+			if(clipsByName.TryGetValue(name, out clip)) {
 				if(clip.IsPlaying) {
 					clip.Init();
 					clip.IsPlaying = false;
@@ -101,7 +101,7 @@ namespace BelteMex.UnityUI {
 		[DoToLua]
 		public void Pause(string name, bool pause) {
 			SimpleAnimationClip clip;
-			if(dic.TryGetValue(name, out clip)) {
+			if(clipsByName.TryGetValue(name, out clip)) {
 				clip.IsPaused = pause;
 			}
 		}
@@ -111,8 +111,7 @@ namespace BelteMex.UnityUI {
 			// would dereference a null dictionary.
 			if(Application.isPlaying) {
 				for(int i = 0; i < Data.Length; ++i) {
-					SimpleAnimationClip data = Data[i];
-					if(data != null) {
+					if(Data[i] != null) {
 						Data[i].Check();
 						Data[i].InitData();
 						Data[i].SetInMode();
@@ -121,12 +120,12 @@ namespace BelteMex.UnityUI {
 
 				running = new List<SimpleAnimationClip>();
 				runningSwap = new List<SimpleAnimationClip>();
-				dic = new Dictionary<string, SimpleAnimationClip>();
+				clipsByName = new Dictionary<string, SimpleAnimationClip>();
 				for(int i = 0; i < Data.Length; ++i) {
 					if(Data[i] != null) {
 						// When two clips share a name, the later one in Data replaces the earlier
 						// one.
-						dic[Data[i].Name] = Data[i];
+						clipsByName[Data[i].Name] = Data[i];
 					}
 				}
 			}

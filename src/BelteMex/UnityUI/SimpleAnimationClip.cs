@@ -126,7 +126,7 @@ namespace BelteMex.UnityUI
 				{
 					SimpleAnimationData dataNext = null;
 					SimpleAnimationData dataPrev = null;
-					SimpleAnimationData dataPrevPrev = null;
+					SimpleAnimationData dataNextNext = null;
 					// Neighbours are gathered only when a next keyframe exists; the smooth curve
 					// needs four points, so beginData and endData stand in for the missing ones at
 					// either end.
@@ -144,11 +144,11 @@ namespace BelteMex.UnityUI
 
 						if(i+2<Data.Length)
 						{
-							dataPrevPrev = Data[i+2];
+							dataNextNext = Data[i+2];
 						}
 						else
 						{
-							dataPrevPrev = this.endData;
+							dataNextNext = this.endData;
 						}
 					}
 
@@ -169,7 +169,7 @@ namespace BelteMex.UnityUI
 
 					if(dataNext!=null)
 					{
-						data.SetCurve(false,tcount,dataPrev,dataNext,dataPrevPrev,this.FrameScale);
+						data.SetCurve(false,tcount,dataPrev,dataNext,dataNextNext,this.FrameScale);
 					}
 					else
 					{
@@ -421,7 +421,7 @@ namespace BelteMex.UnityUI
 						{
 							SimpleAnimationData dataNext = null;
 							SimpleAnimationData dataPrev = null;
-							SimpleAnimationData dataPrevPrev = null;
+							SimpleAnimationData dataNextNext = null;
 							if(index+1<Data.Length)
 							{
 								dataNext = Data[index+1];
@@ -436,11 +436,11 @@ namespace BelteMex.UnityUI
 
 								if(index+2<Data.Length)
 								{
-									dataPrevPrev = Data[index+2];
+									dataNextNext = Data[index+2];
 								}
 								else
 								{
-									dataPrevPrev = this.endData;
+									dataNextNext = this.endData;
 								}
 							}
 							
@@ -448,7 +448,7 @@ namespace BelteMex.UnityUI
 							if(dataNext!=null)
 							{
 								
-								d.SetCurve(invoke,this.counter,dataPrev,dataNext,dataPrevPrev,this.FrameScale);
+								d.SetCurve(invoke,this.counter,dataPrev,dataNext,dataNextNext,this.FrameScale);
 							}
 							else
 							{

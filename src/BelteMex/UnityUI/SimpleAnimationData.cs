@@ -280,7 +280,7 @@ namespace BelteMex.UnityUI
 
 				// Curve progress comes from counter over AnimateTime*frameScale, then is reshaped
 				// by the easing function.
-				float u = ((float)counter)/ (float)(this.AnimateTime*frameScale);
+				float u = ((float)counter)/ (this.AnimateTime*frameScale);
 
 				u = TweenFunction.GetEasingFunction(this.CurveFunctionType)(0,1,u);
 
@@ -376,11 +376,11 @@ namespace BelteMex.UnityUI
 						// eased as u is. This always uses the smooth path, even when Position is
 						// not smooth-curved, and it needs prev, next and nextnext to be non-null.
 						Vector2 posNow =  Interp(prev.Position ,Position ,next.Position ,nextnext.Position,u);
-						Vector2 posCalc =  Interp(prev.Position ,Position ,next.Position ,nextnext.Position,TweenFunction.GetEasingFunction(this.CurveFunctionType)(0,1,(float)(counter+1)/ (float)(AnimateTime*frameScale)));
+						Vector2 posCalc =  Interp(prev.Position ,Position ,next.Position ,nextnext.Position,TweenFunction.GetEasingFunction(this.CurveFunctionType)(0,1,(float)(counter+1)/ (AnimateTime*frameScale)));
 
-						Vector2 Rotation = posCalc-posNow;
+						Vector2 direction = posCalc-posNow;
 
-						r.localEulerAngles = new Vector3(0,0,Mathf.Atan2(Rotation.y,Rotation.x)*Mathf.Rad2Deg);
+						r.localEulerAngles = new Vector3(0,0,Mathf.Atan2(direction.y,direction.x)*Mathf.Rad2Deg);
 					}
 					else if((this.UseCurve&FieldMask.Rotation)!=0)
 					{

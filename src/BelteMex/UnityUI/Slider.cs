@@ -288,7 +288,7 @@ namespace BelteMex.UnityUI
 		{
 			Vector2 mousePoint = Input.mousePosition;
 			// Keep the pre-move value so that the callback receives both old and new.
-			float tt = Value;
+			float oldValue = Value;
 			if (onControlDragging)
 			{
 				Vector2 mousePos = UIDrag.TransformMouse(mousePoint, SliderControl.gameObject);
@@ -336,7 +336,7 @@ namespace BelteMex.UnityUI
 			}
 			// The callback may replace Value, so the handle and energy bar are redrawn afterwards
 			// from the returned value.
-			Actions(Value, tt);
+			Actions(Value, oldValue);
 			UpdateControl();
 			UpdateEnergy();
 		}
@@ -365,9 +365,9 @@ namespace BelteMex.UnityUI
 				isClick = true;
 				onControlDragging = false;
 				hit = true;
-				float tt = Value;
+				float oldValue = Value;
 				onUpdateCenter(mousePoint);
-				Actions(Value, tt);
+				Actions(Value, oldValue);
 				UpdateEnergy();
 
 			}
@@ -417,28 +417,28 @@ namespace BelteMex.UnityUI
 		[SLua.DoToLua]
 		public void OpClick()
 		{
-			float tt = Value;
+			float oldValue = Value;
 			Value += ClickAmount;
 			// Clamp to the top of the range, Base + Range.
 			if (Value > Range + Base)
 			{
 				Value = Range + Base;
 			}
-			Actions(Value, tt);
+			Actions(Value, oldValue);
 			UpdateControl();
 			UpdateEnergy();
 		}
 		[SLua.DoToLua]
 		public void NegClick()
 		{
-			float tt = Value;
+			float oldValue = Value;
 			Value -= ClickAmount;
 			// Clamp to the bottom of the range, which is Base.
 			if (Value < Base)
 			{
 				Value = Base;
 			}
-			Actions(Value, tt);
+			Actions(Value, oldValue);
 			UpdateControl();
 			UpdateEnergy();
 		}

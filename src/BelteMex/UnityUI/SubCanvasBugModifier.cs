@@ -12,10 +12,10 @@ namespace BelteMex.UnityUI
         {
 			// Nudging each target by one unit and back leaves its position unchanged while still
 			// marking the layout as changed.
-			foreach (var tmp in Targets)
+			foreach (var target in Targets)
 			{
-				tmp.anchoredPosition += new Vector2(1, 0);
-				tmp.anchoredPosition -= new Vector2(1, 0);
+				target.anchoredPosition += new Vector2(1, 0);
+				target.anchoredPosition -= new Vector2(1, 0);
 			}
         } 
     }

@@ -76,7 +76,7 @@ namespace BelteMex.UnityUI
 		/// </summary>
 		System.Collections.IEnumerator AnimationCo(bool show)
 		{
-			float returnTime = 0.016667f;
+			float stepTime = 0.016667f;
 			float t = 0.0f;
 			if (!show)
 			{
@@ -86,7 +86,7 @@ namespace BelteMex.UnityUI
 			{
 				// Advances in fixed steps of about 1/60 s, so 0.5 s takes about 30 steps. The wait
 				// is scaled by timeScale, and a timeScale of 0 gives zero-length waits.
-				t += 0.016667f;
+				t += stepTime;
 				if (t > AnimationTime)
 				{
 					t = AnimationTime;
@@ -106,7 +106,7 @@ namespace BelteMex.UnityUI
 					break;
 				}
 
-				yield return new WaitForSeconds(returnTime * Time.timeScale);
+				yield return new WaitForSeconds(stepTime * Time.timeScale);
 			}
 
 			if (show)

@@ -57,7 +57,7 @@ namespace BelteMex.UnityUI
         private RectTransform rectTrans;
 
         private int lastmode;
-        private int tempMode;
+        private int requestedMode;
         private bool hasEvent;
 
         // Use this for initialization
@@ -68,10 +68,10 @@ namespace BelteMex.UnityUI
             rectTrans = GetComponent<RectTransform>();
             UIRootCanvas = UIRoot.GetComponent<Canvas>();
 
-            lastmode = (int)MultiMode.DefaultMode;
-            tempMode = (int)MultiMode.DefaultMode;
+            lastmode = MultiMode.DefaultMode;
+            requestedMode = MultiMode.DefaultMode;
             // Mode 1 starts at StartPosition; any other mode starts at EndPosition.
-            if ((int)lastmode == 1)
+            if (lastmode == 1)
                 OnShow(0);
             else
                 OnShow(1);
@@ -124,7 +124,7 @@ namespace BelteMex.UnityUI
 			if (hasEvent)
 			{
 				hasEvent = false;
-				newMode = tempMode;
+				newMode = requestedMode;
 			}
 
 
@@ -158,29 +158,29 @@ namespace BelteMex.UnityUI
 		public void ButtonMode1()
 		{
 			hasEvent = true;
-			tempMode = 1;
+			requestedMode = 1;
 		}
 
 		public void ButtonMode2()
 		{
 			hasEvent = true;
-			tempMode = 2;
+			requestedMode = 2;
 		}
 
 		/// <summary>
-		/// Toggles on tempMode, not on the current mode, so the result depends on the last button
+		/// Toggles on requestedMode, not on the current mode, so the result depends on the last button
 		/// request.
 		/// </summary>
 		public void ButtonMode_1_or_2()
 		{
 			hasEvent = true;
-			if (tempMode == 1)
+			if (requestedMode == 1)
 			{
-				tempMode = 2;
+				requestedMode = 2;
 			}
 			else
 			{
-				tempMode = 1;
+				requestedMode = 1;
 			}
 		}
 

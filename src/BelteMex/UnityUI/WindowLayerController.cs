@@ -270,7 +270,6 @@ namespace BelteMex.UnityUI
                 return false;
             }
 
-            RectTransform rect = obj.GetComponent<RectTransform>();
             WindowDragController controller = obj.GetComponent<WindowDragController>();
 
             if (controller == null)
@@ -296,8 +295,6 @@ namespace BelteMex.UnityUI
                 CurrentDrag = null;
                 return;
             }
-
-            RectTransform rect = clone.GetComponent<RectTransform>();
 
             // The clone is raised before the first update so that scale controllers read its final
             // layer and position.

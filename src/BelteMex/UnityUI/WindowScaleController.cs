@@ -323,9 +323,9 @@ namespace BelteMex.UnityUI
                 WindowScaleTarget.anchoredPosition = pos;
 
                 RectTransform rt = window;
-                // temp is half of the window's scaled size. Adding it to the window centre gives
+                // halfSize is half of the window's scaled size. Adding it to the window centre gives
                 // each corner.
-                Vector2 temp = Vector2.Scale(rt.sizeDelta, new Vector2(rt.localScale.x, rt.localScale.y)) / 2f;
+                Vector2 halfSize = Vector2.Scale(rt.sizeDelta, new Vector2(rt.localScale.x, rt.localScale.y)) / 2f;
                 pos = rt.anchoredPosition;
 
                 // Each offset moves its handle inward by half the handle's size, so the handle
@@ -335,10 +335,10 @@ namespace BelteMex.UnityUI
                 Vector2 addLB = new Vector2(LeftBottom.sizeDelta.x, LeftBottom.sizeDelta.y) / 2;
                 Vector2 addRB = new Vector2(-RightBottom.sizeDelta.x, RightBottom.sizeDelta.y) / 2;
 
-                LeftTop.anchoredPosition = new Vector2(pos.x - temp.x, pos.y + temp.y) + addLT;
-                RightTop.anchoredPosition = new Vector2(pos.x + temp.x, pos.y + temp.y) + addRT;
-                LeftBottom.anchoredPosition = new Vector2(pos.x - temp.x, pos.y - temp.y) + addLB;
-                RightBottom.anchoredPosition = new Vector2(pos.x + temp.x, pos.y - temp.y) + addRB;
+                LeftTop.anchoredPosition = new Vector2(pos.x - halfSize.x, pos.y + halfSize.y) + addLT;
+                RightTop.anchoredPosition = new Vector2(pos.x + halfSize.x, pos.y + halfSize.y) + addRT;
+                LeftBottom.anchoredPosition = new Vector2(pos.x - halfSize.x, pos.y - halfSize.y) + addLB;
+                RightBottom.anchoredPosition = new Vector2(pos.x + halfSize.x, pos.y - halfSize.y) + addRB;
                 
                 setObjPosScale(LeftTopLevel2   ,LeftTop     ,addLT  ,scaleAsWindow   ,false);
                 setObjPosScale(RightTopLevel2  ,RightTop    ,addRT  ,scaleAsWindow   ,false);
