@@ -273,8 +273,8 @@ namespace BelteMex.UnityUI{
 
         private void CalculateScalerOffsetAndScale()
         {
-            Vector2 m_ScalerOffset = new Vector2(0.0f, 0.0f); ;
-            float m_ScalerScale = 1f;
+            Vector2 offset = new Vector2(0.0f, 0.0f); ;
+            float scale = 1f;
 
 
 
@@ -282,67 +282,67 @@ namespace BelteMex.UnityUI{
             if (Scaler.screenMatchMode == CanvasScaler.ScreenMatchMode.Expand)
             {
                 float src = Scaler.referenceResolution.x / Scaler.referenceResolution.y;
-                float des = (float)ViewCamera.pixelWidth / (float)ViewCamera.pixelHeight;
+                float des = (float)ViewCamera.pixelWidth / ViewCamera.pixelHeight;
 
                 if (src > des)
                 {
-                    float GapHeight = (float)ViewCamera.pixelHeight - (Scaler.referenceResolution.y / Scaler.referenceResolution.x) * ViewCamera.pixelWidth;
-                    m_ScalerOffset = new Vector2(0,-GapHeight * 0.5f);
-                    m_ScalerScale = Scaler.referenceResolution.x / ViewCamera.pixelWidth;
+                    float GapHeight = ViewCamera.pixelHeight - (Scaler.referenceResolution.y / Scaler.referenceResolution.x) * ViewCamera.pixelWidth;
+                    offset = new Vector2(0,-GapHeight * 0.5f);
+                    scale = Scaler.referenceResolution.x / ViewCamera.pixelWidth;
                 }
                 else if (src < des)
                 {
-                    float GapWidth = (float)ViewCamera.pixelWidth - (Scaler.referenceResolution.x / Scaler.referenceResolution.y) * ViewCamera.pixelHeight;
-                    m_ScalerOffset = new Vector2(-GapWidth * 0.5f, 0);
-                    m_ScalerScale = Scaler.referenceResolution.y / ViewCamera.pixelHeight;
+                    float GapWidth = ViewCamera.pixelWidth - (Scaler.referenceResolution.x / Scaler.referenceResolution.y) * ViewCamera.pixelHeight;
+                    offset = new Vector2(-GapWidth * 0.5f, 0);
+                    scale = Scaler.referenceResolution.y / ViewCamera.pixelHeight;
                 }
                 else 
                 {
-                    m_ScalerOffset = new Vector2(0, 0);
-                    m_ScalerScale = Scaler.referenceResolution.x / ViewCamera.pixelWidth;
+                    offset = new Vector2(0, 0);
+                    scale = Scaler.referenceResolution.x / ViewCamera.pixelWidth;
                 }
             }
             else if (Scaler.screenMatchMode == CanvasScaler.ScreenMatchMode.MatchWidthOrHeight)
             {
 
                 float CSScaleFactor_Heigh = Mathf.Pow((Scaler.referenceResolution.y / Scaler.referenceResolution.x) / (ViewCamera.pixelHeight / (float)ViewCamera.pixelWidth), Scaler.matchWidthOrHeight);
-                float CSScaleFactor_width = Mathf.Pow((Scaler.referenceResolution.x / Scaler.referenceResolution.y) / ((float)ViewCamera.pixelWidth / (float)ViewCamera.pixelHeight), (float)(1f - Scaler.matchWidthOrHeight));
+                float CSScaleFactor_width = Mathf.Pow((Scaler.referenceResolution.x / Scaler.referenceResolution.y) / ((float)ViewCamera.pixelWidth / ViewCamera.pixelHeight), 1f - Scaler.matchWidthOrHeight);
 
-                m_ScalerScale = Scaler.referenceResolution.x / ViewCamera.pixelWidth * CSScaleFactor_Heigh;
+                scale = Scaler.referenceResolution.x / ViewCamera.pixelWidth * CSScaleFactor_Heigh;
 
-                m_ScalerOffset = new Vector2((Scaler.referenceResolution.x / m_ScalerScale - ViewCamera.pixelWidth) * 0.5f,
-                                                (Scaler.referenceResolution.y / m_ScalerScale - ViewCamera.pixelHeight) * 0.5f);
+                offset = new Vector2((Scaler.referenceResolution.x / scale - ViewCamera.pixelWidth) * 0.5f,
+                                                (Scaler.referenceResolution.y / scale - ViewCamera.pixelHeight) * 0.5f);
             }
             else if (Scaler.screenMatchMode == CanvasScaler.ScreenMatchMode.Shrink)
             {
                 float src = Scaler.referenceResolution.x / Scaler.referenceResolution.y;
-                float des = (float)ViewCamera.pixelWidth / (float)ViewCamera.pixelHeight;
+                float des = (float)ViewCamera.pixelWidth / ViewCamera.pixelHeight;
 
                 if (src < des)
                 {
-                    float GapHeight = (float)ViewCamera.pixelHeight - (Scaler.referenceResolution.y / Scaler.referenceResolution.x) * ViewCamera.pixelWidth;
-                    m_ScalerOffset = new Vector2(0, -GapHeight * 0.5f);
+                    float GapHeight = ViewCamera.pixelHeight - (Scaler.referenceResolution.y / Scaler.referenceResolution.x) * ViewCamera.pixelWidth;
+                    offset = new Vector2(0, -GapHeight * 0.5f);
 
-                    m_ScalerScale = Scaler.referenceResolution.x / ViewCamera.pixelWidth;
+                    scale = Scaler.referenceResolution.x / ViewCamera.pixelWidth;
 
                 }
                 else if (src > des)
                 {
-                    float GapWidth = (float)ViewCamera.pixelWidth - (Scaler.referenceResolution.x / Scaler.referenceResolution.y) * ViewCamera.pixelHeight;
-                    m_ScalerOffset = new Vector2(-GapWidth * 0.5f, 0);
+                    float GapWidth = ViewCamera.pixelWidth - (Scaler.referenceResolution.x / Scaler.referenceResolution.y) * ViewCamera.pixelHeight;
+                    offset = new Vector2(-GapWidth * 0.5f, 0);
 
-                    m_ScalerScale = Scaler.referenceResolution.y / ViewCamera.pixelHeight;
+                    scale = Scaler.referenceResolution.y / ViewCamera.pixelHeight;
                 }
                 else {
-                    m_ScalerOffset = new Vector2(0, 0);
-                    m_ScalerScale = Scaler.referenceResolution.x / ViewCamera.pixelWidth;
+                    offset = new Vector2(0, 0);
+                    scale = Scaler.referenceResolution.x / ViewCamera.pixelWidth;
                 }
 
 
             }
 
-            this.m_ScalerOffset = m_ScalerOffset;
-            this.m_ScalerScale = m_ScalerScale;
+            m_ScalerOffset = offset;
+            m_ScalerScale = scale;
         }
         [SLua.DoToLua]
         public Vector2 InvTransformMouse(Vector2 uiPos)
@@ -379,11 +379,7 @@ namespace BelteMex.UnityUI{
 
             Matrix4x4 m = current.transform.localToWorldMatrix.inverse * UIRoot.transform.localToWorldMatrix;
 
-            Vector2 ret1 = m.MultiplyPoint(ret);
-
-            
-
-            return ret1;
+            return m.MultiplyPoint(ret);
 
         }
         [SLua.DoToLua]
@@ -400,9 +396,7 @@ namespace BelteMex.UnityUI{
 
             Matrix4x4 m = current.transform.parent.localToWorldMatrix.inverse * UIRoot.transform.localToWorldMatrix;
 
-            Vector2 ret1 = m.MultiplyPoint(ret);
-
-            return ret1;
+            return m.MultiplyPoint(ret);
 
             
         }
@@ -630,7 +624,6 @@ namespace BelteMex.UnityUI{
                 return;
             }
 
-            EventSystem es = EventSystem.current;
             if (!_IsActive)
                 return;	
             old_isMouseDown = isMouseDown;
@@ -671,13 +664,13 @@ namespace BelteMex.UnityUI{
                 {
 
 
-                    int ignoreResCount = -1;
+                    int bestIndex = -1;
 
                     DoBreak = false;
 
-                    bool[] ignoreRes = new bool[reslist.Count];
-                    float[] faceRes = new float[reslist.Count];
-                    object[] cmp = new object[reslist.Count];
+                    bool[] isCandidate = new bool[reslist.Count];
+                    float[] layerDepth = new float[reslist.Count];
+                    object[] candidates = new object[reslist.Count];
                     for (int i = 0; i < reslist.Count; ++i )
                     {
                         GameObject obj = reslist[i].gameObject;
@@ -696,7 +689,7 @@ namespace BelteMex.UnityUI{
                                     Vector2 rp = TransformMouse(mp, interactable.gameObject) - new Vector2(p.x, p.y);
                                     if( interactable.CheckFunction.Invoke(interactable.transform, rp))
                                     {
-                                        faceRes[i] = interactable.Depth;
+                                        layerDepth[i] = interactable.Depth;
                                     }
                                     else
                                     {
@@ -706,7 +699,7 @@ namespace BelteMex.UnityUI{
                                 }
                                 else
                                 {
-                                    faceRes[i] = interactable.Depth;
+                                    layerDepth[i] = interactable.Depth;
                                 }
                             }
                             else
@@ -724,13 +717,13 @@ namespace BelteMex.UnityUI{
                             UIDragElement body = item as UIDragElement;
                             if( target != null && target.Dragable && ObjectFilter(obj))
                             {
-                                ignoreRes[i] = true;
-                                cmp[i] = target;
+                                isCandidate[i] = true;
+                                candidates[i] = target;
                             }
                             else if(body != null && body.Dragable )
                             {
-                                ignoreRes[i] = true;
-                                cmp[i] = body;
+                                isCandidate[i] = true;
+                                candidates[i] = body;
                             }   
                             else 
                             {
@@ -739,8 +732,8 @@ namespace BelteMex.UnityUI{
                                     UIParentItem pItem = interactable.parentItem;
                                     if( pItem != null)
                                     {
-                                        ignoreRes[i] = true;
-                                        cmp[i] = pItem;
+                                        isCandidate[i] = true;
+                                        candidates[i] = pItem;
                                     }
                                 }
 
@@ -756,30 +749,30 @@ namespace BelteMex.UnityUI{
                     }
                     for( int i = 0 ; i < reslist.Count ; ++i )
                     {
-                        if(!ignoreRes[i])
+                        if(!isCandidate[i])
                             continue;
 
-                        if(ignoreResCount>=0 )
+                        if(bestIndex>=0 )
                         {
-                            if(faceRes[i]<=faceRes[ignoreResCount])
+                            if(layerDepth[i]<=layerDepth[bestIndex])
                             {
-                                if(faceRes[i] != faceRes[ignoreResCount])
+                                if(layerDepth[i] != layerDepth[bestIndex])
                                 {
                                     continue;
                                 }
-                                else if(reslist[i].depth<=reslist[ignoreResCount].depth)
+                                else if(reslist[i].depth<=reslist[bestIndex].depth)
                                 {
-                                    if(reslist[i].sortingOrder <= reslist[ignoreResCount].sortingOrder)
+                                    if(reslist[i].sortingOrder <= reslist[bestIndex].sortingOrder)
                                     {
                                         continue;
                                     }
                                 }
                             }
                         }
-                        ignoreResCount = i;
+                        bestIndex = i;
 
                     }
-                    if( ignoreResCount >= 0 && ignoreRes[ignoreResCount] )
+                    if( bestIndex >= 0 && isCandidate[bestIndex] )
                     {
 
                         if( OnMouseDown != null )
@@ -788,58 +781,58 @@ namespace BelteMex.UnityUI{
                         }
 
 
-                        if( cmp[ignoreResCount] is UIParentItem)
+                        if( candidates[bestIndex] is UIParentItem)
                         {
-                            UIParentItem iem = cmp[ignoreResCount] as UIParentItem;
-                            if( iem.OnUpdateMouseDown( reslist[ignoreResCount]) == true)
+                            UIParentItem parentItem = candidates[bestIndex] as UIParentItem;
+                            if( parentItem.OnUpdateMouseDown( reslist[bestIndex]) == true)
                             {
-                                selectPI = iem;
+                                selectPI = parentItem;
                                 hitObj = true;
                             }
                         }
-                        else if( cmp[ignoreResCount] is UIDragObject )
+                        else if( candidates[bestIndex] is UIDragObject )
                         {
-                            GameObject fogo = reslist[ignoreResCount].gameObject;
-                            UIDragObject vgo  = cmp[ignoreResCount] as UIDragObject;
+                            GameObject hitObject = reslist[bestIndex].gameObject;
+                            UIDragObject dragObject  = candidates[bestIndex] as UIDragObject;
                             // Body process
-                            if( vgo.MainBody != null )
+                            if( dragObject.MainBody != null )
                             {
-                                vgo = vgo.MainBody;
-                                fogo = vgo.gameObject;
+                                dragObject = dragObject.MainBody;
+                                hitObject = dragObject.gameObject;
                             }
-                            HitPosition = TransformMouse(mp,fogo);
+                            HitPosition = TransformMouse(mp,hitObject);
                             
-                            if( vgo.IsButtonMode == true )
+                            if( dragObject.IsButtonMode == true )
                             {
-                                buttonObj = vgo;
+                                buttonObj = dragObject;
                                 if( buttonObj.OnButtonDown != null )
                                 {
-                                    vgo.OnButtonDown(buttonObj);
+                                    dragObject.OnButtonDown(buttonObj);
                                 }
                             }
                             else
                             {
-                                RectTransform ort = fogo.GetComponent<RectTransform>();
+                                RectTransform ort = hitObject.GetComponent<RectTransform>();
 
                                 GameObject go;
-                                if(vgo.IsClone)
+                                if(dragObject.IsClone)
                                 {
-                                    go = fogo;
-                                    vgo.IsFirstClone = false;
+                                    go = hitObject;
+                                    dragObject.IsFirstClone = false;
                                 }
                                 else
                                 {
                                     
-                                    go = GameObject.Instantiate( fogo );
-                                    vgo = go.GetComponent<UIDragObject>();
-                                    vgo.IsClone = true;
-                                    vgo.IsFirstClone = true;
+                                    go = GameObject.Instantiate( hitObject );
+                                    dragObject = go.GetComponent<UIDragObject>();
+                                    dragObject.IsClone = true;
+                                    dragObject.IsFirstClone = true;
                                 }
 
                                 RectTransform rt = go.GetComponent<RectTransform>();
-                                if( vgo.CloneParent != null )
+                                if( dragObject.CloneParent != null )
                                 {
-                                    rt.parent = vgo.CloneParent.transform;
+                                    rt.parent = dragObject.CloneParent.transform;
                                 }
                                 else
                                 {
@@ -850,11 +843,11 @@ namespace BelteMex.UnityUI{
                                 rt.position = ort.position; 
                                 objectOriginalPos = rt.anchoredPosition;
 
-                                if(go != fogo || !ModifyCloneOnly)
+                                if(go != hitObject || !ModifyCloneOnly)
                                 {
                                     if( ObjectModifier != null  )
                                     {
-                                        ObjectModifier(go,fogo);
+                                        ObjectModifier(go,hitObject);
                                     }
                                 }
 
@@ -868,8 +861,8 @@ namespace BelteMex.UnityUI{
                         }
                         else
                         {
-                            UIDragElement vgo  = cmp[ignoreResCount] as UIDragElement;
-                            this.selectElement = vgo.GetMouseDownElement( TransformMouse(mp, vgo.gameObject) - vgo.rectTransform.anchoredPosition);
+                            UIDragElement element  = candidates[bestIndex] as UIDragElement;
+                            this.selectElement = element.GetMouseDownElement( TransformMouse(mp, element.gameObject) - element.rectTransform.anchoredPosition);
                             if( this.selectElement != null)
                             {
                                 hitObj = true;
