@@ -104,7 +104,7 @@ namespace BelteMex.UnityUI
                 {
                     mp.Normalize();
 
-                    float prvAngle = GetAngle();
+                    float oldAngle = GetAngle();
 
                     float angle = Mathf.Atan2(mp.y, mp.x) * 180 / Mathf.PI;
 
@@ -117,9 +117,9 @@ namespace BelteMex.UnityUI
 
                     // A jump of more than half a turn is refused, so the knob cannot leap across
                     // the gap between the two ends.
-                    if (Mathf.Abs(angle - prvAngle) > 180)
+                    if (Mathf.Abs(angle - oldAngle) > 180)
                     {
-                        angle = prvAngle;
+                        angle = oldAngle;
                     }
 
                     if (angle < StartAngle)
@@ -128,7 +128,7 @@ namespace BelteMex.UnityUI
                     if (angle > EndAngle)
                         angle = EndAngle;
 
-                    float prv = Value;
+                    float oldValue = Value;
 
                     Value = Base + (angle - StartAngle) / (EndAngle - StartAngle) * Range;
 
@@ -136,7 +136,7 @@ namespace BelteMex.UnityUI
                     {
                         // The callback may change the new value; it is given the new value and
                         // then the old one.
-                        Value = OnChangeValue.Invoke(Value, prv);
+                        Value = OnChangeValue.Invoke(Value, oldValue);
                     }
 
                     OnUpdateValue();

@@ -116,10 +116,10 @@ namespace BelteMex.UnityUI
                 offset = value;
                 // Both the switch test and the arrow body length use the absolute offset, so
                 // negative distances work the same way.
-                var o = Mathf.Abs(offset);
+                var distance = Mathf.Abs(offset);
                 // Above SiwtchSize the arrows sit at the two ends pointing outward with a body
                 // between them; at or below it they flip to point inward and the body is hidden.
-                if (o > SiwtchSize)
+                if (distance > SiwtchSize)
                 {
                     From.anchoredPosition = new Vector2(0.0f, 0.0f);
                     To.anchoredPosition = new Vector2(0.0f, offset);
@@ -131,7 +131,7 @@ namespace BelteMex.UnityUI
                     ArrowBody.anchoredPosition = new Vector2(ArrowBody.anchoredPosition.x, offset < 0 ? -BudyDecreaseSize / 2 : BudyDecreaseSize / 2 );
                     // Body length is the distance less BudyDecreaseSize; e.g. offset -100 with 20
                     // gives length 80, shifted by -10.
-                    ArrowBody.sizeDelta = new Vector2(ArrowBody.sizeDelta.x, o - BudyDecreaseSize);
+                    ArrowBody.sizeDelta = new Vector2(ArrowBody.sizeDelta.x, distance - BudyDecreaseSize);
                     ArrowBody.localEulerAngles = new Vector3(0, 0, offset < 0 ? 180 : 0);
                 }
                 else

@@ -131,9 +131,9 @@ namespace BelteMex.UnityUI
         public bool AutoUpdate = true;
 
         /// <summary>
-        /// The un moving count. whether all the list will not move or not.
+        /// The number of item tweens still running.
         /// </summary>
-        private int animecnt;
+        private int runningTweenCount;
 
         private Canvas UIRootCanvas;
 
@@ -243,12 +243,7 @@ namespace BelteMex.UnityUI
         IEnumerator AnimateRoutine(bool collapse)
         {
             // Counter of running tweens; the last completion clears IsAnimating.
-            animecnt = UIList.Length;
-
-            Vector3 pos1 = new Vector3(StartPosition.x, StartPosition.y, 0);
-            Vector3 pos2 = new Vector3(TargetPosition.x, TargetPosition.y, 0);
-
-            animecnt = UIList.Length;
+            runningTweenCount = UIList.Length;
 
             if (!collapse)
             {
@@ -305,9 +300,9 @@ namespace BelteMex.UnityUI
 
         void OnAnimationComplete(Vector3 val, RectTransform o)
         {
-            animecnt--;
+            runningTweenCount--;
             // With an empty UIList no tween completes and IsAnimating stays true.
-            if (animecnt == 0)
+            if (runningTweenCount == 0)
                 IsAnimating = false;
         }
     }

@@ -94,8 +94,8 @@ namespace BelteMex.UnityUI
 		Camera ViewCamera;
 		UnityEngine.UI.GraphicRaycaster uiRaycaster;
 
-		TweenParameter tween1;
-		TweenParameter tween2;
+		TweenParameter pressTween;
+		TweenParameter releaseTween;
 		[UnityEngine.SerializeField]
 		private int WLbody = -1;
 		[UnityEngine.SerializeField]
@@ -116,13 +116,13 @@ namespace BelteMex.UnityUI
 			// OnChangeValueInfo, OnMouseDownInfo and OnMouseUpInfo are used without null checks,
 			// so all three must be assigned before Start runs.
 			OnChangeValue = OnChangeValueInfo.DelegateMethod<Func<float, float, float>>();
-			foreach (var tmp in OnMouseDownInfo)
+			foreach (var info in OnMouseDownInfo)
 			{
-				OnMouseDown += tmp.DelegateMethod<System.Action>();
+				OnMouseDown += info.DelegateMethod<System.Action>();
 			}
-			foreach (var tmp in OnMouseUpInfo)
+			foreach (var info in OnMouseUpInfo)
 			{
-				OnMouseUp += tmp.DelegateMethod<System.Action>();
+				OnMouseUp += info.DelegateMethod<System.Action>();
 			}
 
 			UpdateControl();
@@ -132,12 +132,12 @@ namespace BelteMex.UnityUI
 			// blend to or from it.
 			startColor = SliderControl.color;
 
-			tween1 = SliderControl.CreateTween(DownTime, (o, t, s)=>
+			pressTween = SliderControl.CreateTween(DownTime, (o, t, s)=>
 			{
 				SliderControl.color = Color.Lerp(startColor, DownColor, t);
 
 			}, TweenFunctionType.linear, null);
-			tween2 = SliderControl.CreateTween(DownTime, (o, t, s) =>
+			releaseTween = SliderControl.CreateTween(DownTime, (o, t, s) =>
 			{
 				SliderControl.color = Color.Lerp(DownColor, startColor, t);
 
@@ -374,8 +374,8 @@ namespace BelteMex.UnityUI
 			if (hit)
 			{
 				// Stop the release fade first so that the two colour tweens never run together.
-				tween2.StopTween();
-				tween1.StartTween();
+				releaseTween.StopTween();
+				pressTween.StartTween();
 				UpdateControl();
 			}
 			return hit;
@@ -390,8 +390,8 @@ namespace BelteMex.UnityUI
 			}
 			// The fade-back tween runs on every release, even when the press did not land on this
 			// slider.
-			tween1.StopTween();
-			tween2.StartTween();
+			pressTween.StopTween();
+			releaseTween.StartTween();
 			isClick = false;
 		}
 

@@ -52,21 +52,21 @@ namespace BelteMex.UnityUI
 		{
 			LeftWindow.anchoredPosition = new Vector2(LeftWindow.anchoredPosition.x, -200.0f * tt);
 			RightWindow.anchoredPosition = new Vector2(RightWindow.anchoredPosition.x, 200.0f * tt);
-			foreach (var tmp in LeftImages)
+			foreach (var image in LeftImages)
 			{
-				tmp.color = new Color(1, 1, 1, 1.0f - tt);
+				image.color = new Color(1, 1, 1, 1.0f - tt);
 			}
-			foreach (var tmp in RightImages)
+			foreach (var image in RightImages)
 			{
-				tmp.color = new Color(1, 1, 1, 1.0f - tt);
+				image.color = new Color(1, 1, 1, 1.0f - tt);
 			}
-			foreach (var tmp in LeftTexts)
+			foreach (var text in LeftTexts)
 			{
-				tmp.color = new Color(1, 1, 1, 1.0f - tt);
+				text.color = new Color(1, 1, 1, 1.0f - tt);
 			}
-			foreach (var tmp in RightTexts)
+			foreach (var text in RightTexts)
 			{
-				tmp.color = new Color(1, 1, 1, 1.0f - tt);
+				text.color = new Color(1, 1, 1, 1.0f - tt);
 			}
 		}
 

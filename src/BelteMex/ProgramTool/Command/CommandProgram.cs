@@ -349,7 +349,7 @@ namespace BelteMex.ProgramTool.Command
                                 break;
                             case OperationType.Switch:
                                 newValue.Condition = SerializeNode(mNode.Condition);
-                                int q = 0;
+                                int itemIndex = 0;
                                 // Switch cases are written in dictionary enumeration order. On
                                 // load they are assigned by key, so a repeated key keeps only the
                                 // last case read.
@@ -357,10 +357,10 @@ namespace BelteMex.ProgramTool.Command
                                 foreach (var item in mNode.SwitchItems)
                                 {
                                     SwitchItemValue s = new SwitchItemValue();
-                                    newValue.SwitchItems[q] = s;
+                                    newValue.SwitchItems[itemIndex] = s;
                                     s.Key = item.Key;
                                     s.Actions = SerializeNode(item.Value);
-                                    q++;
+                                    itemIndex++;
                                 }
 
                                 break;

@@ -257,8 +257,8 @@ namespace BelteMex.ProgramTool.Command
                 bool valid = true;
                 if (method != null)
                 {
-                    var at = DataNode.AsType(Object);
-                    if (at == null)
+                    var staticType = DataNode.AsType(Object);
+                    if (staticType == null)
                     {
                         // For an instance call, the object's static type must derive from the
                         // method's declaring type.
@@ -269,7 +269,7 @@ namespace BelteMex.ProgramTool.Command
                     {
                         // Static calls require the exact declaring type, so a static method
                         // inherited through a subclass fails.
-                        if (method.DeclaringType != at)	// 静态绑形至非法类型
+                        if (method.DeclaringType != staticType)	// 静态绑形至非法类型
                             valid = false;
                     }
 
