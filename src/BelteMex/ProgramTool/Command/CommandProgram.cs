@@ -349,7 +349,7 @@ namespace BelteMex.ProgramTool.Command
                                 break;
                             case OperationType.Switch:
                                 newValue.Condition = SerializeNode(mNode.Condition);
-                                int q = 0;
+                                int itemIndex = 0;
                                 // Switch cases are written in dictionary enumeration order. On
                                 // load they are assigned by key, so a repeated key keeps only the
                                 // last case read.
@@ -357,10 +357,10 @@ namespace BelteMex.ProgramTool.Command
                                 foreach (var item in mNode.SwitchItems)
                                 {
                                     SwitchItemValue s = new SwitchItemValue();
-                                    newValue.SwitchItems[q] = s;
+                                    newValue.SwitchItems[itemIndex] = s;
                                     s.Key = item.Key;
                                     s.Actions = SerializeNode(item.Value);
-                                    q++;
+                                    itemIndex++;
                                 }
 
                                 break;
@@ -1068,7 +1068,7 @@ namespace BelteMex.ProgramTool.Command
             // This untyped variant returns "value" whatever its kind.
             if (Variables.TryGetValue("value", out data))
             {
-                return (object)data.Value;
+                return data.Value;
             }
 
             return null;
@@ -1168,7 +1168,7 @@ namespace BelteMex.ProgramTool.Command
                     return data.Invoke();
                 }
 
-                return (object)data.Value;
+                return data.Value;
             }
 
             return null;
@@ -1389,9 +1389,9 @@ namespace BelteMex.ProgramTool.Command
         [DoToLua]
         public string[] GetAllVariables()
         {
-            var varible = Variables.Keys;
-            string[] strings = new string[varible.Count];
-            varible.CopyTo(strings, 0);
+            var names = Variables.Keys;
+            string[] strings = new string[names.Count];
+            names.CopyTo(strings, 0);
             return strings;
         }
 
