@@ -351,7 +351,7 @@ namespace BelteMex
                     property.SetValue(copy, property.GetValue(original, null), null);
                 }
             }
-            return (T)copy;
+            return copy;
         }
 
         public static int GetEndOfNumber(string input)

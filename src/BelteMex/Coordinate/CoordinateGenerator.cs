@@ -152,8 +152,8 @@ namespace BelteMex.Coordinate
 
 		private void CreateText(float t, CoordinateTextType type)
 		{
-			GameObject temp = (GameObject)Instantiate(TextSource.gameObject);
-			GameObject tempLine = (GameObject)Instantiate(LineSource.gameObject);
+			GameObject temp = Instantiate(TextSource.gameObject);
+			GameObject tempLine = Instantiate(LineSource.gameObject);
 			temp.SetActive (true);
 			tempLine.SetActive (true);
 			CoordinateText tempText = temp.GetComponent<CoordinateText> ();

@@ -38,9 +38,9 @@ namespace BelteMex.GUITool {
         /// </summary>
         private void onchange(int oldW,int oldH,int newW,int newH) {
             if (InverseSccale) {
-                scale = (float)(oldW * newH) / (float)(oldH * newW);
+                scale = (float)(oldW * newH) / (oldH * newW);
             } else {
-                scale = (float)(oldH * newW) / (float)(oldW * newH);
+                scale = (float)(oldH * newW) / (oldW * newH);
             }
 
             ScreenWidth = newW;

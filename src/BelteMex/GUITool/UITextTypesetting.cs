@@ -69,7 +69,7 @@ namespace BelteMex.GUITool
                 UITextSprite[] selectSprites;
                 // Normal style reads the main Sprites array, Superscript reads SuperscriptSprites,
                 // and every other style falls through to SubscriptSprites.
-                if ( ( int )text.Text[ i ].Style == ( int )TypesettingCharStyle.Normal )
+                if ( text.Text[ i ].Style == TypesettingCharStyle.Normal )
                 {
                     selectSprites = table.Sprites;
                 }

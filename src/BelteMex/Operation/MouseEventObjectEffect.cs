@@ -219,7 +219,7 @@ namespace BelteMex.Operation
 			{
 				// The copy carries this component, so it must be marked as a clone to stop it
 				// cloning again.
-				var objDown = Instantiate( gameObject ) as GameObject;
+				var objDown = Instantiate( gameObject );
 				if (CloneParent == null)
 				{
 					objDown.transform.parent = this.transform.parent;

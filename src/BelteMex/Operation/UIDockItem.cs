@@ -27,7 +27,7 @@ namespace BelteMex.Operation
 			else
 			{
 				var prefTrans = el.transform;
-				var objGrabed = Instantiate( el.gameObject ) as GameObject;
+				var objGrabed = Instantiate( el.gameObject );
 				var dock = objGrabed.GetComponent<UIDockItem>();
 				var trans = dock.transform;
 

@@ -72,7 +72,7 @@ namespace BelteMex.PropertyDrawerLib
                     }
                     else
                     {
-                        current = (Component)CurrentComponent;
+                        current = CurrentComponent;
                     }
 
                     MethodInfo[] mis = current.GetType().GetMethods( BindingFlags.Instance | BindingFlags.Public );
@@ -151,7 +151,7 @@ namespace BelteMex.PropertyDrawerLib
                     }
                     else
                     {
-                        current = (Component)CurrentComponent;
+                        current = CurrentComponent;
                     }
                     // If no method matched, mi is null and this throws NullReferenceException.
                     return mi.Invoke(current, argumentValues);

@@ -189,24 +189,24 @@ namespace BelteMex.PropertyDrawerLib
                 switch (Type)
                 {
                     case ArgType.Integer:
-                        return (int)IntValue;
+                        return IntValue;
                     case ArgType.String:
-                        return (string)StrValue;
+                        return StrValue;
                     case ArgType.Boolean:
                         // Any nonzero IntValue reads back as true, e.g. 5 gives true.
-                        return (bool)(IntValue == 0 ? false : true);
+                        return IntValue != 0;
                     case ArgType.Float:
-                        return (float)FloatValue;
+                        return FloatValue;
                     case ArgType.Vector2:
-                        return new Vector2((float)FloatValue, (float)FloatValue2);
+                        return new Vector2(FloatValue, FloatValue2);
                     case ArgType.Vector3:
-                        return new Vector3((float)FloatValue, (float)FloatValue2, (float)FloatValue3);
+                        return new Vector3(FloatValue, FloatValue2, FloatValue3);
                     case ArgType.Color:
-                        return new Color((float)FloatValue, (float)FloatValue2, (float)FloatValue3, (float)FloatValue4);
+                        return new Color(FloatValue, FloatValue2, FloatValue3, FloatValue4);
                     case ArgType.Vector4:
-                        return new Vector4((float)FloatValue, (float)FloatValue2, (float)FloatValue3, (float)FloatValue4);
+                        return new Vector4(FloatValue, FloatValue2, FloatValue3, FloatValue4);
                     case ArgType.Object:
-                        return (UnityEngine.Object)ObjValue;
+                        return ObjValue;
                     default:
                         return null;
                 }

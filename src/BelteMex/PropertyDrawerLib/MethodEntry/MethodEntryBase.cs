@@ -42,7 +42,7 @@ namespace BelteMex.PropertyDrawerLib.MethodEntry
                 }
                 else
                 {
-                    return (UnityEngine.Object)CurrentComponent;
+                    return CurrentComponent;
                 }
             }
         }
