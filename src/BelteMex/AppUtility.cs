@@ -26,7 +26,6 @@ namespace BelteMex
         [SLua.DoToLua]
         public static bool InvokeApp(string otherapp_name)
         {
-            string otherpack = otherapp_name;
             AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
             AndroidJavaObject PackageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
@@ -34,7 +33,7 @@ namespace BelteMex
             AndroidJavaObject launchIntent = null;
             try
             {
-                launchIntent = PackageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", otherpack);
+                launchIntent = PackageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", otherapp_name);
             }
             catch (System.Exception)
             {
@@ -425,8 +424,7 @@ namespace BelteMex
         {
             TextGenerator gen = text.cachedTextGenerator;
             TextGenerationSettings setting = text.GetGenerationSettings(new Vector2(2048, 2048));
-            float width = gen.GetPreferredWidth(data, setting);
-            return width;
+            return gen.GetPreferredWidth(data, setting);
         }
 
         [SLua.DoToLua]

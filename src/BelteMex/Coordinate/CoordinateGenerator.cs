@@ -125,7 +125,6 @@ namespace BelteMex.Coordinate
 			{
 			case CoordinateTextType.X:
 				pos = new Vector2 (text.BaseValue * ViewScale * gridScale + XAxisOffset.x / scale + subGrid.x, 0 +  XAxisOffset.y / scale);
-				float grid = preGrid.y * ViewScale;
 				endPos = new Vector2 (text.BaseValue * ViewScale * gridScale + subGrid.x, subGrid.y);
 				// The lines run 1000/scale units each way, which stays the same on-screen length
 				// at any zoom.

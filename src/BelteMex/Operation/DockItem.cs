@@ -227,8 +227,7 @@ namespace BelteMex.Operation
             }
             if (index >= 0)
             {
-                DockSpaceBase db = DockTargets[index];
-                enter(db);
+                enter(DockTargets[index]);
                 InvokeAction(EventType.Docked);
             }
             else

@@ -60,10 +60,9 @@ namespace BelteMex.StepAnimation
             temp.SetActive(true);
             temp.transform.parent = place;
             OnCloneObject.Invoke(gameObject, temp);
-            LifeAnimation TempStep = temp.GetComponent<LifeAnimation>();
             // SetActive(true) comes first, so the copy's Awake has already reset Index to -1 and
             // NextAnimation plays clip 0.
-            TempStep.NextAnimation();
+            temp.GetComponent<LifeAnimation>().NextAnimation();
         }
 
         public void NextAnimation()

@@ -212,8 +212,7 @@ namespace BelteMex.Tween {
 			// turns back without a jump.
 			float ts = tween.TimeProgress;
 			TweenDelegate f = TweenFunction.GetEasingFunction(TweenType);
-			float nt = f(StartT, EndT, ts);
-			StartT = nt;
+			StartT = f(StartT, EndT, ts);
 			// Only exact 1 flips to 0; any other end, e.g. 0.5, sends the tween to 1.
 			if (EndT == 1) {
 				EndT = 0;
@@ -230,8 +229,7 @@ namespace BelteMex.Tween {
 			TweenDelegate f = TweenFunction.GetEasingFunction(TweenType);
 			// Like InverseConnect but with a chosen end; e.g. start 0, end 1, eased progress 0.3
 			// restarts from 0.3 toward endT.
-			float nt = f(StartT, EndT, ts);
-			StartT = nt;
+			StartT = f(StartT, EndT, ts);
 			EndT = endT;
 			StartTween();
 		}
