@@ -47,8 +47,8 @@ namespace BelteMex.Extension {
             foreach (var item in dirs) {
                 paths.Add(item.Name);
             }
-            var filess = info.GetFiles();
-            foreach (var item in filess) {
+            var files = info.GetFiles();
+            foreach (var item in files) {
                 paths.Add(item.Name);
             }
             // Directory names come first, then file names; e.g. maxCnt 3 with five entries keeps

@@ -31,13 +31,13 @@ namespace BelteMex.Extension {
             OnStartLoad();
             WWW www = new WWW(URL);
             var t = 0f;
-            var process = 0.0f;
+            var progress = 0.0f;
             while (!www.isDone && t <= TimeOut) {
-                if (www.progress > process) {
-                    ///當大於process刷新計時器
+                if (www.progress > progress) {
+                    ///當大於progress刷新計時器
                     t = 0f;
-                    ///更新process，直到isDone
-                    process = www.progress;
+                    ///更新progress，直到isDone
+                    progress = www.progress;
                     yield return new WaitForEndOfFrame();
                 } else {
                     //每秒更新計數

@@ -213,10 +213,10 @@ namespace BelteMex.Operation
 					// OperationTarget's forward when one is set.
 					var plane = new Plane( ObjectOnHandle.OperationTarget == null ? TargetCamera.transform.forward : ObjectOnHandle.OperationTarget.forward , 
 						ObjectOnHandle.MouseDownHitPoint );
-					float distane = 0;
-					if( plane.Raycast( mouseRay , out distane ) )
+					float distance = 0;
+					if( plane.Raycast( mouseRay , out distance ) )
 					{
-						ObjectOnHandle.MouseMoveHitPoint = mouseRay.GetPoint( distane );
+						ObjectOnHandle.MouseMoveHitPoint = mouseRay.GetPoint( distance );
 						ObjectOnHandle.ObjectTransform.position = ObjectOnHandle.MouseMoveHitPoint - ObjectOnHandle.HitOffset ;
 					}
 					break;
@@ -229,9 +229,9 @@ namespace BelteMex.Operation
 					var plane2 = new Plane( mouseRay.direction , pivotPoint );
 					var planeNormal = plane2.normal;
 					var radius = ObjectOnHandle.UseRadius ? ObjectOnHandle.Radius : Vector3.Distance(ObjectOnHandle.MouseDownHitPoint, pivotPoint);
-					if( plane2.Raycast( mouseRay , out distane ) )
+					if( plane2.Raycast( mouseRay , out distance ) )
 					{
-						var hitPoint = mouseRay.GetPoint( distane );
+						var hitPoint = mouseRay.GetPoint( distance );
 						ObjectOnHandle.MouseMoveHitPoint = hitPoint;
 						var distToCenter = Vector3.Distance( hitPoint , pivotPoint );
 						if( distToCenter > radius )
@@ -257,9 +257,9 @@ namespace BelteMex.Operation
 					var pivotPoint3 = ObjectOnHandle.OperationTarget.position + ObjectOnHandle.HitOffset;
 					var plane3 = new Plane( ObjectOnHandle.OperationTarget.transform.forward  , pivotPoint3 );
 					var radius3 = ObjectOnHandle.UseRadius ? ObjectOnHandle.Radius : Vector3.Distance(ObjectOnHandle.MouseDownHitPoint, pivotPoint3);
-					if ( plane3.Raycast( mouseRay , out distane ) )
+					if ( plane3.Raycast( mouseRay , out distance ) )
 					{
-						var hitPoint = mouseRay.GetPoint( distane );
+						var hitPoint = mouseRay.GetPoint( distance );
 						ObjectOnHandle.MouseMoveHitPoint = hitPoint;
 						var dir = hitPoint - pivotPoint3;
 						dir.Normalize();

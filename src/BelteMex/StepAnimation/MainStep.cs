@@ -276,11 +276,11 @@ namespace BelteMex.StepAnimation
         /// Advances only the first running pipeline with a matching name; an unknown name does
         /// nothing.
         /// </summary>
-        public void GotoNext(string pileline)
+        public void GotoNext(string pipeline)
         {
             for (int i = 0; i < m_RunnigPipelines.Count; i++)
             {
-                if (m_RunnigPipelines[i].Name == pileline)
+                if (m_RunnigPipelines[i].Name == pipeline)
                 {
                     bool hasNext = m_RunnigPipelines[i].GotoNext();
 

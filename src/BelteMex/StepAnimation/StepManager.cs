@@ -200,9 +200,9 @@ namespace BelteMex.StepAnimation
         }
 
         [DoToLua]
-        public void Next(string pileline)
+        public void Next(string pipeline)
         {
-            MainSteps[StepIndex].GotoNext(pileline);
+            MainSteps[StepIndex].GotoNext(pipeline);
         }
 
         /// <summary>

@@ -342,18 +342,18 @@ namespace BelteMex.Tween
         /// <param name="delay">延迟delay秒后开始播放动画</param>  
         /// <param name="easeType">Tween动画类型</param>  
         [SLua.DoNotToLua]
-        public static TweenParameter StartTween(this MonoBehaviour script, float time, OnUpdateDelegate _OnOpdate, TweenFunctionType easeType, object data = null, float delay = 0, LoopType loop = LoopType.None, float start = 0, float end = 1)
+        public static TweenParameter StartTween(this MonoBehaviour script, float time, OnUpdateDelegate onUpdate, TweenFunctionType easeType, object data = null, float delay = 0, LoopType loop = LoopType.None, float start = 0, float end = 1)
         {
             // start and end are the raw range passed through the easing; the defaults 0 and 1 give
             // the onUpdate callback a normalized eased progress.
-            return CreateTween(script, time, _OnOpdate, easeType, data, delay, loop, start, end, true);
+            return CreateTween(script, time, onUpdate, easeType, data, delay, loop, start, end, true);
         }
         /// <summary>  
         /// 创建Tween但不启动。  
         /// </summary> 
         /// <param name="do_it">true:启动相应Tween。false:不启动Tween动画，需搭配script.SetTween_Global(tp);使用。</param>
         [SLua.DoNotToLua]
-        public static TweenParameter CreateTween(this MonoBehaviour script, float time, OnUpdateDelegate _OnOpdate, TweenFunctionType easeType, object data = null, float delay = 0, LoopType loop = LoopType.None, float start = 0, float end = 1, bool do_it = false)
+        public static TweenParameter CreateTween(this MonoBehaviour script, float time, OnUpdateDelegate onUpdate, TweenFunctionType easeType, object data = null, float delay = 0, LoopType loop = LoopType.None, float start = 0, float end = 1, bool do_it = false)
         {
             TweenParameter tp = new TweenParameter();
             tp.Delay = delay;
@@ -362,7 +362,7 @@ namespace BelteMex.Tween
             tp.End = end;
             // data goes into TweenData, which the onUpdate callback reads back and casts itself.
             tp.TweenData = data;
-            tp.OnOpdate = _OnOpdate;
+            tp.OnOpdate = onUpdate;
             tp.TweenType = easeType;
             tp.Loop = loop;
             if (do_it)
