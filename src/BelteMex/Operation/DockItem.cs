@@ -516,16 +516,16 @@ namespace BelteMex.Operation
         {
             if (IsClone)
                 return el;
-            Transform orc_t = el.transform;
+            Transform original = el.transform;
             GameObject obj = GameObject.Instantiate(el.gameObject);
             DockItem di = obj.GetComponent<DockItem>();
-            Transform rc_t = di.transform;
-            rc_t.parent = orc_t.parent;
-            rc_t.localPosition = orc_t.localPosition;
-            rc_t.localRotation = orc_t.localRotation;
-            rc_t.localScale = orc_t.localScale;
+            Transform copy = di.transform;
+            copy.parent = original.parent;
+            copy.localPosition = original.localPosition;
+            copy.localRotation = original.localRotation;
+            copy.localScale = original.localScale;
             if (CloneParent != null)
-                rc_t.parent = CloneParent;
+                copy.parent = CloneParent;
 
             di.IsClone = true;
             di.OnInstantiate.Invoke(el.gameObject, obj);

@@ -237,16 +237,16 @@ namespace BelteMex.Operation
 					objDown.transform.position = this.transform.position;
 				}
 
-				var ctrl_mouseup = objDown.GetComponent<MouseEventObjectEffect>();
-				ctrl_mouseup.IsClone = true;
+				var cloneEffect = objDown.GetComponent<MouseEventObjectEffect>();
+				cloneEffect.IsClone = true;
 				// mObj is read straight from the copy, whose Awake has already run during
 				// Instantiate.
-				DragSystem.ObjectOnHandle = ctrl_mouseup.mObj;
+				DragSystem.ObjectOnHandle = cloneEffect.mObj;
 
-				ctrl_mouseup.MouseDownObjectPos = DragSystem.ObjectOnHandle.transform.position;
+				cloneEffect.MouseDownObjectPos = DragSystem.ObjectOnHandle.transform.position;
 
 				// 克隆後給予事件達接設定 target 
-				ctrl_mouseup.OnCloneObject.Invoke( this.gameObject , objDown );
+				cloneEffect.OnCloneObject.Invoke( this.gameObject , objDown );
             }
             else
             {

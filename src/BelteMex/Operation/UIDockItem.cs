@@ -26,24 +26,24 @@ namespace BelteMex.Operation
 			}
 			else
 			{
-				var prefTrans = el.transform;
-				var objGrabed = Instantiate( el.gameObject );
-				var dock = objGrabed.GetComponent<UIDockItem>();
+				var original = el.transform;
+				var clone = Instantiate( el.gameObject );
+				var dock = clone.GetComponent<UIDockItem>();
 				var trans = dock.transform;
 
 				// Local values are copied under the original parent before any move to
 				// CloneParent, so it keeps the same spot on screen.
-				trans.parent = prefTrans.parent;
-				trans.localPosition = prefTrans.localPosition;
-				trans.localRotation = prefTrans.localRotation;
-				trans.localScale = prefTrans.localScale;
+				trans.parent = original.parent;
+				trans.localPosition = original.localPosition;
+				trans.localRotation = original.localRotation;
+				trans.localScale = original.localScale;
 
 				if( CloneParent != null )
 					trans.parent = CloneParent;
 				dock.IsClone = true;
 
 				// 克隆後給予事件達接設定 target
-				dock.OnInstantiate.Invoke( el.gameObject , objGrabed );
+				dock.OnInstantiate.Invoke( el.gameObject , clone );
 
 				return dock.dragElement;
 			}

@@ -542,7 +542,7 @@ public class TweenParameter : TweenParameterBase {
 
 				// The script is captured before Coroutine is cleared, so the next link starts on
 				// the same script as this one.
-				var spt = _script;
+				var script = _script;
 
 				if (ClearCoroutine) {
 					// ちゃんとした終了処理
@@ -556,7 +556,7 @@ public class TweenParameter : TweenParameterBase {
 						// that is now running.
 						Next.beginTween.currentTween = Next;
 					}
-					Next.startTween (spt);
+					Next.startTween (script);
 				}
 				yield break;
 			}
