@@ -116,10 +116,10 @@ namespace BelteMex.Operation
 
         WorldToScreen wts;
 
-        bool set_at;
-        AnimationType at;
-        bool set_ft;
-        FinalType ft;
+        bool hasPendingAnimation;
+        AnimationType pendingAnimation;
+        bool hasPendingFinal;
+        FinalType pendingFinal;
         public void InvokeAction(int ev)
         {
             InvokeAction((EventType)ev);
@@ -284,13 +284,13 @@ namespace BelteMex.Operation
         /// </summary>
         public void SetFinal(int ev)
         {
-            set_ft = true;
-            ft = (FinalType)ev;
+            hasPendingFinal = true;
+            pendingFinal = (FinalType)ev;
         }
         public void SetAnimation(int ev)
         {
-            set_at = true;
-            at = (AnimationType)ev;
+            hasPendingAnimation = true;
+            pendingAnimation = (AnimationType)ev;
         }
 
         public void DoSetAction(int iev)
@@ -301,15 +301,15 @@ namespace BelteMex.Operation
                 OnEventAction oea = Actions[i];
                 if (ev == oea.Event)
                 {
-                    if (set_at)
+                    if (hasPendingAnimation)
                     {
-                        set_at = false;
-                        oea.Animation = at;
+                        hasPendingAnimation = false;
+                        oea.Animation = pendingAnimation;
                     }
-                    if (set_ft)
+                    if (hasPendingFinal)
                     {
-                        set_ft = false;
-                        oea.Final = ft;
+                        hasPendingFinal = false;
+                        oea.Final = pendingFinal;
                     }
                     break;
                 }
