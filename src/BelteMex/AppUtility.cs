@@ -385,8 +385,8 @@ namespace BelteMex
             {
                 if (folderCharIndex > 0)
                 {
-                    char condition = path[folderCharIndex - 1];
-                    if (condition == '/' || condition == ':' || condition == '\\')
+                    char previous = path[folderCharIndex - 1];
+                    if (previous == '/' || previous == ':' || previous == '\\')
                     {
                         return path;
                     }
@@ -402,8 +402,8 @@ namespace BelteMex
             }
             else if (folderCharIndex > 0)
             {
-                char condition = path[folderCharIndex - 1];
-                if (condition == '/' || condition == ':' || condition == '\\')
+                char previous = path[folderCharIndex - 1];
+                if (previous == '/' || previous == ':' || previous == '\\')
                 {
                     return path.Substring(0, folderCharIndex + 1);
                 }

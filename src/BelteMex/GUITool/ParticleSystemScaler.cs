@@ -140,7 +140,7 @@ namespace BelteMex.GUITool
 
             // Ratio to the last applied scale. If the recorded scale is 2 and it is now 3,
             // positions, sizes and velocities are all multiplied by 1.5.
-            float scale2 = scale / item.scale;
+            float ratio = scale / item.scale;
             Vector3 pos = item.ParticleScale.position;
 
             // World-space particles are scaled about ParticleScale's world position. Local ones
@@ -149,18 +149,18 @@ namespace BelteMex.GUITool
             {
                 for (int i = 0; i < n; i++)
                 {
-                    particles[i].position = (particles[i].position - pos) * scale2 + pos;
-                    particles[i].size *= scale2;
-                    particles[i].velocity *= scale2;
+                    particles[i].position = (particles[i].position - pos) * ratio + pos;
+                    particles[i].size *= ratio;
+                    particles[i].velocity *= ratio;
                 }
             }
             else
             {
                 for (int i = 0; i < n; i++)
                 {
-                    particles[i].position *= scale2;
-                    particles[i].size *= scale2;
-                    particles[i].velocity *= scale2;
+                    particles[i].position *= ratio;
+                    particles[i].size *= ratio;
+                    particles[i].velocity *= ratio;
                 }
             }
             particle.SetParticles(particles, n);

@@ -38,8 +38,8 @@ namespace BelteMex.GraphicTool
         private void ModifyVertices(List<UIVertex> verts)
         {
             Text t = GetComponent<Text>();
-            TextGenerator gene = t.cachedTextGenerator;
-            int charCount = gene.characterCountVisible;
+            TextGenerator generator = t.cachedTextGenerator;
+            int charCount = generator.characterCountVisible;
 
             BeforeChangeVertex(charCount);
 
@@ -48,21 +48,21 @@ namespace BelteMex.GraphicTool
                 // Each character has six stream vertices, two triangles sharing corners. Character
                 // 2, for example, uses indices 12 to 17. Index 3 repeats 2 and index 5 repeats 0,
                 // so writing rt and lb back to both keeps the triangles joined.
-                int index2 = i * 6;
+                int first = i * 6;
 
-                var lb = verts[index2];//left bottom
-                var lt = verts[index2+1];//left top
-                var rt = verts[index2+2];//right top
-                var rb = verts[index2+4];//right bottom
+                var lb = verts[first];//left bottom
+                var lt = verts[first+1];//left top
+                var rt = verts[first+2];//right top
+                var rb = verts[first+4];//right bottom
 
                 OnChangeVertex(i, ref lb, ref lt, ref rt, ref rb);
 
-                verts[index2] = lb;
-                verts[index2+1] = lt;
-                verts[index2+2] = rt;
-                verts[index2+3] = rt;
-                verts[index2+4] = rb;
-                verts[index2+5] = lb;
+                verts[first] = lb;
+                verts[first+1] = lt;
+                verts[first+2] = rt;
+                verts[first+3] = rt;
+                verts[first+4] = rb;
+                verts[first+5] = lb;
             }
 
             AfterChangeVertex(charCount);

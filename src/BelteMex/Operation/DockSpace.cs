@@ -63,16 +63,16 @@ namespace BelteMex.Operation
                         dist *= obj.lossyScale.magnitude;
                     return enabled && (Vector3.Distance(transform.position, obj.position) <= dist);
                 case DockStyle.Cube:
-                    Vector3 ndc = transform.position;
-                    Vector3 odc = obj.position;
+                    Vector3 spacePos = transform.position;
+                    Vector3 objPos = obj.position;
                     Vector3 cube = DockCube;
                     if (MultiplyLossyScale)
                         cube = Vector3.Scale(cube, obj.lossyScale);
                     // Cube is a half-extent test with strict bounds: DockCube (2,2,2) accepts
                     // offsets under 2 on each axis.
-                    return enabled && (Mathf.Abs(ndc.x - odc.x) < cube.x &&
-                        Mathf.Abs(ndc.y - odc.y) < cube.y &&
-                        Mathf.Abs(ndc.z - odc.z) < cube.z);
+                    return enabled && (Mathf.Abs(spacePos.x - objPos.x) < cube.x &&
+                        Mathf.Abs(spacePos.y - objPos.y) < cube.y &&
+                        Mathf.Abs(spacePos.z - objPos.z) < cube.z);
                 default:
                     return false;
             }

@@ -118,14 +118,14 @@ namespace BelteMex.StepAnimation {
 			}
 			if ((Type & ActionType.Animation) != 0 && Anime != null) {
 				AnimationState astate = Anime[AnimeClip];
-				AnimationEffect idxanime = Anime.GetComponent<AnimationEffect>();
+				AnimationEffect effect = Anime.GetComponent<AnimationEffect>();
 				if(Anime.isPlaying){
 					// While the clip plays, its live normalized time is the start point; otherwise
 					// the frozen time held by AnimationEffect is used, so that component must
 					// exist on Anime's object.
 					begin_AnimeTime = astate.normalizedTime;
 				}else {
-					begin_AnimeTime = idxanime.Time;
+					begin_AnimeTime = effect.Time;
 				}
 			}
 			Actions.OnStartAfter.Invoke();
@@ -145,31 +145,31 @@ namespace BelteMex.StepAnimation {
 					}
 				}
 				if ((Type & ActionType.EulerAngles) != 0) {
-					Quaternion qut;
+					Quaternion targetRotation;
 					// With no TransformValue, EulerAngles is the target; otherwise the reference's
 					// rotation in the space Local selects.
 					if(TransformValue == null) {
-						qut = Quaternion.Euler(EulerAngles);
+						targetRotation = Quaternion.Euler(EulerAngles);
 					}else if(Local){
-						qut = TransformValue.localRotation;
+						targetRotation = TransformValue.localRotation;
 					}else {
-						qut = TransformValue.rotation;
+						targetRotation = TransformValue.rotation;
 					}
-					Quaternion brt;
+					Quaternion rotation;
 					switch(AngleLerpType){
 					case LerpType.Lerp:
-						brt = Quaternion.LerpUnclamped(begin_Rotation, qut, time);
+						rotation = Quaternion.LerpUnclamped(begin_Rotation, targetRotation, time);
 						break;
 					case LerpType.Slerp:
 					default:
-						brt = Quaternion.SlerpUnclamped(begin_Rotation, qut, time);
+						rotation = Quaternion.SlerpUnclamped(begin_Rotation, targetRotation, time);
 						break;
 					}
 					if (Local) {
-						TargetTransform.localRotation = brt;
+						TargetTransform.localRotation = rotation;
 					}
 					else {
-						TargetTransform.rotation = brt;
+						TargetTransform.rotation = rotation;
 					}
 				}
 				if ((Type & ActionType.Scale) != 0) {
@@ -188,8 +188,8 @@ namespace BelteMex.StepAnimation {
 				// Exact equality: the final frame must pass time exactly 1.0 or the frozen time,
 				// OnFinal and the destroy never happen.
 				if(time == 1.0f) {
-					AnimationEffect idxanime = Anime.GetComponent<AnimationEffect>();
-					idxanime.Time = tval;
+					AnimationEffect effect = Anime.GetComponent<AnimationEffect>();
+					effect.Time = tval;
 					astate.speed = 0;
 					Anime.Play(AnimeClip);
 				}else {
