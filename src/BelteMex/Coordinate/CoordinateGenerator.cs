@@ -151,21 +151,21 @@ namespace BelteMex.Coordinate
 
 		private void CreateText(float t, CoordinateTextType type)
 		{
-			GameObject temp = Instantiate(TextSource.gameObject);
-			GameObject tempLine = Instantiate(LineSource.gameObject);
-			temp.SetActive (true);
-			tempLine.SetActive (true);
-			CoordinateText tempText = temp.GetComponent<CoordinateText> ();
-			tempText.transform.parent = Place;
-			tempLine.transform.parent = Place;
+			GameObject labelObject = Instantiate(TextSource.gameObject);
+			GameObject lineObject = Instantiate(LineSource.gameObject);
+			labelObject.SetActive (true);
+			lineObject.SetActive (true);
+			CoordinateText label = labelObject.GetComponent<CoordinateText> ();
+			label.transform.parent = Place;
+			lineObject.transform.parent = Place;
 			// z 50 puts the line behind the labels in local space.
-			tempLine.transform.localPosition = new Vector3(0, 0, 50);
-			tempLine.transform.localScale = new Vector3(1, 1, 1);
+			lineObject.transform.localPosition = new Vector3(0, 0, 50);
+			lineObject.transform.localScale = new Vector3(1, 1, 1);
 			
-			tempText.BaseValue = t;
-			tempText.Type = type;
-			tempText.GridLine = tempLine.GetComponent<LineRenderer>();
-			SetText (tempText, true);
+			label.BaseValue = t;
+			label.Type = type;
+			label.GridLine = lineObject.GetComponent<LineRenderer>();
+			SetText (label, true);
 		}
 
 		public void GenerateCoordinate()

@@ -215,19 +215,19 @@ namespace BelteMex.Coordinate
 		{
 			if (Mode == DragMode.Move)
 			{
-				Vector2 nPrePos = Drag.anchoredPosition;
-				Vector2 offset = OffsetMax;
-				Vector2 dOffset = OffsetMin;
+				Vector2 pos = Drag.anchoredPosition;
+				Vector2 offsetMax = OffsetMax;
+				Vector2 offsetMin = OffsetMin;
 				if (ClampMove)
 				{
 					Drag.anchoredPosition = new Vector2(
-						Mathf.Clamp (nPrePos.x, dOffset.x, offset.x),
-						Mathf.Clamp (nPrePos.y, dOffset.y, offset.y)
+						Mathf.Clamp (pos.x, offsetMin.x, offsetMax.x),
+						Mathf.Clamp (pos.y, offsetMin.y, offsetMax.y)
 						);
 				}
 				else
 				{
-					Drag.anchoredPosition = nPrePos;
+					Drag.anchoredPosition = pos;
 				}
 			}
 			else
@@ -253,8 +253,8 @@ namespace BelteMex.Coordinate
 				//Keep scale center
 				preMove /= preScale;
 				preMove *= Scale;
-				Vector2 offset = OffsetMax;
-				Vector2 dOffset = OffsetMin;
+				Vector2 offsetMax = OffsetMax;
+				Vector2 offsetMin = OffsetMin;
 				
 				//transform scale
 				Drag.localScale = new Vector3 (Scale, Scale, 1);
@@ -262,8 +262,8 @@ namespace BelteMex.Coordinate
 				if (ClampMove)
 				{
 					Drag.anchoredPosition = new Vector2(
-						Mathf.Clamp (preMove.x, dOffset.x, offset.x),
-						Mathf.Clamp (preMove.y, dOffset.y, offset.y)
+						Mathf.Clamp (preMove.x, offsetMin.x, offsetMax.x),
+						Mathf.Clamp (preMove.y, offsetMin.y, offsetMax.y)
 						);
 				}
 				else

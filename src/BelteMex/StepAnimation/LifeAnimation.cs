@@ -56,13 +56,13 @@ namespace BelteMex.StepAnimation
 
         public void MakeClone(Transform place)
         {
-            GameObject temp = Instantiate(gameObject);
-            temp.SetActive(true);
-            temp.transform.parent = place;
-            OnCloneObject.Invoke(gameObject, temp);
+            GameObject clone = Instantiate(gameObject);
+            clone.SetActive(true);
+            clone.transform.parent = place;
+            OnCloneObject.Invoke(gameObject, clone);
             // SetActive(true) comes first, so the copy's Awake has already reset Index to -1 and
             // NextAnimation plays clip 0.
-            temp.GetComponent<LifeAnimation>().NextAnimation();
+            clone.GetComponent<LifeAnimation>().NextAnimation();
         }
 
         public void NextAnimation()
