@@ -165,7 +165,7 @@ namespace BelteMex.Operation
 				if( isHit )
 				{
 					var mouseObj = hit.collider.GetComponent<MouseEventObject>();
-                    if (null != mouseObj && mouseObj != null && mouseObj.enabled)
+                    if (mouseObj != null && mouseObj.enabled)
 					{
 						mouseObj = mouseObj.GetMouseDownObject();
 						if( mouseObj != null )
