@@ -120,7 +120,7 @@ namespace BelteMex.GUITool
                 // Entries keyed at 256 or above are skipped and never reach the table.
                 if (c >= 0x00 && c < 256)
                 {
-                    int k = (int)c;
+                    int k = c;
                     mCharTable[k] = new CharInfo();
                     Chars[i].CopyAndCalData(mCharTable[k]);
                     // Tracks the widest digit for each style. Normal widths of 18, 22 and 20 make
@@ -144,7 +144,7 @@ namespace BelteMex.GUITool
             {
                 // Overwrites the widths of every entry from '0' to '9' with the maxima found
                 // above; a digit with no entry stays empty.
-                for (int i = (int)'0'; i <= (int)'9'; i++)
+                for (int i = '0'; i <= '9'; i++)
                 {
                     if (mCharTable[i] == null)
                         continue;
