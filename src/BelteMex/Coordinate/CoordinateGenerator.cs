@@ -125,7 +125,6 @@ namespace BelteMex.Coordinate
 			{
 			case CoordinateTextType.X:
 				pos = new Vector2 (text.BaseValue * ViewScale * gridScale + XAxisOffset.x / scale + subGrid.x, 0 +  XAxisOffset.y / scale);
-				float grid = preGrid.y * ViewScale;
 				endPos = new Vector2 (text.BaseValue * ViewScale * gridScale + subGrid.x, subGrid.y);
 				// The lines run 1000/scale units each way, which stays the same on-screen length
 				// at any zoom.
@@ -152,21 +151,21 @@ namespace BelteMex.Coordinate
 
 		private void CreateText(float t, CoordinateTextType type)
 		{
-			GameObject temp = (GameObject)Instantiate(TextSource.gameObject);
-			GameObject tempLine = (GameObject)Instantiate(LineSource.gameObject);
-			temp.SetActive (true);
-			tempLine.SetActive (true);
-			CoordinateText tempText = temp.GetComponent<CoordinateText> ();
-			tempText.transform.parent = Place;
-			tempLine.transform.parent = Place;
+			GameObject labelObject = Instantiate(TextSource.gameObject);
+			GameObject lineObject = Instantiate(LineSource.gameObject);
+			labelObject.SetActive (true);
+			lineObject.SetActive (true);
+			CoordinateText label = labelObject.GetComponent<CoordinateText> ();
+			label.transform.parent = Place;
+			lineObject.transform.parent = Place;
 			// z 50 puts the line behind the labels in local space.
-			tempLine.transform.localPosition = new Vector3(0, 0, 50);
-			tempLine.transform.localScale = new Vector3(1, 1, 1);
+			lineObject.transform.localPosition = new Vector3(0, 0, 50);
+			lineObject.transform.localScale = new Vector3(1, 1, 1);
 			
-			tempText.BaseValue = t;
-			tempText.Type = type;
-			tempText.GridLine = tempLine.GetComponent<LineRenderer>();
-			SetText (tempText, true);
+			label.BaseValue = t;
+			label.Type = type;
+			label.GridLine = lineObject.GetComponent<LineRenderer>();
+			SetText (label, true);
 		}
 
 		public void GenerateCoordinate()

@@ -116,10 +116,10 @@ namespace BelteMex.Operation
 
         WorldToScreen wts;
 
-        bool set_at;
-        AnimationType at;
-        bool set_ft;
-        FinalType ft;
+        bool hasPendingAnimation;
+        AnimationType pendingAnimation;
+        bool hasPendingFinal;
+        FinalType pendingFinal;
         public void InvokeAction(int ev)
         {
             InvokeAction((EventType)ev);
@@ -227,8 +227,7 @@ namespace BelteMex.Operation
             }
             if (index >= 0)
             {
-                DockSpaceBase db = DockTargets[index];
-                enter(db);
+                enter(DockTargets[index]);
                 InvokeAction(EventType.Docked);
             }
             else
@@ -285,13 +284,13 @@ namespace BelteMex.Operation
         /// </summary>
         public void SetFinal(int ev)
         {
-            set_ft = true;
-            ft = (FinalType)ev;
+            hasPendingFinal = true;
+            pendingFinal = (FinalType)ev;
         }
         public void SetAnimation(int ev)
         {
-            set_at = true;
-            at = (AnimationType)ev;
+            hasPendingAnimation = true;
+            pendingAnimation = (AnimationType)ev;
         }
 
         public void DoSetAction(int iev)
@@ -302,15 +301,15 @@ namespace BelteMex.Operation
                 OnEventAction oea = Actions[i];
                 if (ev == oea.Event)
                 {
-                    if (set_at)
+                    if (hasPendingAnimation)
                     {
-                        set_at = false;
-                        oea.Animation = at;
+                        hasPendingAnimation = false;
+                        oea.Animation = pendingAnimation;
                     }
-                    if (set_ft)
+                    if (hasPendingFinal)
                     {
-                        set_ft = false;
-                        oea.Final = ft;
+                        hasPendingFinal = false;
+                        oea.Final = pendingFinal;
                     }
                     break;
                 }
@@ -517,16 +516,16 @@ namespace BelteMex.Operation
         {
             if (IsClone)
                 return el;
-            Transform orc_t = el.transform;
+            Transform original = el.transform;
             GameObject obj = GameObject.Instantiate(el.gameObject);
             DockItem di = obj.GetComponent<DockItem>();
-            Transform rc_t = di.transform;
-            rc_t.parent = orc_t.parent;
-            rc_t.localPosition = orc_t.localPosition;
-            rc_t.localRotation = orc_t.localRotation;
-            rc_t.localScale = orc_t.localScale;
+            Transform copy = di.transform;
+            copy.parent = original.parent;
+            copy.localPosition = original.localPosition;
+            copy.localRotation = original.localRotation;
+            copy.localScale = original.localScale;
             if (CloneParent != null)
-                rc_t.parent = CloneParent;
+                copy.parent = CloneParent;
 
             di.IsClone = true;
             di.OnInstantiate.Invoke(el.gameObject, obj);
