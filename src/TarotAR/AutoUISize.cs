@@ -12,9 +12,9 @@ namespace TarotAR
 		{
 			// Each ratio compares the screen with the reference size. A relatively wider screen
 			// matches height (1); otherwise it matches width (0).
-			float sw = (float)Screen.width / canvasScaler.referenceResolution.x;
-			float sh = (float)Screen.height / canvasScaler.referenceResolution.y;
-			canvasScaler.matchWidthOrHeight = (float)((sw > sh) ? 1 : 0);
+			float sw = Screen.width / canvasScaler.referenceResolution.x;
+			float sh = Screen.height / canvasScaler.referenceResolution.y;
+			canvasScaler.matchWidthOrHeight = (sw > sh) ? 1 : 0;
 		}
 	}
 }
