@@ -14,8 +14,7 @@ namespace TarotAR
 
         void Start()
         {
-            string GageText = AutoBr(TargetText);
-            TargetText.text = GageText;
+            TargetText.text = AutoBr(TargetText);
         }
 
         void Update()
@@ -45,7 +44,7 @@ namespace TarotAR
                 ShowOneStr += str[i].ToString();
 
                 byte[] byte_array = Encoding.Default.GetBytes(ShowOneStr);
-                int lenB = System.Convert.ToInt32(byte_array.Length.ToString());
+                int lenB = byte_array.Length;
 
                 if (lenB >= TextWidth)
                 {
