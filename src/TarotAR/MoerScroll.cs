@@ -51,13 +51,13 @@ namespace TarotAR {
 
         public void NextAction() {
             int count = MoreCenter.MoreButtonList.Count;
-            float tempValue = SR.horizontalNormalizedPosition;
+            float startValue = SR.horizontalNormalizedPosition;
             // One step is a fraction of the whole strip, e.g. 4 buttons give 0.25. With an empty
             // list, 1/0 is infinity and the clamp lands on 0 or 1.
-            float TempValue = 1f / (float)count;
-            float newValue = Mathf.Clamp01(SR.horizontalNormalizedPosition - TempValue);
+            float step = 1f / count;
+            float newValue = Mathf.Clamp01(SR.horizontalNormalizedPosition - step);
             if (isPut)
-                newValue = Mathf.Clamp01(SR.horizontalNormalizedPosition + TempValue);
+                newValue = Mathf.Clamp01(SR.horizontalNormalizedPosition + step);
 
             // Stopping the running tween keeps two tweens from writing the scroll position at
             // once.
@@ -67,9 +67,9 @@ namespace TarotAR {
 
             Debug.Log(SR.horizontalNormalizedPosition);
             tween = TweenParameter.NewTween(this, string.Empty, 0.25f, (o, t, s) => {
-                // tempValue is captured before the tween starts, so the motion always begins from
+                // startValue is captured before the tween starts, so the motion always begins from
                 // where the scroll view was when the step was taken.
-                SR.horizontalNormalizedPosition = Mathf.Lerp(tempValue, newValue, t);
+                SR.horizontalNormalizedPosition = Mathf.Lerp(startValue, newValue, t);
                 SR.horizontalNormalizedPosition = Mathf.Clamp01(SR.horizontalNormalizedPosition);
             }, TweenFunctionType.easeOutSine, 0, LoopType.None, 0, 0, 1, null, null, (o) => {
 
