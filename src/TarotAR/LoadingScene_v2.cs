@@ -32,8 +32,7 @@ namespace TarotAR {
             if (!GlobalSetting.OneLoad)
             {
                 Debug.Log("開啟程式");
-                IEnumerator m_Compocoroutine = ShowLoadingHint(NextScene);
-                StartCoroutine(m_Compocoroutine);
+                StartCoroutine(ShowLoadingHint(NextScene));
             }
             else
             {
@@ -144,10 +143,9 @@ namespace TarotAR {
                 Vuforia.CameraDevice.Instance.Start();
             }
         }
-        public float NumChange(float AxNum, float A_MixNum, float A_MaxNum, float B_MixNum, float B_MaxNum)
+        public float NumChange(float AxNum, float A_MinNum, float A_MaxNum, float B_MinNum, float B_MaxNum)
         {
-            float TargetNum = B_MixNum + (AxNum - A_MixNum) * (B_MaxNum - B_MixNum) / (A_MaxNum - A_MixNum);
-            return TargetNum;
+            return B_MinNum + (AxNum - A_MinNum) * (B_MaxNum - B_MinNum) / (A_MaxNum - A_MinNum);
         }
     }
 }

@@ -90,13 +90,12 @@ namespace TarotAR
 
         /// <summary>
         /// Linear remap from range A to range B; for example, 5 in 0..10 maps to 50 in 0..100. It
-        /// divides by zero if A_MaxNum equals A_MixNum.
+        /// divides by zero if A_MaxNum equals A_MinNum.
         /// </summary>
-        public float NumChange(float AxNum, float A_MixNum, float A_MaxNum, float B_MixNum, float B_MaxNum)
+        public float NumChange(float AxNum, float A_MinNum, float A_MaxNum, float B_MinNum, float B_MaxNum)
         {
 
-            float Bx_num = B_MixNum + ((AxNum - A_MixNum) * (B_MaxNum - B_MixNum) / (A_MaxNum - A_MixNum));
-            return Bx_num;
+            return B_MinNum + ((AxNum - A_MinNum) * (B_MaxNum - B_MinNum) / (A_MaxNum - A_MinNum));
         }
     }
 }
