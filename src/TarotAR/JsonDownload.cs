@@ -65,13 +65,11 @@ namespace TarotAR
         }
         public void StartDownload()
         {
-            IEnumerator m_Compocoroutine = DownloadFile();
-            StartCoroutine(m_Compocoroutine);
+            StartCoroutine(DownloadFile());
         }
         public void CheckJson(FileType Type)
         {
-            IEnumerator m_Compocoroutine = CheckJsonIE(Type);
-            StartCoroutine(m_Compocoroutine);
+            StartCoroutine(CheckJsonIE(Type));
         }
         public bool WaitTiming()
         {
@@ -232,11 +230,11 @@ namespace TarotAR
                     {
                         if (!DownloadALLFile)
                         {
-                            WWWDownload localFilePath = new WWWDownload { URL = AsWindowsPath(localFolderPath[i] + ".mp3") };
-                            Debug.Log(localFilePath.URL);
-                            yield return localFilePath.StartDownload();
+                            WWWDownload localFile = new WWWDownload { URL = AsWindowsPath(localFolderPath[i] + ".mp3") };
+                            Debug.Log(localFile.URL);
+                            yield return localFile.StartDownload();
 
-                            if (localFilePath.Result == WWWDownload.DownloadResult.Success)
+                            if (localFile.Result == WWWDownload.DownloadResult.Success)
                             {
                                 if (MD5List[i] != CheckMD5(localFolderPath[i] + ".mp3"))
                                 {
@@ -264,11 +262,11 @@ namespace TarotAR
                         if (!DownloadALLFile)
                         {
                             string localFileURL = localFolderSubPath[i] + "/" + ModelList[i].ToLower();
-                            WWWDownload localFilePath = new WWWDownload { URL = AsWindowsPath(localFileURL) };
+                            WWWDownload localFile = new WWWDownload { URL = AsWindowsPath(localFileURL) };
                             Debug.Log(localFileURL);
-                            yield return localFilePath.StartDownload();
+                            yield return localFile.StartDownload();
 
-                            if (localFilePath.Result == WWWDownload.DownloadResult.Success)
+                            if (localFile.Result == WWWDownload.DownloadResult.Success)
                             {
                                 Debug.Log(MD5List[i]);
                                 if (MD5List[i] != CheckMD5(localFileURL))
@@ -343,11 +341,11 @@ namespace TarotAR
 
             for (int i = 0; i < DelDataPath.Count; i++)
             {
-                WWWDownload JsonSavePath = new WWWDownload { URL = AsWindowsPath(DelDataPath[i]) };
-                yield return JsonSavePath.StartDownload();
-                if (JsonSavePath.Result != WWWDownload.DownloadResult.Success)
+                WWWDownload TempListData = new WWWDownload { URL = AsWindowsPath(DelDataPath[i]) };
+                yield return TempListData.StartDownload();
+                if (TempListData.Result != WWWDownload.DownloadResult.Success)
                     continue;
-                File.WriteAllBytes(SaveJsonPath[i], JsonSavePath.WWW.bytes);
+                File.WriteAllBytes(SaveJsonPath[i], TempListData.WWW.bytes);
                 File.Delete(DelDataPath[i]);
             }
         }
