@@ -143,28 +143,28 @@ namespace TarotAR
                         AssetList.Remove(AssetList[0]);
                     }
 
-                    GameObject TempObj = Instantiate(model) as GameObject;
-                    TempObj.isStatic = true;
-                    TempObj.transform.parent = Loaders[ID].transform;
-                    TempObj.transform.localPosition = model.transform.localPosition;
-                    TempObj.transform.localEulerAngles = model.transform.localEulerAngles;
-                    TempObj.SetActive(true);
+                    GameObject sceneModel = Instantiate(model);
+                    sceneModel.isStatic = true;
+                    sceneModel.transform.parent = Loaders[ID].transform;
+                    sceneModel.transform.localPosition = model.transform.localPosition;
+                    sceneModel.transform.localEulerAngles = model.transform.localEulerAngles;
+                    sceneModel.SetActive(true);
 
                     nowTag = model.name.Substring(0, 2);
                     nowID = Convert.ToInt32(model.name.Substring(2, 2));
                     ModelName = nowTag + model.name.Substring(2, 2);
-                    nowModel = TempObj;
+                    nowModel = sceneModel;
 
                     SetUItext.FindText();
 
-                    TempObj.transform.localPosition = Loaders[ID].localPosV3;
-                    TempObj.transform.localEulerAngles = Loaders[ID].RotaV3;
-                    TempObj.transform.localScale = Loaders[ID].ScaleV3;
+                    sceneModel.transform.localPosition = Loaders[ID].localPosV3;
+                    sceneModel.transform.localEulerAngles = Loaders[ID].RotaV3;
+                    sceneModel.transform.localScale = Loaders[ID].ScaleV3;
                     AR_ShowTarget[ID].ShowEffect();
                     
                     // Set last, because until here SetAllData still treats this loader as unloaded
                     // and Update skips it.
-                    Loaders[ID].SceneModel = TempObj;
+                    Loaders[ID].SceneModel = sceneModel;
                 }
             }
         }
