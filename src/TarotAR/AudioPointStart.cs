@@ -122,15 +122,15 @@ namespace TarotAR
         void AudioBtnTween(bool isOpen)
         {
             AudioBtn.enabled = false;
-            Vector3 tmepV3 = AudioBtn.transform.localScale;
+            Vector3 startScale = AudioBtn.transform.localScale;
             tween = TweenParameter.NewTween(this, string.Empty, 0.25f, (object o, float t, RunState s) =>
             {
-                AudioBtn.transform.localScale = Vector3.LerpUnclamped(tmepV3, Vector3.zero, t);
+                AudioBtn.transform.localScale = Vector3.LerpUnclamped(startScale, Vector3.zero, t);
             }, TweenFunctionType.easeInBack, 0, LoopType.None, 0, 0, 1, null, null, (TweenParameterBase o) =>
             {
                 // Re-captures the scale at its shrunken size so the grow step starts from where
                 // the shrink ended.
-                tmepV3 = AudioBtn.transform.localScale;
+                startScale = AudioBtn.transform.localScale;
                 if (isOpen)
                 {
                     AudioImage.sprite = audioSp[0];
@@ -146,7 +146,7 @@ namespace TarotAR
             }, 1, false, false, 0.2f).
             NextTween(string.Empty, 0.25f, (object o, float t, RunState s) =>
             {
-                AudioBtn.transform.localScale = Vector3.LerpUnclamped(tmepV3, Vector3.one, t);
+                AudioBtn.transform.localScale = Vector3.LerpUnclamped(startScale, Vector3.one, t);
             }, TweenFunctionType.easeOutBack, 0, LoopType.None, 0, 0, 1, null, null, (TweenParameterBase o) =>
             {
                 // Op is toggled only after the animation finishes, so the next press reverses the

@@ -122,16 +122,16 @@ namespace TarotAR
             // overlapping tween. It is enabled again only when the grow-back part ends.
             audioBtn.enabled = false;
 
-            Vector3 tmepV3 = audioBtn.transform.localScale;
+            Vector3 startScale = audioBtn.transform.localScale;
 
             tween = TweenParameter.NewTween(this, string.Empty, 0.25f, (o, t, s) =>
             {
-                audioBtn.transform.localScale = Vector3.LerpUnclamped(tmepV3, Vector3.zero, t);
+                audioBtn.transform.localScale = Vector3.LerpUnclamped(startScale, Vector3.zero, t);
             }, TweenFunctionType.easeInBack, 0f, LoopType.None, 0, 0, 1f, null, null, o => 
             {
                 // The scale is read again at the midpoint, so the grow-back part starts from where
                 // the shrink ended.
-                tmepV3 = audioBtn.transform.localScale;
+                startScale = audioBtn.transform.localScale;
 
                 // The icon swap and the play or stop happen while the button is at zero scale, so
                 // the change is hidden.
@@ -149,7 +149,7 @@ namespace TarotAR
                 }
             }, 1f, false, false, 0.2f).NextTween(string.Empty, 0.25f, (o, t, s) =>
             {
-                audioBtn.transform.localScale = Vector3.LerpUnclamped(tmepV3, Vector3.one, t);
+                audioBtn.transform.localScale = Vector3.LerpUnclamped(startScale, Vector3.one, t);
             }, TweenFunctionType.easeOutBack, 0f, LoopType.None, 0, 0, 1f, null, null, o =>
             {
                 // Flipped after the animation. After a play Op becomes false, so the next press
