@@ -193,14 +193,14 @@ namespace TarotAR
                     Asset.Unload(false);
                 Asset = fileData.WWW.assetBundle;
                 UnityEngine.Object[] AllAsset = Asset.LoadAllAssets();
-                for (int I = 0; I < AllAsset.Length; I++)
+                for (int i = 0; i < AllAsset.Length; i++)
                 {
-                    Debug.Log(AllAsset[I].name);
+                    Debug.Log(AllAsset[i].name);
                     // Only the asset whose name equals Model_ID is kept; with duplicates, the last
                     // match wins.
-                    if (AllAsset[I].name == Model_ID && AllAsset[I])
+                    if (AllAsset[i].name == Model_ID && AllAsset[i])
                     {
-                        ModelAsset = AllAsset[I];
+                        ModelAsset = AllAsset[i];
                     }
                 }
             }
