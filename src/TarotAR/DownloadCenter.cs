@@ -74,26 +74,21 @@ namespace TarotAR
 					case RuntimePlatform.WindowsPlayer:
 					case RuntimePlatform.WindowsEditor:
 					case RuntimePlatform.LinuxPlayer:
-						string streamingAssetsPathForPC = System.IO.Directory.GetParent (Application.dataPath).FullName.Replace ('\\', '/') + "/" + LocalCacheFolder + "/";
-						return streamingAssetsPathForPC;
+						return System.IO.Directory.GetParent (Application.dataPath).FullName.Replace ('\\', '/') + "/" + LocalCacheFolder + "/";
 
 					case RuntimePlatform.WebGLPlayer:
-						string streamingAssetsPathForWeb =  Application.dataPath + "/" + LocalCacheFolder + "/";
-						return streamingAssetsPathForWeb;
+						return Application.dataPath + "/" + LocalCacheFolder + "/";
 
 					case RuntimePlatform.Android:
 
-						string streamingAssetsPathForAndroid = System.IO.Path.Combine (Application.persistentDataPath, LocalCacheFolder) + "/";
-						return streamingAssetsPathForAndroid;
+						return System.IO.Path.Combine (Application.persistentDataPath, LocalCacheFolder) + "/";
 
 					case RuntimePlatform.IPhonePlayer:
 
-						string streamingAssetsPathForIos = System.IO.Path.Combine (Application.persistentDataPath, LocalCacheFolder) + "/";
-						return streamingAssetsPathForIos;
+						return System.IO.Path.Combine (Application.persistentDataPath, LocalCacheFolder) + "/";
 
 					default:
-						string url_Default = Application.dataPath + "/" + LocalCacheFolder + "/";
-						return url_Default;
+						return Application.dataPath + "/" + LocalCacheFolder + "/";
 					}
 				} 
 			}
@@ -267,8 +262,7 @@ namespace TarotAR
 				WebJsonData.Add (WebJson.WWW.bytes);
 
 
-				var TmepData = WebJson.WWW.text;
-				var WebFile = JSON.Parse (TmepData).AsObject;
+				var WebFile = JSON.Parse (WebJson.WWW.text).AsObject;
 				Debug.Log ("WebFile OK");
 				if( Type.TypeName == "Model" )
 				{
@@ -385,8 +379,8 @@ namespace TarotAR
 				}
 
 
-				string Hint = "共 " + CheckIndex.Count.ToString() + " 個檔案需更新";
-				Debug.Log (Hint);
+				string countHint = "共 " + CheckIndex.Count.ToString() + " 個檔案需更新";
+				Debug.Log (countHint);
 			}
 
 			for(int i = 0;i<CheckIndex.Count;i++)
@@ -418,8 +412,6 @@ namespace TarotAR
 			yield return CameraDetection.CamerStatus;
 
 
-			string TmepData = string.Empty;
-
 			string LocalVersion = string.Empty;
 			string WebVersion = string.Empty;
 
@@ -438,8 +430,7 @@ namespace TarotAR
 			if(CheckJson.Result == WWWDownload.DownloadResult.Success)
 			{
 				Debug.Log ("Local CheckFile OK");
-				TmepData = CheckJson.WWW.text;
-				var CheckFile = JSON.Parse (TmepData).AsObject;
+				var CheckFile = JSON.Parse (CheckJson.WWW.text).AsObject;
 				LocalVersion = CheckFile ["Version"].Value;
 
 				Debug.Log (LocalVersion);
@@ -493,8 +484,7 @@ namespace TarotAR
 
 
 				Debug.Log ("Web CheckFile OK");
-				TmepData = WebCheckJson.WWW.text;
-				var CheckFile = JSON.Parse (TmepData).AsObject;
+				var CheckFile = JSON.Parse (WebCheckJson.WWW.text).AsObject;
 				WebVersion = CheckFile ["Version"].Value;
 
 				Debug.Log ("WebVersion" + WebVersion);
@@ -516,8 +506,7 @@ namespace TarotAR
 					for(int i = 0; i< DataURLInfo.Length; i++)
 					{
 						waitCheck = false;
-						IEnumerator TempIE = CheckJsonIE( DataURLInfo[i] );
-						StartCoroutine( TempIE );
+						StartCoroutine( CheckJsonIE( DataURLInfo[i] ) );
 						yield return new WaitUntil( WaitTiming );
 					}
 
@@ -703,12 +692,12 @@ namespace TarotAR
 		/// <summary>
 		/// 檔案下載資訊顯示
 		/// </summary>
-		/// <param name="Prgress">Prgress.</param>
-		public void ShowPrgress(float Prgress)
+		/// <param name="fileProgress">Progress of the current file.</param>
+		public void ShowPrgress(float fileProgress)
 		{
-			float progess =  ( Prgress + nowIndex ) /DownloadFileList.Count;
-			Hint =  "Download File (" + (nowIndex + 1) + "/" + DownloadFileList.Count + ") " + progess * 100 + " %";
-			DataPrgress = progess;
+			float progress =  ( fileProgress + nowIndex ) /DownloadFileList.Count;
+			Hint =  "Download File (" + (nowIndex + 1) + "/" + DownloadFileList.Count + ") " + progress * 100 + " %";
+			DataPrgress = progress;
 		}
 
 		public string CheckMD5(string Path)
@@ -762,26 +751,21 @@ namespace TarotAR
 				case RuntimePlatform.WindowsPlayer:
 				case RuntimePlatform.WindowsEditor:
 				case RuntimePlatform.LinuxPlayer:
-					string streamingAssetsPathForPC = System.IO.Directory.GetParent (Application.dataPath).FullName.Replace ('\\', '/') + "/" + CheckFileSetFolder + "/";
-					return streamingAssetsPathForPC;
+					return System.IO.Directory.GetParent (Application.dataPath).FullName.Replace ('\\', '/') + "/" + CheckFileSetFolder + "/";
 
 				case RuntimePlatform.WebGLPlayer:
-					string streamingAssetsPathForWeb =  Application.dataPath + "/" + CheckFileSetFolder + "/";
-					return streamingAssetsPathForWeb;
+					return Application.dataPath + "/" + CheckFileSetFolder + "/";
 
 				case RuntimePlatform.Android:
 
-					string streamingAssetsPathForAndroid = System.IO.Path.Combine (Application.persistentDataPath, CheckFileSetFolder) + "/";
-					return streamingAssetsPathForAndroid;
+					return System.IO.Path.Combine (Application.persistentDataPath, CheckFileSetFolder) + "/";
 
 				case RuntimePlatform.IPhonePlayer:
 
-					string streamingAssetsPathForIos = System.IO.Path.Combine (Application.persistentDataPath, CheckFileSetFolder) + "/";
-					return streamingAssetsPathForIos;
+					return System.IO.Path.Combine (Application.persistentDataPath, CheckFileSetFolder) + "/";
 
 				default:
-					string url_Default = Application.dataPath + "/" + CheckFileSetFolder + "/";
-					return url_Default;
+					return Application.dataPath + "/" + CheckFileSetFolder + "/";
 				}
 			} 
 		}
