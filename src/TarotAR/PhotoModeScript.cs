@@ -269,13 +269,13 @@ namespace TarotAR
         {
             float tempAlpha = TipGroup.alpha;
             // LanguageID must be a valid index into Tip, or this throws.
-            TipMessage temp = Tip[GlobalSetting.LanguageID];
-            Message.fontSize = temp.TipSize;
-            Message.font = temp.Tipfont;
+            TipMessage tip = Tip[GlobalSetting.LanguageID];
+            Message.fontSize = tip.TipSize;
+            Message.font = tip.Tipfont;
             if (!SwitchisOpen)
-                Message.text = temp.Language[0];
+                Message.text = tip.Language[0];
             else
-                Message.text = temp.Language[1];
+                Message.text = tip.Language[1];
 
             Bartween = TweenParameter.NewTween(
                 this,
@@ -361,9 +361,7 @@ namespace TarotAR
         private Vector2 ImageCutSize(Vector2 size, float multiple)
         {
             float ratio = size.x / size.y;
-            float temp = Mathf.Sqrt(size.x * size.x + size.y * size.y);
-            Vector2 Final = new Vector2(size.x - ratio * multiple, size.y - ratio * multiple);
-            return Final;
+            return new Vector2(size.x - ratio * multiple, size.y - ratio * multiple);
         }
 
 
