@@ -55,9 +55,7 @@ namespace TarotAR
             string LocalCachePath_Json = DownloadCachePath + "/Language/" + CacheFileName + ".json";
             Debug.Log(LocalCachePath_Json);
 
-            string JsonPath = LocalCachePath_Json;
-            JsonPath = "file://" + LocalCachePath_Json;
-            List<string> localFname = new List<string>();
+            string JsonPath = "file://" + LocalCachePath_Json;
 
             // The file is parsed only once. After the first success, later calls with another
             // index do not refill the texts.

@@ -111,10 +111,8 @@ namespace TarotAR
         IEnumerator SetPrivacyUIIE(int index)
         {
             string LocalCachePath_Json = DownloadCachePath + @"/Language/" + CacheFileName + ".json";
-            string JsonPath = LocalCachePath_Json;
             UnityEngine.Debug.Log(LocalCachePath_Json);
-            List<string> localFname = new List<string>();
-            JsonPath = "file://" + LocalCachePath_Json;
+            string JsonPath = "file://" + LocalCachePath_Json;
 
             // The JSON is read once and then kept in memory; after that, a language change only
             // re-applies the texts.

@@ -103,10 +103,8 @@ namespace TarotAR
         private IEnumerator TenStartLanguage(int index)
         {
             string LocalCachePath_Json = DownloadCachePath + @"/Language/" + CacheFileName + ".json";
-            string JsonPath = LocalCachePath_Json;
-            JsonPath = "file://" + LocalCachePath_Json;
+            string JsonPath = "file://" + LocalCachePath_Json;
 
-            List<string> localFname = new List<string>();
             // Once parsed, the data is reused, so switching language only reapplies it. After a
             // failed read both stay null and the next call tries again.
             if (ListFile == null && ClassList == null)
