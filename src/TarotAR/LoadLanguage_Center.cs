@@ -50,10 +50,7 @@ namespace TarotAR
             string LocalCachePath_Json = DownloadCachePath + "Language/" + CacheFileName + ".json";
             Debug.Log("LocalCachePath_Json :" + LocalCachePath_Json);
 
-            string JsonPath = LocalCachePath_Json;
-            List<string> localFname = new List<string>();
-
-            JsonPath = "file://" + LocalCachePath_Json;
+            string JsonPath = "file://" + LocalCachePath_Json;
 
             if (ListFile == null && ClassList[0] == null && ClassList[1] == null)
             {
@@ -78,16 +75,16 @@ namespace TarotAR
                 int j = 0;
                 foreach (JSONNode JsonURO_Node in ClassList[index].Children)
                 {
-                    JSONClass tempArray = JsonURO_Node["ButtonText"].AsObject;
-                    SetFontData(tempArray, Menu_List[i].ButtonText);
-                    tempArray = JsonURO_Node["Title"].AsObject;
-                    SetFontData(tempArray, Menu_List[i].Title);
+                    JSONClass textData = JsonURO_Node["ButtonText"].AsObject;
+                    SetFontData(textData, Menu_List[i].ButtonText);
+                    textData = JsonURO_Node["Title"].AsObject;
+                    SetFontData(textData, Menu_List[i].Title);
                     foreach (JSONNode Page_Node in JsonURO_Node["Pages"].Children)
                     {
-                        tempArray = Page_Node["Title"].AsObject;
-                        SetFontData(tempArray, Menu_List[i].Page[j].Title);
-                        tempArray = Page_Node["Content"].AsObject;
-                        SetFontData(tempArray, Menu_List[i].Page[j].content);
+                        textData = Page_Node["Title"].AsObject;
+                        SetFontData(textData, Menu_List[i].Page[j].Title);
+                        textData = Page_Node["Content"].AsObject;
+                        SetFontData(textData, Menu_List[i].Page[j].content);
                         if (Menu_List[i].Page[j].Image_List[Tool.LanIndex] != null)
                         {
                             Menu_List[i].Page[j].MainImage.sprite = Menu_List[i].Page[j].Image_List[Tool.LanIndex];
