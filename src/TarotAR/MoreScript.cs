@@ -118,20 +118,20 @@ namespace TarotAR {
             EnterMore = true;
 
             float TempAlpha = CVG.alpha;
-            int num = 0;
+            int titleIndex = 0;
 
-            // Unknown mode strings keep num 0 and the previous CombinType, but the title still
-            // uses the first entry.
+            // Unknown mode strings keep titleIndex 0 and the previous CombinType, but the title
+            // still uses the first entry.
             if (Mode == "MainGodCombin") {
                 CombinType = CombinTypeEnum.MainGodCombin;
-                num = 0;
+                titleIndex = 0;
             } else if (Mode == "DinosaurCombin") {
                 CombinType = CombinTypeEnum.DinosaurCombin;
-                num = 1;
+                titleIndex = 1;
             }
-            Title.text = TitleText[num].Type[GlobalSetting.LanguageID].Str;
-            Title.font = TitleText[num].Type[GlobalSetting.LanguageID].StrFont;
-            Title.fontSize = TitleText[num].Type[GlobalSetting.LanguageID].StrSize;
+            Title.text = TitleText[titleIndex].Type[GlobalSetting.LanguageID].Str;
+            Title.font = TitleText[titleIndex].Type[GlobalSetting.LanguageID].StrFont;
+            Title.fontSize = TitleText[titleIndex].Type[GlobalSetting.LanguageID].StrSize;
             // Buttons are rebuilt before the fade starts, so content appears while the panel fades
             // in.
             this.ModeLoadInfo(true);
@@ -207,9 +207,8 @@ namespace TarotAR {
         IEnumerator SetMoreInfoIE(int index) {
             //set cache km path
             string LocalCachePath_Json = DownloadCachePath + "/Language/" + CacheFileName + ".json";
-            string JsonPath = LocalCachePath_Json;
 
-            JsonPath = "file://" + LocalCachePath_Json;
+            string JsonPath = "file://" + LocalCachePath_Json;
 
             // The file is read only while nothing has been parsed yet. A failed read is logged and
             // retried on the next call.
@@ -235,7 +234,7 @@ namespace TarotAR {
 
             // If the read failed, ClassList is still null and no buttons are built.
             if (ListFile != null || ClassList != null) {
-                JSONClass item_01 = ClassList[STv2.ModelName].AsObject;
+                JSONClass modelEntry = ClassList[STv2.ModelName].AsObject;
                 string itemStr = string.Empty;
                 if (CombinType == CombinTypeEnum.MainGodCombin) {
                     itemStr = "MainGodCombin";
@@ -245,8 +244,8 @@ namespace TarotAR {
 
                 // A model with no entry, or a type with no items, shows the lost group instead of
                 // the combination group.
-                if (item_01.Count != 0) {
-                    JSONClass SubClass = item_01[itemStr].AsObject;
+                if (modelEntry.Count != 0) {
+                    JSONClass SubClass = modelEntry[itemStr].AsObject;
 
                     Debug.Log(SubClass);
 
