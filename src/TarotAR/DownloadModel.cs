@@ -123,7 +123,6 @@ namespace TarotAR
             // 現在版本
             string nowVer = "0";
             ErrorClass EC = new ErrorClass();
-            SuccessClass SC = new SuccessClass();
             Debug.Log(dataPath);
             Hint = "Check the file...";
             // 檢查下載的檔案夾是否存在
@@ -216,10 +215,8 @@ namespace TarotAR
                 if (Directory.Exists(localFolderSubPath[i]) == false) Directory.CreateDirectory(localFolderSubPath[i]);
             }
             List<int> CheckIndex = new List<int>();
-            bool FileOK = true;
             // 檢查list檔案中的本地檔案資訊是否正常
             Debug.Log("Enter MD5 Check");
-            FileOK = false;
             for (int i = 0; i < localID.Count; i++)
             {
                 string localfilePath = AsFolder(localFolderSubPath[i]) + localFname[i].ToLower();
@@ -294,8 +291,7 @@ namespace TarotAR
 
         public void ShowHint(int ID, string FileName, WWWDownload download, int Index, int Count)
         {
-            IEnumerator IE = Hint_IE(ID, FileName, download, Index, Count);
-            StartCoroutine(IE);
+            StartCoroutine(Hint_IE(ID, FileName, download, Index, Count));
 
         }
         public bool DownloadCheck()
