@@ -35,7 +35,6 @@ namespace TarotAR
         public WindowsMessage[] RetryMessage;
         //Tween
         TweenParameter tween;
-        private static System.Action<TweenParameterBase> fr;
 
         private void Start()
         {
@@ -69,9 +68,9 @@ namespace TarotAR
             tween = TweenParameter.NewTween(this, string.Empty, 0.5f, delegate (System.Object o, float t, RunState s)
             {
                 RetryWindows.localScale = Vector3.LerpUnclamped(osize, Vector3.one, t);
-            }, TweenFunctionType.easeOutBack, 0, LoopType.None, 0, 0, 1, null, null, new System.Action<TweenParameterBase>(delegate (TweenParameterBase o)
+            }, TweenFunctionType.easeOutBack, 0, LoopType.None, 0, 0, 1, null, null, delegate (TweenParameterBase o)
             {
-            }), 1, false, false, 0.2f).RunTween();
+            }, 1, false, false, 0.2f).RunTween();
         }
 
 
@@ -84,7 +83,7 @@ namespace TarotAR
             tween = TweenParameter.NewTween(this, string.Empty, 0.5f, delegate (System.Object o, float t, RunState s)
             {
                 RetryWindows.localScale = Vector3.LerpUnclamped(osize, Vector3.zero, t);
-            }, TweenFunctionType.easeInBack, 0, LoopType.None, 0, 0, 1, null, null, new System.Action<TweenParameterBase>(delegate (TweenParameterBase o)
+            }, TweenFunctionType.easeInBack, 0, LoopType.None, 0, 0, 1, null, null, delegate (TweenParameterBase o)
             {
                 for (int i = 0; i < ButtonGroup.Length; i++)
                 {
@@ -112,7 +111,7 @@ namespace TarotAR
                     Center.AutoSetWebLink(Center.nowWebLink);
                 }
                 MainCanvas.blocksRaycasts = true;
-            }), 1, false, false, 0.2f).RunTween();
+            }, 1, false, false, 0.2f).RunTween();
         }
 
 
@@ -124,7 +123,7 @@ namespace TarotAR
             tween = TweenParameter.NewTween(this, string.Empty, 0.5f, delegate (System.Object o, float t, RunState s)
             {
                 RetryWindows.localScale = Vector3.LerpUnclamped(osize, Vector3.zero, t);
-            }, TweenFunctionType.easeInBack, 0, LoopType.None, 0, 0, 1, null, null, new System.Action<TweenParameterBase>(delegate (TweenParameterBase o)
+            }, TweenFunctionType.easeInBack, 0, LoopType.None, 0, 0, 1, null, null, delegate (TweenParameterBase o)
             {
                 for (int i = 0; i < ButtonGroup.Length; i++)
                 {
@@ -152,7 +151,7 @@ namespace TarotAR
                     Center.AutoSetWebLink(Center.nowWebLink);
                 }
                 MainCanvas.blocksRaycasts = true;
-            }), 1, false, false, 0.2f).RunTween();
+            }, 1, false, false, 0.2f).RunTween();
         }
 
         public bool RetryWating()

@@ -52,7 +52,6 @@ namespace TarotAR
 
         public PLData[] PL_TP = new PLData[14];
         public PLData[] PL_TM = new PLData[14];
-        private static Dictionary<string, int> gk;
 
         void Start()
         {
