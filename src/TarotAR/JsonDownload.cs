@@ -351,8 +351,8 @@ namespace TarotAR
         }
         public void Show(float Prgress)
         {
-            float TempAll = (Prgress + nowIndex) / PathList.Count;
-            string TEMP = "Download File (" + (nowIndex + 1) + "/" + PathList.Count + ") " + (TempAll * 100) + " %";
+            float progress = (Prgress + nowIndex) / PathList.Count;
+            string hint = "Download File (" + (nowIndex + 1) + "/" + PathList.Count + ") " + (progress * 100) + " %";
         }
         public string CheckMD5(string Path)
         {
