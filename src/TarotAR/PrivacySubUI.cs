@@ -143,10 +143,10 @@ namespace TarotAR
                 {
                     // Entries are matched to MainUIs and Indexs by position; more JSON entries
                     // than UI slots would throw an index error.
-                    JSONClass temp = obj[LanguageList[index]].AsObject;
+                    JSONClass languageText = obj[LanguageList[index]].AsObject;
                     MainUIs[i].font = Tool.FontList[index];
-                    MainUIs[i].fontSize = temp["Size"].AsInt;
-                    MainUIs[i].text = temp["Content"].Value;
+                    MainUIs[i].fontSize = languageText["Size"].AsInt;
+                    MainUIs[i].text = languageText["Content"].Value;
                     i++;
                 }
                 int j = 0;
@@ -154,10 +154,10 @@ namespace TarotAR
 
                 foreach (JSONNode obj in JsonArray.Children)
                 {
-                    JSONClass temp = obj[LanguageList[index]].AsObject;
+                    JSONClass languageText = obj[LanguageList[index]].AsObject;
                     Indexs[j].ButtonTitle.font = Tool.FontList[index];
-                    Indexs[j].ButtonTitle.fontSize = temp["ButtonFontSize"].AsInt;
-                    Indexs[j].ButtonTitle.text = temp["Title"].Value;
+                    Indexs[j].ButtonTitle.fontSize = languageText["ButtonFontSize"].AsInt;
+                    Indexs[j].ButtonTitle.text = languageText["Title"].Value;
                     j++;
                 }
 
